@@ -1,0 +1,37 @@
+using UnityEngine;
+using System.Collections.Generic;
+using MelriLor.Core;
+
+[System.Serializable]
+public class DailyMissionSet
+{
+    public string Name;
+    public List<DailyMission> Missions;
+
+    public DailyMissionSet()
+    {
+        Name = "[New mission set]";
+        Missions = new List<DailyMission>(3)
+        {
+            new DailyMission(),
+            new DailyMission(),
+            new DailyMission()
+        };
+    }
+
+    public void Reset()
+    {
+        foreach (DailyMission mission in Missions)
+        {
+            mission.Reset();
+        }
+    }
+
+    public void InitialiseDifficulties()
+    {
+        for (int i = 0; i < 3; ++i)
+        {
+            Missions[i].Difficulty = (DailyMissionDifficulty)i;
+        }
+    }
+}

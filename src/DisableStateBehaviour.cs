@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.Analytics;
+
+public class DisableStateBehaviour : StateMachineBehaviour
+{
+	override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+	{
+		animator.enabled = false;
+	}
+
+}

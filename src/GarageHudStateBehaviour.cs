@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class GarageHudStateBehaviour : StateMachineBehaviour
+{
+    override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo , int layerIndex)
+    {
+		if (stateInfo.IsTag("ShowToolbar"))
+		{
+            UIController uicontroller = animator.GetComponent<UIController>();
+            uicontroller.ShowGarageHud();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.Analytics;
+
+public class InputShieldStateBehaviour : StateMachineBehaviour
+{
+	override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+	{
+		InputShield.Instance.Disable();
+	}
+}

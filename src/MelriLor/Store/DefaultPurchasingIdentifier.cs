@@ -1,0 +1,10 @@
+using System;
+
+namespace MelriLor.Store
+{
+    [Serializable]
+    public class DefaultPurchasingIdentifier
+    {
+        public string Identifier;
+    }
+}

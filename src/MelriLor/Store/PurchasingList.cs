@@ -1,0 +1,10 @@
+using System;
+using System.Collections.Generic;
+
+namespace MelriLor.Store
+{
+    [Serializable]
+    public class PurchasingList : List<Purchasing>
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+using MelriLor.Core;
+using MelriLor.PCubed.Services.Messaging;
+
+public class PCubedMessageSender : Singleton<PCubedMessageSender>
+{
+	const int ExiryDays = 14;
+
+	public void MessageSent(bool success, long two)
+	{
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class RotateCoin : MonoBehaviour
+{
+    public Transform SharedTransform;
+}
