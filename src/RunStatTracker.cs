@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using Profile;
 using MelriLor.Core;
-using P31.Extensions;
 using UnityEngine.Events;
 
 public class RunStatTracker : MonoBehaviour

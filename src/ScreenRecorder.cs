@@ -1,6 +1,5 @@
 using MelriLor.Core;
 using UnityEngine;
-using P31.Extensions;
 using Profile;
 
 public class ScreenRecorder : Singleton<ScreenRecorder> {

@@ -1,0 +1,6 @@
+// Stands in for ProFlare's lens flare component (nothing is drawn).
+using UnityEngine;
+
+public class ProFlare : MonoBehaviour
+{
+}
