@@ -1,0 +1,11 @@
+// Stand-in for UnityEngine.StateMachineBehaviour: a script on an Animator state, called as the state is entered,
+// updated and left.
+namespace UnityEngine
+{
+	public abstract class StateMachineBehaviour : ScriptableObject
+	{
+		public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+		public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+		public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+	}
+}
