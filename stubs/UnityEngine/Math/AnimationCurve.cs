@@ -7,7 +7,7 @@ namespace UnityEngine
 	[Serializable]
 	public class AnimationCurve
 	{
-		public Keyframe[] m_Curve = new Keyframe[0];
+		[SerializeField] Keyframe[] m_Curve = new Keyframe[0];
 
 		public AnimationCurve() { }
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }

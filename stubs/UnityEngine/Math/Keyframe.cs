@@ -8,13 +8,16 @@ namespace UnityEngine
 	{
 		public float time;
 		public float value;
-		public float inTangent;
-		public float outTangent;
+		[SerializeField] float inSlope;
+		[SerializeField] float outSlope;
+
+		public float inTangent { get { return inSlope; } set { inSlope = value; } }
+		public float outTangent { get { return outSlope; } set { outSlope = value; } }
 
 		public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
 		public Keyframe(float time, float value, float inTangent, float outTangent)
 		{
-			this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
+			this.time = time; this.value = value; inSlope = inTangent; outSlope = outTangent;
 		}
 	}
 }

@@ -23,12 +23,12 @@ namespace UnityEngine
 			s_layers[13] = "Sky";
 		}
 
-		public int m_Mask;
+		[SerializeField] int m_Bits;
 
-		public int value { get { return m_Mask; } set { m_Mask = value; } }
+		public int value { get { return m_Bits; } set { m_Bits = value; } }
 
-		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
-		public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_Mask = intVal; return m; }
+		public static implicit operator int(LayerMask mask) { return mask.m_Bits; }
+		public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_Bits = intVal; return m; }
 
 		public static int NameToLayer(string layerName) { return Array.IndexOf(s_layers, layerName); }
 

@@ -1,0 +1,10 @@
+// Stand-in for UnityEngine.EventSystems.AxisEventData.
+namespace UnityEngine.EventSystems
+{
+	public class AxisEventData : BaseEventData
+	{
+		public AxisEventData(EventSystem eventSystem) : base(eventSystem) { }
+
+		public MoveDirection moveDir { get; set; }
+	}
+}

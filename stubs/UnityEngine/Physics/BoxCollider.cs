@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.BoxCollider.
+namespace UnityEngine
+{
+	public class BoxCollider : Collider
+	{
+	}
+}

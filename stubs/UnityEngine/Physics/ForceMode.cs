@@ -1,0 +1,5 @@
+// Stand-in for UnityEngine.ForceMode.
+namespace UnityEngine
+{
+	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+}

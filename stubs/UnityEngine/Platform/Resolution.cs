@@ -1,0 +1,14 @@
+// Stand-in for UnityEngine.Resolution.
+namespace UnityEngine
+{
+	public struct Resolution
+	{
+		public int width { get; set; }
+		public int height { get; set; }
+		public int refreshRate { get; set; }
+
+		internal Resolution(int width, int height) : this() { this.width = width; this.height = height; refreshRate = 60; }
+
+		public override string ToString() { return string.Format("{0} x {1} @ {2}Hz", width, height, refreshRate); }
+	}
+}

@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.Cubemap.
+namespace UnityEngine
+{
+	public class Cubemap : Texture
+	{
+	}
+}

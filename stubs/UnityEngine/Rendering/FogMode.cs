@@ -1,0 +1,5 @@
+// Stand-in for UnityEngine.FogMode.
+namespace UnityEngine
+{
+	public enum FogMode { Linear = 1, Exponential = 2, ExponentialSquared = 3 }
+}
