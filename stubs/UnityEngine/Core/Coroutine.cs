@@ -101,18 +101,27 @@ namespace UnityEngine
 			}
 		}
 
+		// Resumes the coroutines of this phase that are ready; one whose nested routine ends in this pass resumes in it too.
 		internal static void Resume(Phase phase)
 		{
-			foreach (Coroutine c in s_running.ToArray())
+			HashSet<Coroutine> resumed = new HashSet<Coroutine>();
+			bool progressed = true;
+			while (progressed)
 			{
-				if (c.m_done)
-					continue;
-				if (c.m_owner.m_destroyed || !c.m_owner.gameObject.activeInHierarchy)
-					c.Stop();
-				else if (c.m_phase == phase && c.Ready)
+				progressed = false;
+				foreach (Coroutine c in s_running.ToArray())
 				{
-					c.m_realtime = false;
-					c.Advance();
+					if (c.m_done || resumed.Contains(c))
+						continue;
+					if (c.m_owner.m_destroyed || !c.m_owner.gameObject.activeInHierarchy)
+						c.Stop();
+					else if (c.m_phase == phase && c.Ready)
+					{
+						resumed.Add(c);
+						c.m_realtime = false;
+						c.Advance();
+						progressed = true;
+					}
 				}
 			}
 			s_running.RemoveAll(c => c.m_done);

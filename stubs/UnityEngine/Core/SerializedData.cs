@@ -50,8 +50,15 @@ namespace UnityEngine
 					if (!s_types.ContainsKey(kv.Key))
 						s_types[kv.Key] = kv.Value;
 			}
-			Type found;
-			return name != null && s_types.TryGetValue(name, out found) ? found : null;
+			Type found = null;
+			if (name == null || s_types.TryGetValue(name, out found))
+				return name == null ? null : found;
+			foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+				if (assembly != typeof(Object).Assembly && !assembly.IsDynamic)
+					foreach (Type t in assembly.GetExportedTypes())
+						if (t.FullName == name || t.Name == name && typeof(Object).IsAssignableFrom(t))
+							return s_types[name] = t;
+			return null;
 		}
 
 		// The fields Unity serialises, base class first: public or [SerializeField], not static, readonly or [NonSerialized].
