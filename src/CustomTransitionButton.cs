@@ -1,6 +1,5 @@
 using UnityEngine.UI;
 using UnityEngine;
-using UnityEngine.Apple.ReplayKit;
 using MelriLor.Core;
 
 public class CustomTransitionButton : Button

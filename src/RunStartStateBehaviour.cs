@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Analytics;
 using MelriLor.Core;
 using MelriLor.CrossPromo;
 
