@@ -193,11 +193,13 @@ namespace UnityEngine
 		}
 
 		// One update of every layer: enter the first state, advance time, take at most one transition, else OnStateUpdate.
-		internal void Tick()
+		internal void Tick() { Update(m_UpdateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime); }
+
+		public void Update(float deltaTime)
 		{
 			if (m_Controller == null || !m_activeEnabled)
 				return;
-			float dt = (m_UpdateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) * speed;
+			float dt = deltaTime * speed;
 			for (int i = 0; i < m_layers.Length && m_activeEnabled; i++)
 			{
 				LayerState ls = m_layers[i];

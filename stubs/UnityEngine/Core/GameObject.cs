@@ -183,6 +183,14 @@ namespace UnityEngine
 				}
 		}
 
+		public static GameObject CreatePrimitive(PrimitiveType type)
+		{
+			GameObject go = new GameObject(type.ToString(), typeof(MeshRenderer));
+			if (type == PrimitiveType.Cube)
+				go.AddComponent<BoxCollider>();
+			return go;
+		}
+
 		public static GameObject Find(string name)
 		{
 			string[] path = name.TrimStart('/').Split(new[] { '/' }, 2);
