@@ -47,7 +47,7 @@ namespace UnityEngine.EventSystems
 		{
 			if (alreadySelecting)
 			{
-				Debug.LogError("Attempting to select " + selected + "while already selecting an object.");
+				Debug.LogError("Attempting to select " + selected + " while already selecting an object.");
 				return;
 			}
 			if (selected == m_currentSelected)

@@ -6,6 +6,11 @@ namespace UnityEngine
 		static readonly string[] s_names = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
 		static int s_level = s_names.Length - 1;
 
+		static QualitySettings()
+		{
+			PlayerLoop.Resetting += () => s_level = s_names.Length - 1;
+		}
+
 		public static string[] names { get { return (string[])s_names.Clone(); } }
 		public static ColorSpace activeColorSpace { get; set; } = ColorSpace.Linear;
 

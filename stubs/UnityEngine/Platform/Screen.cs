@@ -7,10 +7,16 @@ namespace UnityEngine
 		{
 			new Resolution(1280, 720), new Resolution(1366, 768), new Resolution(1600, 900), new Resolution(1920, 1080)
 		};
-		static Resolution s_current = s_resolutions[s_resolutions.Length - 1];
+		static Resolution s_current;
 
-		public static int width { get; private set; } = 1920;
-		public static int height { get; private set; } = 1080;
+		static Screen()
+		{
+			SetResolution(1920, 1080, true);
+			PlayerLoop.Resetting += () => SetResolution(1920, 1080, true);
+		}
+
+		public static int width { get; private set; }
+		public static int height { get; private set; }
 		public static float dpi { get { return 96f; } }
 		public static bool fullScreen { get; set; } = true;
 		public static Resolution currentResolution { get { return s_current; } }

@@ -3,13 +3,31 @@ namespace UnityEngine
 {
 	public static class RenderSettings
 	{
-		public static Color ambientSkyColor = new Color(0.212f, 0.227f, 0.259f, 1f);
-		public static float ambientIntensity = 1f;
+		public static Color ambientSkyColor;
+		public static float ambientIntensity;
 		public static bool fog;
-		public static FogMode fogMode = FogMode.ExponentialSquared;
-		public static Color fogColor = new Color(0.5f, 0.5f, 0.5f, 1f);
-		public static float fogDensity = 0.01f;
+		public static FogMode fogMode;
+		public static Color fogColor;
+		public static float fogDensity;
 		public static float fogStartDistance;
-		public static float fogEndDistance = 300f;
+		public static float fogEndDistance;
+
+		static RenderSettings()
+		{
+			Defaults();
+			PlayerLoop.Resetting += Defaults;
+		}
+
+		static void Defaults()
+		{
+			ambientSkyColor = new Color(0.212f, 0.227f, 0.259f, 1f);
+			ambientIntensity = 1f;
+			fog = false;
+			fogMode = FogMode.ExponentialSquared;
+			fogColor = new Color(0.5f, 0.5f, 0.5f, 1f);
+			fogDensity = 0.01f;
+			fogStartDistance = 0f;
+			fogEndDistance = 300f;
+		}
 	}
 }

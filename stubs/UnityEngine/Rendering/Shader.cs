@@ -9,6 +9,11 @@ namespace UnityEngine
 		static readonly HashSet<string> s_keywords = new HashSet<string>();
 		static readonly Dictionary<string, Vector4> s_vectors = new Dictionary<string, Vector4>();
 
+		static Shader()
+		{
+			PlayerLoop.Resetting += () => { s_keywords.Clear(); s_vectors.Clear(); };
+		}
+
 		public int maximumLOD { get; set; } = -1;
 
 		public static Shader Find(string name)

@@ -27,7 +27,7 @@ namespace UnityEngine.UI
 				if (m_Interactable == value)
 					return;
 				m_Interactable = value;
-				if (!m_Interactable && EventSystem.current.currentSelectedGameObject == gameObject)
+				if (!m_Interactable && m_hasSelection)
 					EventSystem.current.SetSelectedGameObject(null);
 				if (isActiveAndEnabled)
 					DoStateTransition(currentSelectionState, false);
@@ -65,8 +65,6 @@ namespace UnityEngine.UI
 		protected override void OnEnable()
 		{
 			base.OnEnable();
-			if (EventSystem.current.currentSelectedGameObject == gameObject)
-				m_hasSelection = true;
 			DoStateTransition(currentSelectionState, true);
 		}
 
