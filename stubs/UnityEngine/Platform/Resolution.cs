@@ -5,10 +5,9 @@ namespace UnityEngine
 	{
 		public int width { get; set; }
 		public int height { get; set; }
-		public int refreshRate { get; set; }
 
-		internal Resolution(int width, int height) : this() { this.width = width; this.height = height; refreshRate = 60; }
+		internal Resolution(int width, int height) : this() { this.width = width; this.height = height; }
 
-		public override string ToString() { return string.Format("{0} x {1} @ {2}Hz", width, height, refreshRate); }
+		public override string ToString() { return string.Format("{0} x {1}", width, height); }
 	}
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
 		public float orthographicSize = 5f;
 		public bool hdr;
 		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
-		public float depth;
 
 		public static Camera main
 		{

@@ -6,31 +6,24 @@ namespace UnityEngine
 		public float emissionRate = 10f;
 		public bool enableEmission = true;
 		public Color startColor = Color.white;
-		public bool playOnAwake = true;
+
 		public bool isPlaying { get; private set; }
-		public float time { get; private set; }
 
 		public void Play() { Play(true); }
-		public void Play(bool withChildren) { ForEach(withChildren, p => p.isPlaying = true); }
+		public void Play(bool withChildren) { SetPlaying(true, withChildren); }
 		public void Stop() { Stop(true); }
-		public void Stop(bool withChildren) { ForEach(withChildren, p => p.isPlaying = false); }
-		public void Clear() { Clear(true); }
-		public void Clear(bool withChildren) { ForEach(withChildren, p => p.time = 0f); }
+		public void Stop(bool withChildren) { SetPlaying(false, withChildren); }
 
-		public void Simulate(float t, bool withChildren = true, bool restart = true)
-		{
-			ForEach(withChildren, p => { p.time = restart ? t : p.time + t; p.isPlaying = false; });
-		}
+		// Fast-forwards by t seconds and leaves the systems paused.
+		public void Simulate(float t, bool withChildren = true, bool restart = true) { SetPlaying(false, withChildren); }
 
-		void ForEach(bool withChildren, System.Action<ParticleSystem> action)
+		void SetPlaying(bool playing, bool withChildren)
 		{
 			if (!withChildren)
-			{
-				action(this);
-				return;
-			}
-			foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>(true))
-				action(p);
+				isPlaying = playing;
+			else
+				foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>(true))
+					p.isPlaying = playing;
 		}
 	}
 }

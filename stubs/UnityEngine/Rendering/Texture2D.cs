@@ -16,7 +16,6 @@ namespace UnityEngine
 
 		public void SetPixels(Color[] colors) { m_pixels = (Color[])colors.Clone(); }
 		public Color[] GetPixels() { return (Color[])m_pixels.Clone(); }
-		public Color GetPixel(int x, int y) { return m_pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
 		public void Apply() { }
 	}
 }
