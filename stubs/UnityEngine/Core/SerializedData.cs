@@ -69,7 +69,7 @@ namespace UnityEngine
 				return fields;
 			fields = type.BaseType != null ? new List<FieldInfo>(Fields(type.BaseType)) : new List<FieldInfo>();
 			foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && IsSerializable(f.FieldType, true))
+				if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && IsSerializable(f.FieldType, true))
 					fields.Add(f);
 			s_fields[type] = fields;
 			return fields;
@@ -82,7 +82,7 @@ namespace UnityEngine
 			Type element = ElementType(t);
 			if (element != null)
 				return allowList && IsSerializable(element, false);
-			return !t.IsAbstract && !t.IsInterface && !t.ContainsGenericParameters && t.IsSerializable
+			return !t.IsAbstract && !t.IsInterface && !t.ContainsGenericParameters && t.IsDefined(typeof(SerializableAttribute), false)
 				&& t.Assembly != typeof(object).Assembly && !typeof(Delegate).IsAssignableFrom(t);
 		}
 
@@ -233,6 +233,8 @@ namespace UnityEngine
 				receiver.OnBeforeSerialize();
 			foreach (FieldInfo f in Fields(source.GetType()))
 			{
+				if (f.DeclaringType == typeof(Behaviour))
+					continue;
 				w.WritePropertyName(f.Name);
 				Write(w, f.GetValue(source), f.FieldType, depth);
 			}
@@ -268,15 +270,15 @@ namespace UnityEngine
 				else
 					w.WriteNullValue();
 			}
-			else if (value == null || depth > MaxDepth)
-				w.WriteNullValue();
-			else if (ElementType(t) != null)
+			else if (ElementType(t) != null && depth <= MaxDepth)
 			{
 				w.WriteStartArray();
-				foreach (object item in (IEnumerable)value)
+				foreach (object item in (IEnumerable)value ?? new object[0])
 					Write(w, item, ElementType(t), depth + 1);
 				w.WriteEndArray();
 			}
+			else if (value == null || depth > MaxDepth)
+				w.WriteNullValue();
 			else
 			{
 				w.WriteStartObject();
