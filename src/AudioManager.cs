@@ -196,7 +196,7 @@ public class AudioManager : Singleton<AudioManager>
 				continue;
 			if (channel.Event == null)
 				return channel;
-			if (oldest == null || channel.PlayTime > oldest.PlayTime)
+			if (!channel.Source.loop && (oldest == null || channel.PlayTime > oldest.PlayTime))
 				oldest = channel;
 		}
 
@@ -223,7 +223,7 @@ public class AudioManager : Singleton<AudioManager>
 		if (m_managed.TryGetValue(path, out playing) && playing.IsPlaying)
 		{
 			bool sameParameter = parameter == null || audioEvent.PlayMode == null || audioEvent.PlayMode.GetParameter() == parameter.Value;
-			if (keepIfPlaying && sameParameter)
+			if (audioEvent.IsFixed || keepIfPlaying && sameParameter)
 				return playing;
 			playing.Stop(true);
 		}

@@ -12,7 +12,6 @@ namespace Audio
 		private class ChannelClip
 		{
 			public AudioManager.Channel Channel;
-			public AudioSample.SampleClip Clip;
 			public float BaseVolume;
 			public float BasePitch;
 		}
@@ -96,7 +95,6 @@ namespace Audio
 			var pair = new ChannelClip
 			{
 				Channel = channel,
-				Clip = clip,
 				BaseVolume = clip.Volume * sampleVolume,
 				BasePitch = m_pitch != 0f ? channel.Source.pitch / m_pitch : clip.Pitch * samplePitch
 			};
@@ -156,7 +154,7 @@ namespace Audio
 			{
 				ChannelClip pair = m_clips[i];
 				pair.Channel.PlayTime += deltaTime;
-				if (!pair.Clip.Loop && pair.Channel.PlayTime >= pair.Clip.Delay + ClipLength(pair))
+				if (!pair.Channel.Source.isPlaying)
 					Release(pair.Channel);
 			}
 
@@ -195,14 +193,6 @@ namespace Audio
 
 			pair.Channel.Source.volume = pair.BaseVolume * m_volume * fade;
 			pair.Channel.Source.mute = AudioManager.Instance.IsMuted(IsMusic);
-		}
-
-		private static float ClipLength(ChannelClip pair)
-		{
-			AudioClip clip = pair.Channel.Source.clip;
-			if (clip == null)
-				return 0f;
-			return clip.length / Mathf.Max(Mathf.Abs(pair.Channel.Source.pitch), 0.01f);
 		}
 
 		private static float CurveLength(AnimationCurve curve)

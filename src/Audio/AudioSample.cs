@@ -19,7 +19,7 @@ namespace Audio
 		[Serializable]
 		public class SampleClip
 		{
-			[Tooltip("FreeOnly: skip the clip when every channel is busy. StealOldest: take the channel that has played longest.")]
+			[Tooltip("FreeOnly: skip the clip when every channel is busy. StealOldest: take the non-looping channel that has played longest.")]
 			public ChannelSelectionMode ChannelSelection;
 			public AudioMixerGroup Mixer;
 			public AudioClip Clip;
