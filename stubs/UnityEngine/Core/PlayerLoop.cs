@@ -135,9 +135,10 @@ namespace UnityEngine
 		// For tests: destroys every object and clears the engine's state.
 		public static void Reset()
 		{
-			foreach (GameObject go in s_gameObjects.ToArray())
-				if (!go.m_destroyed && go.transform.parent == null)
-					go.DestroyNow();
+			for (int pass = 0; pass < 5 && s_gameObjects.Exists(go => !go.m_destroyed); pass++)  // OnDestroy may make new objects
+				foreach (GameObject go in s_gameObjects.ToArray())
+					if (!go.m_destroyed && go.transform.parent == null)
+						go.DestroyNow();
 			s_gameObjects.Clear();
 			s_behaviours.Clear();
 			s_animators.Clear();
