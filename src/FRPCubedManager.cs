@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using MelriLor.Core;
-using MelriLor.Core.Network;
 using MelriLor.Core.Storage;
 using MelriLor.Notifications;
 

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using TMPro;
 
 using MelriLor.Core;
-using MelriLor.Core.Performance.Collections;
 
 
 public class ResultsCurrencyPhase : MonoBehaviour
