@@ -27,11 +27,6 @@ public class SteamManager : MonoBehaviour
 
 	private void Awake()
 	{
-		if (s_instance != null && s_instance != this)
-		{
-			Destroy(gameObject);
-			return;
-		}
 		s_instance = this;
 		m_bInitialized = true;
 	}
