@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Collections;
-using DeviceInfo;
 using MelriLor.Core;
 using MelriLor.Advertising;
 using MelriLor.Advertising.Kiip;

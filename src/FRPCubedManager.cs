@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using MelriLor.Core;
-using MelriLor.Core.Network;
 using MelriLor.Core.Storage;
 using MelriLor.Notifications;
 
@@ -334,7 +333,7 @@ public class FRPCubedManager : Singleton<FRPCubedManager>
 			Profile.PlayerProfile.GameSettings.FacebookUpsellUsed = true;
 		}
 
-		Profile.PlayerProfile.PCubed.LoggedIn(m_storedUser);
+		Profile.PlayerProfile.PCubed.LoggedIn(m_storedUser, false);
 
 		// send alias in case we need to save one
 		UserAlias.Instance.SendAliasToPCubed();

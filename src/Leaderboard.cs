@@ -191,7 +191,7 @@ public class Leaderboard
     
     private void OnTopScoresReturned(LeaderboardReadResult readResult)
     {
-        if (readResult.Error.PCubedError != PCubedErrorType.PCubedErrorNone)
+        if (readResult.Error.PCubedError != Error.NoError)
         {
             Log.Error(readResult.Error.PCubedError + " Leaderboard::OnTopScoresReturned - PCubed Error. No leaderboard populated");
             return;
@@ -211,7 +211,7 @@ public class Leaderboard
 
     private void OnAllScoresReturned(LeaderboardReadResult readResult)
     {
-        if (readResult.Error.PCubedError != PCubedErrorType.PCubedErrorNone)
+        if (readResult.Error.PCubedError != Error.NoError)
         {
             Log.Error(readResult.Error.PCubedError + " Leaderboard::OnAllScoresReturned - PCubed Error. No leaderboard populated");
             return;
@@ -242,7 +242,7 @@ public class Leaderboard
 
     private void OnScorePosted(LeaderboardSubmitResult postResult)
     {
-        if (postResult.Error != null && postResult.Error.PCubedError != PCubedErrorType.PCubedErrorNone)
+        if (postResult.Error != null && postResult.Error.PCubedError != Error.NoError)
         {
             Log.Error(postResult.Error.PCubedError + " LeaderboardsScreen::OnScorePosted - PCubed Error.");
             return;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using MelriLor.Core;
+using MelriLor.PCubed;
 using MelriLor.PCubed.Services;
 using UnityEngine;
 
@@ -188,7 +189,7 @@ public class LeaderboardUIHelper
         // Get the UILocalise script (mainly for the initial next tier info before popups loaded)
         UILocaliseNextPrizeTier localiseNextTierScript = GetLocalisationObject( nextTierInfoObj );
 
-        if (NetworkState.CurrentState == ConnectionState.OFFLINE)
+        if (NetworkState.CurrentState == NetworkState.Status.Offline)
         {
             if (nextRankIcon != null)
             {

@@ -1,4 +1,3 @@
-using MelriLor.Core.Network;
 using UnityEngine;
 
 [RequireComponent(typeof(FRPCubedManager))]

@@ -1,6 +1,5 @@
 using UnityEngine;
 using MelriLor.Core;
-using MelriLor.PCubed.Services.Messaging;
 
 public class PCubedMessageSender : Singleton<PCubedMessageSender>
 {

@@ -53,7 +53,7 @@ public class RewardHandler : Singleton<RewardHandler>
     {
         pcubedOperation = null;
 
-        if (status.PCubedError != PCubedErrorType.NoError)
+        if (status.PCubedError != Error.NoError)
         {
             PopupManager.Instance.ShowError(status.PCubedError);
             return;
@@ -166,7 +166,7 @@ public class RewardHandler : Singleton<RewardHandler>
             }
             else if (reward.Type == RewardType.Ships)
             {
-                ShipManager.Instance.AwardShips(reward.DataString);
+                ShipManager.Instance.AwardShips(reward.DataString, InboxManager.CurrentMsgVersion);
             }
             else if (reward.Type == RewardType.ShipSkins)
             {

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace MelriLor.Notifications.Component {
+    public class PushNotificationsComponent : MonoBehaviour {
+
+    }
+}

@@ -1,0 +1,10 @@
+namespace MelriLor.Store
+{
+    public enum StoreType
+    {
+        GooglePlay,
+        iTunesConnect,
+        Amazon,
+        Unknown
+    }
+}

@@ -1,0 +1,42 @@
+// Stand-in for the Kiip rewards service: a saved moment is answered on the next frame with a poptart while online.
+using System;
+using MelriLor.Core;
+
+namespace MelriLor.Advertising.Kiip
+{
+	public class Kiip
+	{
+		public class Content
+		{
+			public int Quantity;
+			public string Name;
+		}
+
+		static readonly Kiip s_instance = new Kiip();
+
+		public static event Action<Poptart> MomentSaveSuccess;
+		public static event Action<string> MomentSaveFailed;
+		public static event Action<Content> ContentReceived;
+
+		public static Kiip Instance
+		{
+			get { return s_instance; }
+		}
+
+		public void SaveMoment(string id, double value)
+		{
+			bool online = NetworkState.CurrentState == NetworkState.Status.Online;
+			MelriLor.PCubed.NextFrame.Post(() =>
+			{
+				if (online && MomentSaveSuccess != null)
+				{
+					MomentSaveSuccess(new Poptart(id));
+				}
+				else if (!online && MomentSaveFailed != null)
+				{
+					MomentSaveFailed("offline: moment " + id + " not saved");
+				}
+			});
+		}
+	}
+}
