@@ -8,6 +8,11 @@ namespace MelriLor.Advertising
 		static Interstitial s_interstitial;
 		static Video s_video;
 
+		static Advertising()
+		{
+			UnityEngine.PlayerLoop.Resetting += () => { s_interstitial = null; s_video = null; };
+		}
+
 		public static void CacheInterstitial()
 		{
 			if (s_interstitial == null || s_interstitial.State != Interstitial.AdState.Ready)

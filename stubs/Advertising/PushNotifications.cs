@@ -6,7 +6,12 @@ namespace MelriLor.Notifications
 {
 	public class PushNotifications
 	{
-		static readonly PushNotifications s_instance = new PushNotifications();
+		static PushNotifications s_instance = new PushNotifications();
+
+		static PushNotifications()
+		{
+			UnityEngine.PlayerLoop.Resetting += () => s_instance = new PushNotifications();
+		}
 
 		string m_token;
 

@@ -1,29 +1,29 @@
-// Stand-in for the PCubed SDK's dispatcher: answers requests on a later frame, from the player loop.
+// Stand-in for the PCubed SDK's dispatcher: answers requests at the end of a frame of the player loop, after the caller has returned.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 namespace MelriLor.PCubed
 {
-	internal class NextFrame : MonoBehaviour
+	internal static class NextFrame
 	{
-		static NextFrame s_instance;
+		static List<Action> s_pending = new List<Action>();
 
-		List<Action> m_pending = new List<Action>();
+		static NextFrame()
+		{
+			PlayerLoop.FrameEnded += Run;
+			PlayerLoop.Resetting += () => s_pending.Clear();
+		}
 
 		public static void Post(Action action)
 		{
-			if (s_instance == null)
-			{
-				s_instance = new GameObject("PCubed Dispatcher").AddComponent<NextFrame>();
-			}
-			s_instance.m_pending.Add(action);
+			s_pending.Add(action);
 		}
 
-		void Update()
+		static void Run()
 		{
-			List<Action> due = m_pending;
-			m_pending = new List<Action>();
+			List<Action> due = s_pending;
+			s_pending = new List<Action>();
 			foreach (Action action in due)
 			{
 				try
@@ -32,7 +32,7 @@ namespace MelriLor.PCubed
 				}
 				catch (Exception e)
 				{
-					MelriLor.Core.Log.Error(e.ToString());
+					Debug.LogException(e);
 				}
 			}
 		}

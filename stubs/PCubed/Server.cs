@@ -17,6 +17,11 @@ namespace MelriLor.PCubed
 
 		static Server s_current;
 
+		static Server()
+		{
+			UnityEngine.PlayerLoop.Resetting += () => s_current = null;
+		}
+
 		readonly string m_path;
 		readonly Dictionary<string, object> m_state;
 

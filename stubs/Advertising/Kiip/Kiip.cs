@@ -14,6 +14,11 @@ namespace MelriLor.Advertising.Kiip
 
 		static readonly Kiip s_instance = new Kiip();
 
+		static Kiip()
+		{
+			UnityEngine.PlayerLoop.Resetting += () => { MomentSaveSuccess = null; MomentSaveFailed = null; ContentReceived = null; };
+		}
+
 		public static event Action<Poptart> MomentSaveSuccess;
 		public static event Action<string> MomentSaveFailed;
 		public static event Action<Content> ContentReceived;

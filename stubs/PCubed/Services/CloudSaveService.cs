@@ -26,7 +26,7 @@ namespace MelriLor.PCubed.Services
 
 		static Dictionary<string, object> Snapshot()
 		{
-			return KeyValueStorage.GetKeySpace().ToDictionary(pair => pair.Key, pair => (object)pair.Value.ToString());
+			return KeyValueStorage.GetKeySpace().ToDictionary(pair => pair.Key, pair => (object)pair.Value.ToData());
 		}
 	}
 }
