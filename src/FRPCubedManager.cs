@@ -333,7 +333,7 @@ public class FRPCubedManager : Singleton<FRPCubedManager>
 			Profile.PlayerProfile.GameSettings.FacebookUpsellUsed = true;
 		}
 
-		Profile.PlayerProfile.PCubed.LoggedIn(m_storedUser);
+		Profile.PlayerProfile.PCubed.LoggedIn(m_storedUser, false);
 
 		// send alias in case we need to save one
 		UserAlias.Instance.SendAliasToPCubed();
