@@ -5,8 +5,8 @@ using UnityEngine;
 
 /// <summary>
 /// Plays the audio library's events, found by path ("SFX/UI/Button"), on a pool of AudioSource
-/// channels: SFX channels of its own and the music channels under the MusicSwitcher, which carry a
-/// BeatSynchronizer. Muting is kept in the game settings.
+/// channels below it: SFX channels, and music channels that carry a BeatSynchronizer (for the
+/// MusicSwitcher and BeatCounter beside it). Muting is kept in the game settings.
 /// </summary>
 public class AudioManager : Singleton<AudioManager>
 {
@@ -46,8 +46,6 @@ public class AudioManager : Singleton<AudioManager>
 	private readonly List<Channel> m_channels = new List<Channel>();
 	private readonly Dictionary<string, AudioEvent> m_events = new Dictionary<string, AudioEvent>();
 	private readonly Dictionary<string, AudioPlayingEvent> m_managed = new Dictionary<string, AudioPlayingEvent>();
-	private MusicTrackSelector m_musicGroup;
-	private MusicSwitcher m_musicSwitcher;
 
 	public bool MuteSFX
 	{
@@ -57,7 +55,7 @@ public class AudioManager : Singleton<AudioManager>
 			if (value == MuteSFX)
 				return;
 			Profile.PlayerProfile.GameSettings.SFXDisabled = value;
-			Profile.PlayerProfile.Save();
+			Profile.PlayerProfile.GameSettings.Save();
 			ApplyVolumes();
 		}
 	}
@@ -70,26 +68,13 @@ public class AudioManager : Singleton<AudioManager>
 			if (value == MuteMusic)
 				return;
 			Profile.PlayerProfile.GameSettings.MusicDisabled = value;
-			Profile.PlayerProfile.Save();
+			Profile.PlayerProfile.GameSettings.Save();
 			ApplyVolumes();
 		}
 	}
 
-	public MusicTrackSelector MusicGroup
-	{
-		get { return m_musicGroup; }
-	}
-
-	public MusicSwitcher MusicSwitcher
-	{
-		get { return m_musicSwitcher; }
-	}
-
 	private void Awake()
 	{
-		m_musicGroup = GetComponentInChildren<MusicTrackSelector>();
-		m_musicSwitcher = GetComponentInChildren<MusicSwitcher>();
-
 		for (int i = 0; i < m_sfxChannelCount; ++i)
 		{
 			var channel = new GameObject("SFX Channel " + i);
@@ -97,19 +82,16 @@ public class AudioManager : Singleton<AudioManager>
 			m_channels.Add(new Channel(channel.AddComponent<AudioSource>(), false));
 		}
 
-		if (m_musicSwitcher != null)
+		BeatSynchronizer[] musicChannels = GetComponentsInChildren<BeatSynchronizer>();
+		if (musicChannels.Length == 0)
 		{
-			BeatSynchronizer[] musicChannels = m_musicSwitcher.GetComponentsInChildren<BeatSynchronizer>();
-			if (musicChannels.Length == 0)
-			{
-				var channel = new GameObject("Music Channel");
-				channel.transform.SetParent(m_musicSwitcher.transform, false);
-				channel.AddComponent<AudioSource>();
-				musicChannels = new[] { channel.AddComponent<BeatSynchronizer>() };
-			}
-			foreach (BeatSynchronizer musicChannel in musicChannels)
-				m_channels.Add(new Channel(musicChannel.GetComponent<AudioSource>(), true));
+			var channel = new GameObject("Music Channel");
+			channel.transform.SetParent(transform, false);
+			channel.AddComponent<AudioSource>();
+			musicChannels = new[] { channel.AddComponent<BeatSynchronizer>() };
 		}
+		foreach (BeatSynchronizer musicChannel in musicChannels)
+			m_channels.Add(new Channel(musicChannel.GetComponent<AudioSource>(), true));
 
 		if (m_library != null)
 			IndexEvents(m_library.Events, null);
