@@ -1,0 +1,6 @@
+public enum CloudSaveDataSource
+{
+    Client,
+    PCubed,
+    Cloud,
+}

@@ -1,0 +1,7 @@
+public enum CostType
+{
+    None,
+    Coin,
+    Premium,
+    Token,
+}

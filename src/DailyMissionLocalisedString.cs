@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class DailyMissionLocalisedString
+{
+    public DailyMissionType MissionType;
+    public string LocalisationStringID;
+}

@@ -1,0 +1,17 @@
+public enum DailyMissionType
+{
+    DistanceTotal,
+    DistanceInSingleRun,
+    DistanceInAirTotal,
+    DuelDistanceInAir,
+    ReachZone,
+    JumpTotal,
+    PerfectTotal,
+    UseFullBoostTotal,
+    UseBoostInAirTotal,
+    EvadePursuerTotal,
+    CollectCoinsTotal,
+    CollectMysteryObjectTotal,
+    CollectPowerUpTotal,
+    CollectCoinsWithMagnetTotal,
+}

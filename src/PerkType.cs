@@ -1,0 +1,15 @@
+public enum PerkType
+{
+    Aerodynamic,
+    ChargeWings,
+    ChargingExtensions,
+    ExpertCharging,
+    FastMoney,
+    FastRecovery,
+    MicroCharging,
+    MorePowerUps,
+    PreCharged,
+    Slipstream,
+    Stealth,
+    NumTypes,
+}

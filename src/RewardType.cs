@@ -1,0 +1,16 @@
+public enum RewardType
+{
+    None,
+    SoftCurrency,
+    HardCurrency,
+    Tokens,
+    Coins,
+    Perk,
+    PerkPack,
+    PerkPackLarge,
+    PerkSlot,
+    PowerUp,
+    Ships,
+    ShipSkins,
+    ShipModules,
+}

@@ -1,0 +1,6 @@
+// The names are the keys of the ship save and of reward data.
+public enum ShipType
+{
+    None,
+    MQ,
+}

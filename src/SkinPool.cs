@@ -1,0 +1,7 @@
+public enum SkinPool
+{
+    Special,
+    Mission,
+    Gift,
+    Tournament,
+}
