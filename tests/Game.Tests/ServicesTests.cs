@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+using Data;
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class ServicesTests : IDisposable
+{
+	private readonly string m_dataPath = Path.Combine(Path.GetTempPath(), "ServicesTests-" + Guid.NewGuid().ToString("N"));
+
+	public ServicesTests()
+	{
+		PlayerLoop.Reset();
+		Application.persistentDataPath = m_dataPath;
+	}
+
+	public void Dispose()
+	{
+		StringTableData.SetOverrideLanguage("english");
+		PlayerLoop.Reset();
+		if (Directory.Exists(m_dataPath))
+		{
+			Directory.Delete(m_dataPath, true);
+		}
+	}
+
+	[Fact]
+	public void TextComesFromTheStringTableOfTheChosenLanguage()
+	{
+		StringTableData.SetOverrideLanguage("french");
+		Assert.Equal("NIVEAU 7", UILocalise.GetLocalizedString("ID_LEVEL", 7));
+
+		StringTableData.SetOverrideLanguage_Next();
+		Assert.Equal("english", StringTableData.language_data[StringTableData.m_overrideLanguageIndex].language_name);
+		Assert.Equal("LEVEL 7", UILocalise.GetLocalizedString("ID_LEVEL", 7));
+	}
+
+	[Fact]
+	public void AKeyWithNoTextIsShownAsItIs()
+	{
+		Assert.Equal("ID_NOT_IN_THE_TABLE", UILocalise.GetLocalizedString("ID_NOT_IN_THE_TABLE"));
+	}
+}
