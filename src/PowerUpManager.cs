@@ -1,6 +1,5 @@
 using UnityEngine;
 using MelriLor.Core;
-using MelriLor.PCubed.Sound;
 
 /// <summary>
 /// Power up manager.

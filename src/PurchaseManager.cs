@@ -1,6 +1,4 @@
 using UnityEngine;
-using EZAudioDetails;
-using Perks;
 
 /// <summary>
 /// Purchase manager acts as a gateway for all currency payments.

@@ -1,5 +1,4 @@
 using System;
-using P31.Extensions;
 using MelriLor.Core;
 using MelriLor.Store;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Data;
-using Dialogs;
 using MelriLor.Core;
 using MelriLor.Core.Storage;
 using UnityEngine;

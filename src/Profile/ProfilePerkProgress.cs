@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using LitJson;
 using MelriLor.Core;
 using MelriLor.Core.Storage;
 

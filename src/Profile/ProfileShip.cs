@@ -1,5 +1,4 @@
 using System;
-using LitJson;
 using MelriLor.Core;
 using MelriLor.Core.Storage;
 
