@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Data;
+using Profile;
 using UnityEngine;
 using Xunit;
 
@@ -26,9 +27,14 @@ public class ServicesTests : IDisposable
 	}
 
 	[Fact]
-	public void TextComesFromTheStringTableOfTheChosenLanguage()
+	public void TextComesFromTheStringTableOfThePlayersLanguage()
 	{
-		StringTableData.SetOverrideLanguage("french");
+		Application.systemLanguage = SystemLanguage.French;
+		ProfileGameSettings settings = new ProfileGameSettings();
+		Assert.Equal("french", settings.Language);
+		settings.Save();
+
+		new ProfileGameSettings().Load();
 		Assert.Equal("NIVEAU 7", UILocalise.GetLocalizedString("ID_LEVEL", 7));
 
 		StringTableData.SetOverrideLanguage_Next();
