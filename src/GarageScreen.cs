@@ -203,7 +203,7 @@ public class GarageScreen : UIScreen
 		bool tierInfoButtonVisible = true;
 
 		//Work out the state of the info.
-		if(MelriLor.Core.NetworkState.CurrentState == MelriLor.Core.NetworkState.State.Offline)
+		if(MelriLor.Core.NetworkState.CurrentState == MelriLor.Core.NetworkState.Status.Offline)
 		{
 			playerEntryVisible = false;		//no personal ranking
 			nextTierVisible = true;			//no idea where we're positioned

@@ -136,7 +136,7 @@ public class SettingsScreen : UIScreen
 
 	public void _OnButtonClick_SignInWithFacebook()
 	{
-		if(NetworkState.CurrentState == eNetworkState.NONE) 
+		if(NetworkState.CurrentState == NetworkState.Status.Offline) 
 		{
 			PopupManager.Instance.ShowError(PCubedErrorType.OnlineRequired, null);
 			return;
@@ -181,7 +181,7 @@ public class SettingsScreen : UIScreen
 
 	public void _OnButtonClick_MoreGames()
 	{
-		if(NetworkState.CurrentState == eNetworkState.NONE) 
+		if(NetworkState.CurrentState == NetworkState.Status.Offline) 
 		{
 			PopupManager.Instance.ShowError(PCubedErrorType.OnlineRequired, null);
 			return;

@@ -448,7 +448,7 @@ public class UISkinSelector : MonoBehaviour
 
     private void OnPurchaseComplete(PurchaseManager.Result result)
     {
-        if (result == PurchaseManager.Result.Success)
+        if (result == PurchaseManager.Result.Complete)
         {
             Singleton<ShipManager>.Instance.CurrentShip.UnlockSkin(m_previewingSkinItem.Skin, "purchase", false);
             Profile.PlayerProfile.Save();
