@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Collider: keeps its switches; collides with nothing.
+// Stand-in for UnityEngine.Collider: keeps its switches; its bounds are a unit box at the transform, scaled with it.
 namespace UnityEngine
 {
 	public class Collider : Component
@@ -8,5 +8,8 @@ namespace UnityEngine
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
+		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
+
+		public virtual Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 	}
 }

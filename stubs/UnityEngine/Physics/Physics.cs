@@ -1,9 +1,20 @@
-// Stand-in for UnityEngine.Physics: there is no collision world, so every cast answers "nothing hit".
+// Stand-in for UnityEngine.Physics: there is no collision world, so every cast answers "nothing hit". After each physics
+// step one plain overlap check sends OnTriggerEnter to both sides when a trigger's bounds start to meet those of a
+// rigidbody's collider.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
 	public static class Physics
 	{
 		public const int DefaultRaycastLayers = -5;
+
+		static readonly HashSet<long> s_touching = new HashSet<long>();
+
+		static Physics()
+		{
+			PlayerLoop.Resetting += () => s_touching.Clear();
+		}
 
 		public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
@@ -11,6 +22,47 @@ namespace UnityEngine
 		{
 			hitInfo = new RaycastHit();
 			return false;
+		}
+
+		internal static void SendTriggerEnters()
+		{
+			List<Collider> colliders = new List<Collider>();
+			foreach (Collider c in Object.FindObjectsOfType<Collider>())
+				if (c.enabled)
+					colliders.Add(c);
+			HashSet<long> touching = new HashSet<long>();
+			List<KeyValuePair<Collider, Collider>> entering = new List<KeyValuePair<Collider, Collider>>();
+			foreach (Collider trigger in colliders)
+			{
+				if (!trigger.isTrigger)
+					continue;
+				Rigidbody triggerBody = trigger.attachedRigidbody;
+				foreach (Collider other in colliders)
+				{
+					Rigidbody body = other.attachedRigidbody;
+					if (other == trigger || body == null || body == triggerBody || !trigger.bounds.Intersects(other.bounds))
+						continue;
+					int a = trigger.GetInstanceID(), b = other.GetInstanceID();
+					long pair = a < b ? ((long)a << 32) | (uint)b : ((long)b << 32) | (uint)a;
+					if (touching.Add(pair) && !s_touching.Contains(pair))
+						entering.Add(new KeyValuePair<Collider, Collider>(trigger, other));
+				}
+			}
+			s_touching.Clear();
+			s_touching.UnionWith(touching);
+			foreach (KeyValuePair<Collider, Collider> pair in entering)
+			{
+				SendTo(pair.Key, pair.Value);
+				SendTo(pair.Value, pair.Key);
+			}
+		}
+
+		static void SendTo(Collider receiver, Collider other)
+		{
+			if (receiver == null || other == null)
+				return;
+			foreach (MonoBehaviour b in receiver.GetComponents<MonoBehaviour>())
+				Messages.Send(b, "OnTriggerEnter", other);
 		}
 	}
 }

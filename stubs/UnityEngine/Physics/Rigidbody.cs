@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Rigidbody: integrates velocity, forces and gravity once per fixed step.
+// Stand-in for UnityEngine.Rigidbody: integrates velocity, forces and gravity once per fixed step, then checks triggers.
 namespace UnityEngine
 {
 	public class Rigidbody : Component
@@ -12,6 +12,7 @@ namespace UnityEngine
 			{
 				foreach (Rigidbody body in FindObjectsOfType<Rigidbody>())
 					body.Step(Time.fixedDeltaTime);
+				Physics.SendTriggerEnters();
 			};
 		}
 
