@@ -59,7 +59,8 @@ public class Ship : MonoBehaviour
         Left = 0,
         Right = 1,
         Forward = 2,
-        Up = 3
+        Up = 3,
+        Back = 4
     }
 
     public GameObject Body

@@ -1,0 +1,6 @@
+public enum HDRBloomMode
+{
+    On,
+    Off,
+    Approximate
+}
