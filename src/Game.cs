@@ -358,7 +358,7 @@ public class Game : MonoBehaviour
         m_levelGenerator.gameObject.SetActive(true);
 
         if( !m_ghostManager ||
-          m_ghostManager.DebugGhostReviewMode ) {
+          !m_ghostManager.DebugGhostReviewMode ) {
             m_pursuer.gameObject.SetActive(true);
         }
 
