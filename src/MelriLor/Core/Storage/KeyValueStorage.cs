@@ -103,6 +103,17 @@ namespace MelriLor.Core.Storage
             s_journal.Write(values);
         }
 
+        // Hands the journal, compacted, to the Steam cloud when Steam runs on this platform.
+        public static void SaveToSteamCloud()
+        {
+            if (!FeatureManager.IsFeatureEnabled(FeatureManager.Feature.Steamworks))
+            {
+                return;
+            }
+            Flush();
+            Singleton<SteamCloudManager>.Instance.SaveToCloud(s_journal.FilePath);
+        }
+
         public static Journal OpenJournal(string path)
         {
             return new Journal(path);
