@@ -43,32 +43,33 @@ public class AudioManager : Singleton<AudioManager>
 	[SerializeField]
 	private int m_sfxChannelCount = 24;
 
+	// Kept here until Profile.PlayerProfile exists; then in the game settings.
+	private bool m_muteSFX;
+	private bool m_muteMusic;
 	private readonly List<Channel> m_channels = new List<Channel>();
 	private readonly Dictionary<string, AudioEvent> m_events = new Dictionary<string, AudioEvent>();
 	private readonly Dictionary<string, AudioPlayingEvent> m_managed = new Dictionary<string, AudioPlayingEvent>();
 
 	public bool MuteSFX
 	{
-		get { return Profile.PlayerProfile.GameSettings.SFXDisabled; }
+		get { return m_muteSFX; }
 		set
 		{
 			if (value == MuteSFX)
 				return;
-			Profile.PlayerProfile.GameSettings.SFXDisabled = value;
-			Profile.PlayerProfile.GameSettings.Save();
+			m_muteSFX = value;
 			ApplyVolumes();
 		}
 	}
 
 	public bool MuteMusic
 	{
-		get { return Profile.PlayerProfile.GameSettings.MusicDisabled; }
+		get { return m_muteMusic; }
 		set
 		{
 			if (value == MuteMusic)
 				return;
-			Profile.PlayerProfile.GameSettings.MusicDisabled = value;
-			Profile.PlayerProfile.GameSettings.Save();
+			m_muteMusic = value;
 			ApplyVolumes();
 		}
 	}
