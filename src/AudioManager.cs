@@ -43,39 +43,53 @@ public class AudioManager : Singleton<AudioManager>
 	[SerializeField]
 	private int m_sfxChannelCount = 24;
 
-	// Kept here until Profile.PlayerProfile exists; then in the game settings.
-	private bool m_muteSFX;
-	private bool m_muteMusic;
 	private readonly List<Channel> m_channels = new List<Channel>();
 	private readonly Dictionary<string, AudioEvent> m_events = new Dictionary<string, AudioEvent>();
 	private readonly Dictionary<string, AudioPlayingEvent> m_managed = new Dictionary<string, AudioPlayingEvent>();
+	private MusicTrackSelector m_musicGroup;
+	private MusicSwitcher m_musicSwitcher;
 
 	public bool MuteSFX
 	{
-		get { return m_muteSFX; }
+		get { return Profile.PlayerProfile.GameSettings.SFXDisabled; }
 		set
 		{
 			if (value == MuteSFX)
 				return;
-			m_muteSFX = value;
+			Profile.PlayerProfile.GameSettings.SFXDisabled = value;
+			Profile.PlayerProfile.GameSettings.Save();
 			ApplyVolumes();
 		}
 	}
 
 	public bool MuteMusic
 	{
-		get { return m_muteMusic; }
+		get { return Profile.PlayerProfile.GameSettings.MusicDisabled; }
 		set
 		{
 			if (value == MuteMusic)
 				return;
-			m_muteMusic = value;
+			Profile.PlayerProfile.GameSettings.MusicDisabled = value;
+			Profile.PlayerProfile.GameSettings.Save();
 			ApplyVolumes();
 		}
 	}
 
+	public MusicTrackSelector MusicGroup
+	{
+		get { return m_musicGroup; }
+	}
+
+	public MusicSwitcher MusicSwitcher
+	{
+		get { return m_musicSwitcher; }
+	}
+
 	private void Awake()
 	{
+		m_musicGroup = GetComponentInChildren<MusicTrackSelector>();
+		m_musicSwitcher = GetComponentInChildren<MusicSwitcher>();
+
 		for (int i = 0; i < m_sfxChannelCount; ++i)
 		{
 			var channel = new GameObject("SFX Channel " + i);

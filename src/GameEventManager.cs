@@ -31,6 +31,7 @@ public class GameEventManager : Singleton<GameEventManager>
 	public Action CannonballModeEnded;
 
 	// Game flow
+	public Action<Game.GameState> StateChanged;
 	public Action RunRetry;
 	public Action DayResetEvent;
 	public Action HangerEntered = delegate { };
@@ -40,8 +41,11 @@ public class GameEventManager : Singleton<GameEventManager>
 	public Action<int> CoinPickedUp;
 	public Action<int> GemPickedUp = delegate { };
 	public Action<Collision> ShipCrashedWith;
+	public Action<PowerUpData> PowerUpActivated;
+	public Action<PowerUpData> PowerUpDeactivated;
 
 	// Level
+	public Action<TileSet> ActivatePending;
 	public Action<GameObject> LevelTileLoaded;
 	public Action<float> EnteredSection;
 	public Action<int> SectionReached;

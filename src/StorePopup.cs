@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using MelriLor.Store;
 using Profile;
 using System;
-using MelriLor.UMP;
 using MelriLor.PCubed;
 
 public class StorePopup : UIPopup

@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+using MelriLor.Core;
+using UnityEngine.UI;
+
+// The prizes won on the last leaderboard (already paid out when shown).
+public class UILeaderboardRewardPopup : UIPopup
+{
+    public Text RankText;
+    public Text ScoreText;
+    public UIRankIcon RankIcon;
+    public UIResultsRewardGroup RewardGroup;
+    public UIResultsRewardGroup PerkPackGroup;
+
+    protected override void Awake()
+    {
+        base.Awake();
+        InitialiseButtonSFX();
+    }
+
+    public void UpdateInfo(int rank, int score, int tier, IList<GameReward> rewards, IList<GameReward> perkPackRewards)
+    {
+        RankText.text = "#" + Utilities.FormatRank(rank);
+        ScoreText.text = Utilities.FormatDistanceWithMeasurement(score);
+
+        RewardTier rewardTier = Singleton<RewardTierManager>.Instance.GetRewardTierFromRank(rank);
+        RankIcon.Show(rewardTier != null);
+        if (rewardTier != null)
+        {
+            RankIcon.UpdateIcon(rewardTier);
+        }
+
+        RewardGroup.Initialise(rewards ?? new List<GameReward>());
+        PerkPackGroup.gameObject.SetActive(perkPackRewards != null && perkPackRewards.Count > 0);
+        if (perkPackRewards != null)
+        {
+            PerkPackGroup.Initialise(perkPackRewards);
+        }
+    }
+
+    public void _Collect()
+    {
+        Singleton<AudioManager>.Instance.PlayManagedSFX(Singleton<FRAudioLibrary>.Instance.MailCollect);
+        Singleton<PopupManager>.Instance.ClosePopup();
+    }
+}
