@@ -75,7 +75,7 @@ public class AudioTests : IDisposable
 	}
 
 	[Fact]
-	public void MutingSoundThroughAudioTogglesSilencesSfx()
+	public void MutingSoundThroughAudioTogglesSilencesSfxAndIsKeptInTheSettings()
 	{
 		m_audio.PlayManagedSFX("SFX/UI/HarddriveLoop", true);
 		AudioSource loop = FirstChannel;
@@ -100,6 +100,12 @@ public class AudioTests : IDisposable
 		Assert.True(loop.mute);
 		Assert.True(toggles.SoundOffButton.activeSelf);
 		Assert.False(toggles.SoundOnButton.activeSelf);
+		Assert.True(Profile.PlayerProfile.GameSettings.SFXDisabled);
+
+		var saved = new Profile.ProfileGameSettings();
+		saved.Load();
+		Assert.True(saved.SFXDisabled);
+		Assert.False(saved.MusicDisabled);
 
 		toggles.ToggleSound();
 		Assert.False(loop.mute);
