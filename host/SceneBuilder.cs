@@ -32,6 +32,7 @@ public static class SceneBuilder
 		s_built.Clear();
 		s_roots.Clear();
 
+		AudioScene.Build();
 		GameObject hangar = Root("Hangar");
 		Add<HangarController>(hangar);
 

@@ -5,8 +5,8 @@ using UnityEngine;
 
 /// <summary>
 /// Plays the audio library's events, found by path ("SFX/UI/Button"), on a pool of AudioSource
-/// channels below it: SFX channels, and music channels that carry a BeatSynchronizer (for the
-/// MusicSwitcher and BeatCounter beside it). Muting is kept in the game settings.
+/// channels below it: SFX channels of its own, and the music channels, which carry a BeatSynchronizer
+/// (under the MusicSwitcher, whose BeatCounter counts their beats). Muting is kept in the game settings.
 /// </summary>
 public class AudioManager : Singleton<AudioManager>
 {
@@ -97,15 +97,7 @@ public class AudioManager : Singleton<AudioManager>
 			m_channels.Add(new Channel(channel.AddComponent<AudioSource>(), false));
 		}
 
-		BeatSynchronizer[] musicChannels = GetComponentsInChildren<BeatSynchronizer>();
-		if (musicChannels.Length == 0)
-		{
-			var channel = new GameObject("Music Channel");
-			channel.transform.SetParent(transform, false);
-			channel.AddComponent<AudioSource>();
-			musicChannels = new[] { channel.AddComponent<BeatSynchronizer>() };
-		}
-		foreach (BeatSynchronizer musicChannel in musicChannels)
+		foreach (BeatSynchronizer musicChannel in GetComponentsInChildren<BeatSynchronizer>())
 			m_channels.Add(new Channel(musicChannel.GetComponent<AudioSource>(), true));
 
 		if (m_library != null)

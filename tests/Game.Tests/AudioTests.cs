@@ -13,13 +13,7 @@ public class AudioTests : IDisposable
 	{
 		PlayerLoop.Reset();
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "AudioTests-" + Guid.NewGuid().ToString("N"));
-
-		// The scene's AudioManager: its values set before it wakes.
-		var go = new GameObject("AudioManager");
-		go.SetActive(false);
-		m_audio = go.AddComponent<AudioManager>();
-		JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>("Scene/AudioManager").text, m_audio);
-		go.SetActive(true);
+		m_audio = AudioScene.Build();
 	}
 
 	public void Dispose()
@@ -32,7 +26,7 @@ public class AudioTests : IDisposable
 
 	AudioSource FirstChannel
 	{
-		get { return m_audio.GetComponentsInChildren<AudioSource>()[0]; }
+		get { return m_audio.transform.Find("SFX Channel 0").GetComponent<AudioSource>(); }
 	}
 
 	// Plays an event by path and gives the name of the clip its sample put on a channel; the frame
@@ -124,5 +118,23 @@ public class AudioTests : IDisposable
 
 		Assert.False(loop.IsPlaying);
 		Assert.False(FirstChannel.isPlaying);
+	}
+
+	[Fact]
+	public void MusicSwitchesToTheQueuedSubTrackOnTheBeat()
+	{
+		AudioSource music = m_audio.MusicSwitcher.GetComponentInChildren<AudioSource>();
+		m_audio.MusicGroup.SetDefaultTrack();
+		m_audio.MusicGroup.SetMenuMusicSubTrack();
+		Assert.Equal("Menu", music.clip.name);
+
+		m_audio.MusicGroup.SetRunSubTrack();
+		PlayerLoop.Run(1f);
+		Assert.Equal("Menu", music.clip.name);
+
+		// After the switcher's half-second start, four beats at the track's 120 bpm.
+		PlayerLoop.Run(1.6f);
+		Assert.Equal("Run", music.clip.name);
+		Assert.True(music.isPlaying);
 	}
 }
