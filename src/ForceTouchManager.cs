@@ -23,10 +23,9 @@ public class ForceTouchManager : Singleton<ForceTouchManager>
 		get { return Application.platform == RuntimePlatform.IPhonePlayer; }
 	}
 
-	// The player's ForceTouchDisabled setting is added once Profile.PlayerProfile compiles.
 	public bool ForceTouchEnabled()
 	{
-		return DeviceHasForceTouchSupport;
+		return DeviceHasForceTouchSupport && !Profile.PlayerProfile.GameSettings.ForceTouchDisabled;
 	}
 
 	// The touches of this frame with their force. The engine stand-in reports no touches
