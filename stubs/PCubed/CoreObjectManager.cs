@@ -9,10 +9,36 @@ namespace MelriLor.PCubed
 	public static class CoreObjectManager
 	{
 		static ServiceManager s_serviceManager;
+		static bool s_connected;
 		internal static readonly List<PCubedManager> Managers = new List<PCubedManager>();
 
 		public static readonly ServerConnection ServerConnection = new ServerConnection();
 		public static readonly Downloader Downloader = new Downloader();
+
+		static CoreObjectManager()
+		{
+			NetworkState.NetworkStateChanged += status => UpdateManagers();
+			UnityEngine.PlayerLoop.Resetting += () => s_connected = false;
+		}
+
+		internal static bool IsConnected
+		{
+			get { return s_connected; }
+		}
+
+		internal static void Connect()
+		{
+			s_connected = true;
+			NextFrame.Post(UpdateManagers);
+		}
+
+		static void UpdateManagers()
+		{
+			foreach (PCubedManager manager in Managers.ToArray())
+			{
+				manager.UpdateReady();
+			}
+		}
 
 		// The services belong to the server of the current data folder.
 		public static ServiceManager ServiceManager

@@ -11,7 +11,6 @@ namespace MelriLor.PCubed
 		public event Action<PCubedManager, bool> ReadyStateChanged;
 
 		readonly Dictionary<Error, List<Action<Request>>> m_errorHandlers = new Dictionary<Error, List<Action<Request>>>();
-		bool m_connected;
 
 		public bool IsReady { get; private set; }
 
@@ -20,15 +19,10 @@ namespace MelriLor.PCubed
 			return CoreObjectManager.ServiceManager.GetService<T>();
 		}
 
-		// Connected, the manager is ready whenever the network is online.
+		// The connection is the client's, shared by every manager: each is ready while connected and online.
 		public void Connect(ConnectionConfig config)
 		{
-			if (!m_connected)
-			{
-				m_connected = true;
-				NetworkState.NetworkStateChanged += OnNetworkStateChanged;
-			}
-			NextFrame.Post(() => OnNetworkStateChanged(NetworkState.CurrentState));
+			CoreObjectManager.Connect();
 		}
 
 		public void AddErrorHandler(Error error, Action<Request> handler)
@@ -52,20 +46,9 @@ namespace MelriLor.PCubed
 			}
 		}
 
-		void Awake()
+		internal void UpdateReady()
 		{
-			CoreObjectManager.Managers.Add(this);
-		}
-
-		void OnDestroy()
-		{
-			CoreObjectManager.Managers.Remove(this);
-			NetworkState.NetworkStateChanged -= OnNetworkStateChanged;
-		}
-
-		void OnNetworkStateChanged(NetworkState.Status status)
-		{
-			bool ready = status == NetworkState.Status.Online;
+			bool ready = CoreObjectManager.IsConnected && NetworkState.IsOnline;
 			if (ready != IsReady && this != null)
 			{
 				IsReady = ready;
@@ -74,6 +57,17 @@ namespace MelriLor.PCubed
 					ReadyStateChanged(this, ready);
 				}
 			}
+		}
+
+		void Awake()
+		{
+			CoreObjectManager.Managers.Add(this);
+			NextFrame.Post(UpdateReady);
+		}
+
+		void OnDestroy()
+		{
+			CoreObjectManager.Managers.Remove(this);
 		}
 	}
 }

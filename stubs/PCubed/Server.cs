@@ -359,13 +359,14 @@ namespace MelriLor.PCubed
 					}
 					Dictionary<string, object> tierData = (Dictionary<string, object>)tiers[tier];
 					string rewardId = Guid.NewGuid().ToString("N");
-					Dict(m_state, "Rewards")[rewardId] = new Dictionary<string, object> { { "User", userId }, { "Items", Copy(tierData["rewards"])["items"] } };
+					object rewards = tierData["rewards"];
+					Dict(m_state, "Rewards")[rewardId] = new Dictionary<string, object> { { "User", userId }, { "Items", new List<object> { rewards as string ?? JSON.Serialise(rewards) } } };
 
 					Dictionary<string, object> data = Copy(board["Results"]);
 					data["Version"] = 1L;
 					data["type"] = 1L;
 					data["reward_id"] = rewardId;
-					data["reward_content"] = Copy(tierData["rewards"]);
+					data["reward_content"] = rewards;
 					data["rank"] = (long)(i + 1);
 					data["score"] = ranked[i]["Score"];
 					data["tier"] = (long)(tier + 1);
@@ -411,7 +412,7 @@ namespace MelriLor.PCubed
 			}
 			reward["Claimed"] = Now;
 			Save();
-			return new Reward(((List<object>)reward["Items"]).Cast<Dictionary<string, object>>().Select(i => i["data"] as string ?? JSON.Serialise(i["data"])));
+			return new Reward(((List<object>)reward["Items"]).Cast<string>());
 		}
 
 		public Dictionary<string, RemoteConfigResource> GetConfigs()
