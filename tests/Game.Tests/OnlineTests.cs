@@ -1,0 +1,193 @@
+using System;
+using System.IO;
+using System.Linq;
+using Inbox;
+using MelriLor.Core;
+using MelriLor.PCubed;
+using MelriLor.PCubed.Services;
+using MelriLor.Store;
+using Profile;
+using UnityEngine;
+using Xunit;
+
+// The game's online jobs against the PCubed stand-in's server, seeded from stubs/PCubed/server.json.
+[Collection("Engine")]
+public class OnlineTests : IDisposable
+{
+	readonly string m_dataPath = Path.Combine(Path.GetTempPath(), "OnlineTests-" + Guid.NewGuid().ToString("N"));
+
+	public OnlineTests()
+	{
+		PlayerLoop.Reset();
+		Directory.CreateDirectory(m_dataPath);
+		UnityEngine.Application.persistentDataPath = m_dataPath;
+		NetworkState.SetState(NetworkState.Status.Online);
+	}
+
+	public void Dispose()
+	{
+		NetworkState.SetState(NetworkState.Status.Online);
+		PlayerLoop.Reset();
+		Directory.Delete(m_dataPath, true);
+	}
+
+	// The online managers with their scene values, on one object as the scene holds them, and the saved profile;
+	// the player logs in (while online), then messages and configs arrive.
+	static void StartGame()
+	{
+		GameObject go = new GameObject("Online");
+		go.SetActive(false);
+		Add<PCubedManager>(go);
+		Add<FRPCubedManager>(go);
+		Add<OnlineState>(go);
+		Add<StoreManager>(go);
+		Add<StoreMessaging>(go);
+		Add<ProductCatalogueConfig>(go);
+		Add<RemoteConfigManager>(go);
+		Add<PCubedMessageReceiver>(go);
+		Add<InboxManager>(go);
+		Add<LeaderboardManager>(go);
+		Add<PerkManager>(go);
+		Add<ShipManager>(go);
+		Add<SaleManager>(go);
+		Add<SaleTimer>(go);
+		go.SetActive(true);
+		PlayerProfile.Load();
+		Frames(5);
+	}
+
+	static T Add<T>(GameObject go) where T : Component
+	{
+		T component = go.AddComponent<T>();
+		TextAsset values = Resources.Load<TextAsset>("Scene/" + typeof(T).Name);
+		if (values != null)
+		{
+			JsonUtility.FromJsonOverwrite(values.text, component);
+		}
+		return component;
+	}
+
+	static void Frames(int count)
+	{
+		for (int i = 0; i < count; ++i)
+		{
+			PlayerLoop.Step();
+		}
+	}
+
+	static LeaderboardScore OwnScore()
+	{
+		long id = PlayerProfile.PCubed.PCubedID;
+		return LeaderboardManager.Instance.AllLeaderboardScores.First(score => score.UserID == id);
+	}
+
+	[Fact]
+	public void AScoreTheLeaderboardPostsComesBackRankedAmongThePlayersOnIt()
+	{
+		StartGame();
+		Assert.True(FRPCubedManager.Instance.LoggedIn);
+		Assert.True(LeaderboardManager.Instance.IsLeaderboardActive);
+		Assert.False(LeaderboardManager.Instance.IsPlayerOnCurrentLeaderboard);
+
+		LeaderboardManager.Instance.PostScore(2000, "0,12,2400");
+		Frames(3);
+		Assert.Equal(3, LeaderboardManager.Instance.PlayersRank);
+		Assert.Equal(2000, LeaderboardManager.Instance.PlayersScore);
+		Assert.Equal("Kestrel", LeaderboardManager.Instance.TopLeaderboardScores[0].Alias);
+
+		LeaderboardManager.Instance.PostScore(1500, "0,9,2400");
+		Frames(3);
+		Assert.Equal(2000, LeaderboardManager.Instance.PlayersScore);
+
+		LeaderboardManager.Instance.PostScore(6000, "0,40,6100");
+		Frames(3);
+		Assert.Equal(1, LeaderboardManager.Instance.PlayersRank);
+		Assert.Equal(PlayerProfile.PCubed.PCubedID, LeaderboardManager.Instance.TopLeaderboardScores[0].UserID);
+	}
+
+	[Fact]
+	public void RemoteConfigManagerAppliesTheSettingsTheServerHolds()
+	{
+		RemoteConfig.FRRemoteConfigSettings defaults = Resources.Load<RemoteConfig.FRRemoteConfigSettings>("RemoteConfig/FRRemoteConfigSettings");
+		Assert.Equal(10, defaults.VideoAdRewardValue);
+		Assert.False(defaults.IsKadingtonReleased);
+
+		StartGame();
+		RemoteConfig.FRRemoteConfigSettings settings = RemoteConfigManager.Instance.Settings;
+		Assert.Equal(15, settings.VideoAdRewardValue);
+		Assert.Equal(300f, settings.MinPlayTimeBetweenInterstitialAds);
+		Assert.Equal(4, settings.NumOfCompletedRunsForKiipReward);
+		Assert.True(settings.IsKadingtonReleased);
+	}
+
+	[Fact]
+	public void OfflineNobodyLogsInAndTheDefaultSettingsStay()
+	{
+		NetworkState.SetState(NetworkState.Status.Offline);
+		StartGame();
+		Assert.False(FRPCubedManager.Instance.LoggedIn);
+		Assert.Equal(10, RemoteConfigManager.Instance.Settings.VideoAdRewardValue);
+
+		NetworkState.SetState(NetworkState.Status.Online);
+		Frames(4);
+		Assert.True(FRPCubedManager.Instance.LoggedIn);
+		Assert.Equal(15, RemoteConfigManager.Instance.Settings.VideoAdRewardValue);
+	}
+
+	[Fact]
+	public void TheInboxTurnsServerMessagesIntoGameMessagesAndAppliesTheirRewardOnce()
+	{
+		StartGame();
+		GameMessage welcome = InboxManager.Instance.CurrentGameMessages.Single(message => message.GUID == "welcome-gift");
+		Assert.Equal(GameMessageType.CustomerSupport, welcome.Type);
+		Assert.Equal(GameMessageAction.AwardHardCurrency, welcome.Action);
+		Assert.Equal("Welcome, pilot!", welcome.Title);
+		Assert.Contains(InboxManager.Instance.CurrentGameMessages, message => message.Type == GameMessageType.LeaderboardAnnouncement);
+		Assert.Contains(InboxManager.Instance.CurrentGameMessages, message => message.Type == GameMessageType.Sale);
+		int shards = PlayerProfile.HardCurrency.Current;
+
+		InboxManager.Instance.ApplyMessageEffect(welcome);
+		InboxManager.Instance.ApplyMessageEffect(welcome);
+		Frames(2);
+		Assert.Equal(shards + 50, PlayerProfile.HardCurrency.Current);
+
+		PCubedMessageReceiver.Instance.RefreshMessages(true);
+		Frames(2);
+		Assert.DoesNotContain(InboxManager.Instance.CurrentGameMessages, message => message.GUID == "welcome-gift");
+		Assert.Equal(shards + 50, PlayerProfile.HardCurrency.Current);
+	}
+
+	[Fact]
+	public void UserAliasChangesTheAliasOnTheServerAndInTheProfile()
+	{
+		StartGame();
+		LeaderboardManager.Instance.PostScore(2000, "0,12,2400");
+		Frames(3);
+		Assert.Equal(string.Empty, OwnScore().Alias);
+
+		UserAlias.Instance.ChangeAlias("Nova");
+		Frames(2);
+		Assert.Equal("Nova", PlayerProfile.PCubed.Alias);
+		Assert.False(PlayerProfile.PCubed.AliasDirty);
+
+		LeaderboardManager.Instance.RefreshLeaderboard(true);
+		Frames(2);
+		Assert.Equal("Nova", OwnScore().Alias);
+	}
+
+	[Fact]
+	public void AnAliasChosenOfflineReachesTheServerAtTheNextLogin()
+	{
+		NetworkState.SetState(NetworkState.Status.Offline);
+		StartGame();
+		UserAlias.Instance.ChangeAlias("Nova");
+		Assert.True(PlayerProfile.PCubed.AliasDirty);
+
+		NetworkState.SetState(NetworkState.Status.Online);
+		Frames(4);
+		Assert.False(PlayerProfile.PCubed.AliasDirty);
+		LeaderboardManager.Instance.PostScore(2000, "0,12,2400");
+		Frames(3);
+		Assert.Equal("Nova", OwnScore().Alias);
+	}
+}
