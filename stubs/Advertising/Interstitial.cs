@@ -1,4 +1,4 @@
-// Stand-in for the maker's ad service: a full-screen ad; shown, it finishes on the next frame.
+// Stand-in for the maker's ad service: a full-screen ad; shown, it finishes at the end of the frame.
 using System;
 using MelriLor.Core;
 

@@ -1,4 +1,4 @@
-// Stand-in for the maker's push service: registering the device gives it a token on the next frame while online.
+// Stand-in for the maker's push service: registering the device gives it a token (at the end of the frame) while online.
 using System;
 using MelriLor.Core;
 

@@ -1,4 +1,4 @@
-// Stand-in for the maker's ad service: a rewarded video; shown, it plays to the end on the next frame and awards the user.
+// Stand-in for the maker's ad service: a rewarded video; shown, it plays to the end (at the end of the frame) and awards the user.
 using System;
 using MelriLor.Core;
 

@@ -68,7 +68,7 @@ namespace MelriLor.PCubed
 			return Error.NoError;
 		}
 
-		// Answers a request a frame later; a failed one goes to the error handlers first.
+		// Answers a request at the end of the frame; a failed one goes to the error handlers first.
 		internal static void Answer(Error error, Action<RequestStatus> answer)
 		{
 			NextFrame.Post(() =>

@@ -1,5 +1,4 @@
-// Stand-in for the PCubed SDK: downloads message payloads. The in-process server holds no asset
-// bundles, so each download is answered, a frame later, with no payload.
+// Stand-in for the PCubed SDK: downloads message payloads; the in-process server holds no asset bundles, so each answer has none.
 using System;
 using MelriLor.Core;
 using MelriLor.PCubed.Services;

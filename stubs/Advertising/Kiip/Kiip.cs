@@ -1,4 +1,4 @@
-// Stand-in for the Kiip rewards service: a saved moment is answered on the next frame with a poptart while online.
+// Stand-in for the Kiip rewards service: a saved moment is answered (at the end of the frame) with a poptart while online.
 using System;
 using MelriLor.Core;
 

@@ -1,4 +1,4 @@
-// Stand-in for the PCubed SDK: a login task; it ends, a frame later, with the user logged in (metadata "user") or not.
+// Stand-in for the PCubed SDK: a login task; it ends, at the end of the frame, with the user logged in (metadata "user") or not.
 using System;
 using System.Collections.Generic;
 using MelriLor.PCubed.Services;
