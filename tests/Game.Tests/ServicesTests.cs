@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Data;
+using MelriLor.Core;
 using Profile;
 using UnityEngine;
 using Xunit;
@@ -46,5 +47,55 @@ public class ServicesTests : IDisposable
 	public void AKeyWithNoTextIsShownAsItIs()
 	{
 		Assert.Equal("ID_NOT_IN_THE_TABLE", UILocalise.GetLocalizedString("ID_NOT_IN_THE_TABLE"));
+	}
+
+	[Fact]
+	public void AnAchievementIsCompletedByItsStatisticAndUnlocksTheNextTier()
+	{
+		GameObject ui = new GameObject("UIRoot");
+		ui.SetActive(false);
+		RunScene.Build(ui.AddComponent<UIController>(), ui.AddComponent<RetryScreen>());
+		ModelScene.Build();
+		AchievementsManager achievements = Singleton<AchievementsManager>.Instance;
+		achievements.Initialise();
+		AchievementState coins = achievements.GetAchievementState("coins_1");
+		AchievementState moreCoins = achievements.GetAchievementState("coins_2");
+		Assert.True(coins.IsUnlocked());
+		Assert.False(moreCoins.IsUnlocked());
+
+		PlayerProfile.GameStatistics.AddCoins(coins.achievement_data.integer_data - 1);
+		achievements.OnGameEnd();
+		Assert.False(coins.IsComplete());
+
+		PlayerProfile.GameStatistics.AddCoins(1);
+		achievements.OnGameEnd();
+		Assert.True(coins.ShouldShowNewlyCompleteNotification());
+		Assert.True(moreCoins.IsNewlyUnlocked());
+		Assert.Equal(1, Game.Instance.RunStatTracker.AchievementsCompleted);
+	}
+
+	[Fact]
+	public void ShardsConvertToCoinsAtTheConfiguredRate()
+	{
+		RemoteConfigManager config = Singleton<RemoteConfigManager>.Instance;
+		JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>("Scene/RemoteConfigManager").text, config);
+		config.Settings.SoftValueComparedToHard = 40;
+		ModelScene.Build();
+		PlayerProfile.HardCurrency.Increase(12, ProfileCurrency.ChangeType.Bought);
+		PlayerProfile.SoftCurrency.Increase(50, ProfileCurrency.ChangeType.Awarded);
+
+		// 5 shards buy 5 x 40 coins.
+		Assert.True(PurchaseManager.Instance.CanAffordHardToSoftConversion(5));
+		PurchaseManager.Instance.ConvertHardToSoft(5);
+		Assert.Equal(7, PlayerProfile.HardCurrency.Current);
+		Assert.Equal(250, PlayerProfile.SoftCurrency.Current);
+
+		// Buying for 330 coins with 250: the missing 80 coins cost 2 shards, and every coin is spent.
+		Assert.Equal(2, PurchaseManager.Instance.PremiumCostWithConversion(330));
+		PurchaseManager.Instance.PurchaseWithConversion(330);
+		Assert.Equal(5, PlayerProfile.HardCurrency.Current);
+		Assert.Equal(0, PlayerProfile.SoftCurrency.Current);
+
+		Assert.False(PurchaseManager.Instance.CanAffordHardToSoftConversion(6));
 	}
 }
