@@ -1,6 +1,6 @@
 // Stand-in for the model part of the game's Unity scene (the scene file is not in the repo): the persistent managers
 // that hold the player's ships and skins, perks, power-ups, levels, daily missions and store, with scene values from
-// Resources/Scene/Model/<Component>.json; the daily-mission components share one object (they find each other with
+// Resources/Scene/<Component>.json; the daily-mission components share one object (they find each other with
 // GetComponent). Once they are awake the profile is loaded into them. The console start and the tests both call it.
 using System;
 using System.Reflection;
@@ -30,7 +30,7 @@ public static class ModelScene
         foreach (Type type in components)
         {
             Component c = go.AddComponent(type);
-            TextAsset values = Resources.Load<TextAsset>("Scene/Model/" + type.Name);
+            TextAsset values = Resources.Load<TextAsset>("Scene/" + type.Name);
             if (values != null)
             {
                 JsonUtility.FromJsonOverwrite(values.text, c);
