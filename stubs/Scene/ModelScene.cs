@@ -1,5 +1,5 @@
 // Stand-in for the model part of the game's Unity scene (the scene file is not in the repo): the persistent managers
-// that hold the player's ships and skins, perks, power-ups, levels, daily missions and store, with scene values from
+// that hold the player's ships and skins, perks, power-ups, levels and daily missions, with scene values from
 // Resources/Scene/<Component>.json; the daily-mission components share one object (they find each other with
 // GetComponent). Once they are awake the profile is loaded into them. The console start and the tests both call it.
 using System;
@@ -18,7 +18,6 @@ public static class ModelScene
         Manager("LevelUpManager", typeof(LevelUpManager));
         Manager("PremiumManager", typeof(PremiumManager));
         Manager("DailyMissionManager", typeof(DailyMissionManager), typeof(DailyMissionLocaliser), typeof(DailyMissionRewardsManager), typeof(DailyMissionTracker));
-        Manager("StoreManager", typeof(MelriLor.Store.StoreManager), typeof(Store));
 
         Profile.PlayerProfile.Load();
     }
