@@ -42,7 +42,8 @@ public static class CloudSaveHelper
 		return save;
 	}
 
-	// The values a KeyValueStorage journal file ends with (one JSON command a line: ["set", key, value] or ["remove", key]).
+	// The values a KeyValueStorage journal file ends with (one JSON command a line: ["set", key, value] or
+	// ["remove", key]; a plain value is written as [type tag, value]).
 	public static Dictionary<string, object> ReadJournal(byte[] bytes)
 	{
 		Dictionary<string, object> values = new Dictionary<string, object>();
@@ -60,7 +61,8 @@ public static class CloudSaveHelper
 			}
 			if ("set".Equals(command[0]) && command.Count == 3)
 			{
-				values[key] = command[2];
+				List<object> tagged = command[2] as List<object>;
+				values[key] = tagged != null && tagged.Count == 2 && tagged[0] is string ? tagged[1] : command[2];
 			}
 			else if ("remove".Equals(command[0]))
 			{

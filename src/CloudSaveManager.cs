@@ -51,7 +51,10 @@ public class CloudSaveManager : Singleton<CloudSaveManager>
 			return;
 		}
 		UICloudConflictPopup popup = Singleton<PopupManager>.Instance.OpenPopup<UICloudConflictPopup>();
-		popup.UpdateInfo(m_pcubedConflict, m_cloudConflict);
+		if (popup != null)
+		{
+			popup.UpdateInfo(m_pcubedConflict, m_cloudConflict);
+		}
 	}
 
 	public void Save()
@@ -108,7 +111,7 @@ public class CloudSaveManager : Singleton<CloudSaveManager>
 
 		m_pcubedConflict = null;
 		m_cloudConflict = null;
-		Singleton<PopupManager>.Instance.ClosePopup();
+		Singleton<PopupManager>.Instance.ClosePopup<UICloudConflictPopup>();
 
 		// Every copy now holds the chosen save.
 		PlayerProfile.Save();

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using Data;
 using MelriLor.Core;
+using MelriLor.Core.Storage;
 using Profile;
 using UnityEngine;
 using Xunit;
@@ -97,5 +98,25 @@ public class ServicesTests : IDisposable
 		Assert.Equal(0, PlayerProfile.SoftCurrency.Current);
 
 		Assert.False(PurchaseManager.Instance.CanAffordHardToSoftConversion(6));
+	}
+
+	[Fact]
+	public void ASteamCloudSaveThatGotFurtherIsAConflictResolvedByRestoringIt()
+	{
+		ModelScene.Build();
+		PlayerProfile.Experience.CurrentLevel = 6;
+		PlayerProfile.Save();
+		KeyValueStorage.SaveToSteamCloud();
+
+		// This install falls behind the save in the cloud.
+		PlayerProfile.Experience.CurrentLevel = 2;
+		PlayerProfile.Save();
+		CloudSaveManager cloudSave = Singleton<CloudSaveManager>.Instance;
+		cloudSave.Initialise();
+		Assert.True(cloudSave.HasConflict);
+
+		cloudSave.ResolveConflictWith(CloudSaveDataSource.Cloud);
+		Assert.False(cloudSave.HasConflict);
+		Assert.Equal(6, PlayerProfile.Experience.CurrentLevel);
 	}
 }
