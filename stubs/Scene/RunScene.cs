@@ -9,8 +9,8 @@ using UnityEngine.UI;
 public static class RunScene
 {
     /// <summary>
-    /// Builds the run objects around the given interface (made beforehand; it must be built, it need not be active)
-    /// and sets them active in scene order: the managers, the Game, then the level (cameras, pursuer, lighting, ship,
+    /// Builds the run objects around the given interface (built beforehand, under an inactive root) and sets them
+    /// active in scene order: the managers, the Game, the interface, then the level (cameras, pursuer, lighting, ship,
     /// relative origin, level generator). Returns the Game.
     /// </summary>
     public static Game Build(UIController ui, RetryScreen retryScreen)
@@ -52,10 +52,11 @@ public static class RunScene
         Set(game, "m_retryScreen", retryScreen);
 
         // The managers first (they start before the Game's Start sends them to the hangar), then the Game (it
-        // gathers the run objects under the level), then the level.
+        // gathers the run objects under the level), the interface (its run counters listen to the Game), the level.
         roots.Remove(level);
         roots.Remove(game.gameObject);
         roots.Add(game.gameObject);
+        roots.Add(ui.transform.root.gameObject);
         roots.Add(level);
         foreach (GameObject root in roots)
         {

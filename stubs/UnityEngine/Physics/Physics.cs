@@ -26,26 +26,32 @@ namespace UnityEngine
 
 		internal static void SendTriggerEnters()
 		{
-			List<Collider> colliders = new List<Collider>();
+			List<Collider> triggers = new List<Collider>();
+			List<KeyValuePair<Collider, Rigidbody>> bodies = new List<KeyValuePair<Collider, Rigidbody>>();
 			foreach (Collider c in Object.FindObjectsOfType<Collider>())
-				if (c.enabled)
-					colliders.Add(c);
+			{
+				if (!c.enabled)
+					continue;
+				if (c.isTrigger)
+					triggers.Add(c);
+				Rigidbody body = c.attachedRigidbody;
+				if (body != null)
+					bodies.Add(new KeyValuePair<Collider, Rigidbody>(c, body));
+			}
 			HashSet<long> touching = new HashSet<long>();
 			List<KeyValuePair<Collider, Collider>> entering = new List<KeyValuePair<Collider, Collider>>();
-			foreach (Collider trigger in colliders)
+			foreach (Collider trigger in triggers)
 			{
-				if (!trigger.isTrigger)
-					continue;
 				Rigidbody triggerBody = trigger.attachedRigidbody;
-				foreach (Collider other in colliders)
+				Bounds bounds = trigger.bounds;
+				foreach (KeyValuePair<Collider, Rigidbody> other in bodies)
 				{
-					Rigidbody body = other.attachedRigidbody;
-					if (other == trigger || body == null || body == triggerBody || !trigger.bounds.Intersects(other.bounds))
+					if (other.Key == trigger || other.Value == triggerBody || !bounds.Intersects(other.Key.bounds))
 						continue;
-					int a = trigger.GetInstanceID(), b = other.GetInstanceID();
+					int a = trigger.GetInstanceID(), b = other.Key.GetInstanceID();
 					long pair = a < b ? ((long)a << 32) | (uint)b : ((long)b << 32) | (uint)a;
 					if (touching.Add(pair) && !s_touching.Contains(pair))
-						entering.Add(new KeyValuePair<Collider, Collider>(trigger, other));
+						entering.Add(new KeyValuePair<Collider, Collider>(trigger, other.Key));
 				}
 			}
 			s_touching.Clear();

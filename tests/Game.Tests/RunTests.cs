@@ -1,0 +1,169 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[Collection("Engine")]
+public class RunTests : IDisposable
+{
+	readonly string m_dataPath;
+	Game m_game;
+
+	public RunTests()
+	{
+		PlayerLoop.Reset();
+		m_dataPath = Path.Combine(Path.GetTempPath(), "RunTests-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(m_dataPath);
+		Application.persistentDataPath = m_dataPath;
+	}
+
+	public void Dispose()
+	{
+		Rewired.ReInput.players.GetPlayer(0).SetButton("Boost", false);
+		PlayerLoop.Reset();
+		Directory.Delete(m_dataPath, true);
+	}
+
+	// ---- the scene: the managers with their scene values, the interface the run talks to, and the run scene ----
+
+	void StartRun()
+	{
+		Manager(typeof(AudioManager), typeof(MusicTrackSelector), typeof(MusicSwitcher));
+		Manager(typeof(PerkManager));
+		Manager(typeof(RemoteConfigManager));
+		Manager(typeof(ShipManager));
+		Manager(typeof(DailyMissionManager), typeof(DailyMissionTracker), typeof(DailyMissionRewardsManager), typeof(DailyMissionLocaliser));
+
+		GameObject root = new GameObject("UIRoot");
+		root.SetActive(false);
+		UIController ui = Add<UIController>(root);
+		Set(ui, "m_animator", root.AddComponent<Animator>());
+		Set(ui, "m_transitioner", Add<UITransitioner>(root));
+		Set(ui, "m_hud", Add<GarageHud>(Child(root, "HUD")));
+		CanvasOverlay overlay = Add<CanvasOverlay>(Child(root, "Overlay"));
+		overlay.CoinCounter = Add<RunCoinCounter>(Child(overlay.gameObject, "Coins"));
+		overlay.ShardCounter = Add<RunShardCounter>(Child(overlay.gameObject, "Shards"));
+		overlay.BetweenZoneDisplay = Add<UIBetweenZoneDisplay>(Child(overlay.gameObject, "BetweenZones"));
+		Set(ui, "m_overlay", overlay);
+		RunScreen run = Add<RunScreen>(Child(root, "RunScreen"));
+		Set(run, "m_perkShelf", Add<PerkShelf>(Child(run.gameObject, "Perks")));
+		run.Perks.gameObject.AddComponent<Canvas>();
+		GameObject hudObject = Child(run.gameObject, "PursuerHUD");
+		hudObject.AddComponent<CanvasGroup>();
+		PursuerHUD hud = Add<PursuerHUD>(hudObject);
+		Slider slider = Child(hud.gameObject, "Slider").AddComponent<Slider>();
+		slider.fillRect = Child(slider.gameObject, "Fill").AddComponent<RectTransform>();
+		slider.fillRect.gameObject.AddComponent<Image>();
+		Set(hud, "m_pursuerSlider", new[] { slider });
+		Set(hud, "m_handleContainers", new[] { Child(hud.gameObject, "Handle").AddComponent<RectTransform>() });
+		Set(hud, "m_handleFills", new[] { Child(hud.gameObject, "HandleFill").AddComponent<Image>() });
+		Set(run, "m_pursuerHUD", hud);
+		Set(ui, "m_runScreen", run);
+		Set(ui, "m_resultsScreen", Add<ResultsScreen>(Child(root, "ResultsScreen")));
+		RetryScreen retry = Add<RetryScreen>(Child(Add<PopupManager>(Child(root, "Popups")).gameObject, "RetryScreen"));
+		run.gameObject.SetActive(false);
+		ui.ResultsScreen.gameObject.SetActive(false);
+		retry.gameObject.SetActive(false);
+
+		m_game = RunScene.Build(ui, retry);
+		PlayerLoop.Step();
+		m_game.SetState(Game.GameState.FreshRun);
+		m_game.SetState(Game.GameState.InitialisingRun);
+		for (int frame = 0; frame < 10 && m_game.State != Game.GameState.Run; ++frame)
+		{
+			PlayerLoop.Step();
+		}
+		Assert.Equal(Game.GameState.Run, m_game.State);
+	}
+
+	// A manager of the scene with its scene values (the parts of one on the same object).
+	static void Manager(params Type[] parts)
+	{
+		GameObject go = new GameObject(parts[0].Name);
+		go.SetActive(false);
+		foreach (Type part in parts)
+		{
+			TextAsset values = Resources.Load<TextAsset>("Scene/" + part.Name);
+			Component component = go.AddComponent(part);
+			if (values != null)
+				JsonUtility.FromJsonOverwrite(values.text, component);
+		}
+		go.SetActive(true);
+	}
+
+	// Seconds of play until the ship crashes (or the limit passes).
+	float RunUntilCrash(float limit)
+	{
+		float start = Time.time;
+		while (m_game.State != Game.GameState.Crash && Time.time - start < limit)
+		{
+			PlayerLoop.Step();
+		}
+		return Time.time - start;
+	}
+
+	static void HoldBoost()
+	{
+		Rewired.ReInput.players.GetPlayer(0).SetButton("Boost", true);
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.SetParent(parent.transform, false);
+		return go;
+	}
+
+	static void Set(object target, string field, object value)
+	{
+		FieldInfo f = null;
+		for (Type t = target.GetType(); f == null && t != null; t = t.BaseType)
+			f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+		f.SetValue(target, value);
+	}
+
+	// A component as a scene holds it: empty lists, and a blank engine object in each reference the scene fills with art.
+	static T Add<T>(GameObject go) where T : Component
+	{
+		T component = go.AddComponent<T>();
+		for (Type t = typeof(T); t != typeof(MonoBehaviour); t = t.BaseType)
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (f.GetValue(component) != null || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
+					continue;
+				if (typeof(IList).IsAssignableFrom(f.FieldType))
+					f.SetValue(component, f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Activator.CreateInstance(f.FieldType));
+				else if (f.FieldType == typeof(GameObject))
+					f.SetValue(component, Child(go, f.Name));
+				else if (typeof(Component).IsAssignableFrom(f.FieldType) && f.FieldType.Namespace != null && f.FieldType.Namespace.StartsWith("UnityEngine"))
+					f.SetValue(component, Child(go, f.Name).AddComponent(f.FieldType));
+			}
+		return component;
+	}
+
+	// ---- the jobs ----
+
+	[Fact]
+	public void AShipSlowerThanThePursuersBaseGearIsCaughtWhileOneThatBoostsStaysAheadLonger()
+	{
+		StartRun();
+		Assert.True(m_game.Ship.Velocity.z < m_game.Ship.Transmission.Gears[2].MaxVelocityZ);
+		float cruising = RunUntilCrash(120f);
+
+		Assert.Equal(Game.GameState.Crash, m_game.State);
+		Assert.True(m_game.RunStatTracker.DeathByPursuer);
+		Assert.True(m_game.Ship.IsDead);
+
+		PlayerLoop.Reset();
+		StartRun();
+		m_game.Ship.Booster.Energy = 100f;
+		HoldBoost();
+		float boosting = RunUntilCrash(120f);
+
+		Assert.True(m_game.RunStatTracker.DeathByPursuer);
+		Assert.True(boosting > cruising + 3f, string.Format("boosting {0}s, cruising {1}s", boosting, cruising));
+	}
+}
