@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -29,7 +30,7 @@ public class RunTests : IDisposable
 
 	// ---- the scene: the managers with their scene values, the interface the run talks to, and the run scene ----
 
-	void StartRun()
+	void BuildScene()
 	{
 		Manager(typeof(AudioManager), typeof(MusicTrackSelector), typeof(MusicSwitcher));
 		Manager(typeof(PerkManager));
@@ -70,6 +71,11 @@ public class RunTests : IDisposable
 
 		m_game = RunScene.Build(ui, retry);
 		PlayerLoop.Step();
+	}
+
+	// From the hangar into a fresh run, as the UI flow does.
+	void BeginRun()
+	{
 		m_game.SetState(Game.GameState.FreshRun);
 		m_game.SetState(Game.GameState.InitialisingRun);
 		for (int frame = 0; frame < 10 && m_game.State != Game.GameState.Run; ++frame)
@@ -144,6 +150,12 @@ public class RunTests : IDisposable
 		return component;
 	}
 
+	void StartRun()
+	{
+		BuildScene();
+		BeginRun();
+	}
+
 	// ---- the jobs ----
 
 	[Fact]
@@ -165,5 +177,73 @@ public class RunTests : IDisposable
 
 		Assert.True(m_game.RunStatTracker.DeathByPursuer);
 		Assert.True(boosting > cruising + 3f, string.Format("boosting {0}s, cruising {1}s", boosting, cruising));
+	}
+
+	[Fact]
+	public void CoinsCollectedAddToTheRunsTotalAndFastMoneyAddsItsBonusWhileGoingFast()
+	{
+		BuildScene();
+		PerkManager.Instance.PerkSlots[0].SetPerk(PerkDatabase.Instance.GetPerkByEnum(PerkType.FastMoney));
+		var pickUps = new List<KeyValuePair<int, bool>>();
+		GameEventManager.Instance.CoinPickedUp += coins => pickUps.Add(new KeyValuePair<int, bool>(coins, m_game.Ship.Velocity.z > m_game.Ship.Transmission.CruisingGear.MaxVelocityZ));
+		BeginRun();
+		m_game.Ship.Booster.Energy = 100f;
+		HoldBoost();
+		PlayerLoop.Run(12f);
+
+		Assert.Equal(Game.GameState.Run, m_game.State);
+		int fast = pickUps.FindAll(p => p.Value).Count, slow = pickUps.Count - fast;
+		Assert.True(fast > 3 && slow > 3, string.Format("{0} coins while fast, {1} at cruising speed", fast, slow));
+		Assert.All(pickUps, p => Assert.Equal(p.Value ? 2 : 1, p.Key));
+		int total = 0;
+		pickUps.ForEach(p => total += p.Key);
+		Assert.Equal(total, (int)m_game.RunStatTracker.SoftCurrencyAccumulated);
+	}
+
+	[Fact]
+	public void TheDistanceReachesTheRunStatTrackerAndTheMarkers()
+	{
+		BuildScene();
+		Profile.PlayerProfile.GameStatistics.GreatestDistance = 3000;
+		string events = "";
+		GameEventManager.Instance.ApproachingBestDistanceMarker += (marker, distance) => events += "approaching " + distance + " at " + (int)m_game.RunStatTracker.DistanceTravelled + "; ";
+		GameEventManager.Instance.PassedBestDistanceMarker += () => events += "passed at " + (int)m_game.RunStatTracker.DistanceTravelled + "; ";
+		BeginRun();
+		PlayerLoop.Run(8f);
+
+		Assert.Equal(Mathf.RoundToInt(m_game.Ship.BodyTransform.position.z), m_game.RunStatTracker.DistanceTravelled);
+		Assert.Matches("^approaching 3000 at 2[0-9]{3}; passed at 3[0-9]{3}; $", events);
+
+		RunUntilCrash(60f);
+		Assert.Equal(m_game.RunStatTracker.DistanceTravelled, Profile.PlayerProfile.GameStatistics.PreviousDistance);
+	}
+
+	[Fact]
+	public void TheLevelBuildsTheNextSectionAsTheShipAdvances()
+	{
+		StartRun();
+		m_game.Pursuer.DisableFollowing();
+		LevelGenerator level = m_game.LevelGenerator;
+		SetMetaData next = level.NextSetMetaData;
+		GameObject firstSection = level.m_tiles.Root;
+		Assert.Equal(1, level.CurrentSection);
+		Assert.NotNull(next);
+
+		float sectionLength = level.m_tiles.Length;
+		while (m_game.RunStatTracker.DistanceTravelled < sectionLength + 500f)
+		{
+			PlayerLoop.Step();
+		}
+
+		Assert.Equal(2, level.CurrentSection);
+		Assert.Equal(2, m_game.RunStatTracker.ZoneReached);
+		Assert.Same(next, level.ActiveSetMetaData);
+		Assert.NotNull(level.NextSetMetaData);
+		Assert.True(firstSection == null);
+		Assert.True(m_game.Ship.BodyTransform.position.z < 1000f);
+		Vector3 offset;
+		Tile tile = level.m_tiles.GetCurrentTile(out offset);
+		Assert.Contains(tile, level.m_tiles.Tiles);
+		Assert.Equal(m_game.Ship.BodyTransform.position, ((GameObject)tile.GetRoot()).transform.position + offset);
 	}
 }
