@@ -246,4 +246,24 @@ public class RunTests : IDisposable
 		Assert.Contains(tile, level.m_tiles.Tiles);
 		Assert.Equal(m_game.Ship.BodyTransform.position, ((GameObject)tile.GetRoot()).transform.position + offset);
 	}
+
+	// The level of a map seed is the same for every run (and every player) of that seed.
+	string FirstSectionOfSeed(int seed)
+	{
+		PlayerLoop.Reset();
+		BuildScene();
+		Profile.PlayerProfile.GameStatistics.LastMapSeed = seed;
+		BeginRun();
+		LevelGenerator level = m_game.LevelGenerator;
+		return string.Join(",", level.m_tiles.Tiles.ConvertAll(t => t.GetTileData().name)) + " then " + level.NextSetMetaData.Name;
+	}
+
+	[Fact]
+	public void AMapSeedBuildsTheSameSections()
+	{
+		string first = FirstSectionOfSeed(42);
+		Assert.Equal(first, FirstSectionOfSeed(42));
+		Assert.StartsWith("Start,", first);
+		Assert.EndsWith(",End then Canyon", first);
+	}
 }
