@@ -32,7 +32,7 @@ public class RunTests : IDisposable
 
 	void BuildScene()
 	{
-		Manager(typeof(AudioManager), typeof(MusicTrackSelector), typeof(MusicSwitcher));
+		AudioScene.Build();
 		Manager(typeof(PerkManager));
 		Manager(typeof(RemoteConfigManager));
 		Manager(typeof(ShipManager));
