@@ -36,6 +36,8 @@ public class RunTests : IDisposable
 		Manager(typeof(PerkManager));
 		Manager(typeof(RemoteConfigManager));
 		Manager(typeof(ShipManager));
+		Manager(typeof(MelriLor.Store.StoreManager));
+		Manager(typeof(SaleManager), typeof(SaleTimer));
 		Manager(typeof(DailyMissionManager), typeof(DailyMissionTracker), typeof(DailyMissionRewardsManager), typeof(DailyMissionLocaliser));
 
 		GameObject root = new GameObject("UIRoot");
