@@ -150,8 +150,40 @@ namespace UnityEngine
 			Time.Reset();
 			Application.Reset();
 			Resources.ClearCache();
+			DropDestroyedHandlers();
 			if (Resetting != null)
 				Resetting();
+		}
+
+		// The game's static delegates (events of objects that live for the whole game) let go of the handlers of the
+		// objects just destroyed, as a new play session starts without them.
+		static List<System.Reflection.FieldInfo> s_staticDelegates;
+
+		static void DropDestroyedHandlers()
+		{
+			if (s_staticDelegates == null)
+			{
+				s_staticDelegates = new List<System.Reflection.FieldInfo>();
+				foreach (Type type in typeof(Object).Assembly.GetTypes())
+					if (!type.ContainsGenericParameters && !(type.Namespace ?? "").StartsWith("UnityEngine"))
+						foreach (System.Reflection.FieldInfo f in type.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+							if (typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsLiteral && !f.IsInitOnly)
+								s_staticDelegates.Add(f);
+			}
+			foreach (System.Reflection.FieldInfo f in s_staticDelegates)
+			{
+				Delegate handlers = (Delegate)f.GetValue(null);
+				if (handlers == null)
+					continue;
+				Delegate kept = null;
+				foreach (Delegate handler in handlers.GetInvocationList())
+				{
+					Object target = handler.Target as Object;
+					if (ReferenceEquals(target, null) || !target.m_destroyed)
+						kept = Delegate.Combine(kept, handler);
+				}
+				f.SetValue(null, kept);
+			}
 		}
 
 		static void SendToAll(string message)
