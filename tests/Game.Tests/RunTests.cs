@@ -187,7 +187,7 @@ public class RunTests : IDisposable
 		BuildScene();
 		PerkManager.Instance.PerkSlots[0].SetPerk(PerkDatabase.Instance.GetPerkByEnum(PerkType.FastMoney));
 		var pickUps = new List<KeyValuePair<int, bool>>();
-		GameEventManager.Instance.CoinPickedUp += coins => pickUps.Add(new KeyValuePair<int, bool>(coins, m_game.Ship.Velocity.z > m_game.Ship.Transmission.CruisingGear.MaxVelocityZ));
+		GameEventManager.Instance.CoinPickedUp += coins => pickUps.Add(new KeyValuePair<int, bool>(coins, m_game.Ship.Booster.IsBoosting || m_game.Ship.Velocity.z > m_game.Ship.Transmission.CruisingGear.MaxVelocityZ));
 		BeginRun();
 		m_game.Ship.Booster.Energy = 100f;
 		HoldBoost();
@@ -195,7 +195,7 @@ public class RunTests : IDisposable
 
 		Assert.Equal(Game.GameState.Run, m_game.State);
 		int fast = pickUps.FindAll(p => p.Value).Count, slow = pickUps.Count - fast;
-		Assert.True(fast > 3 && slow > 3, string.Format("{0} coins while fast, {1} at cruising speed", fast, slow));
+		Assert.True(fast > 3 && slow > 3, string.Format("{0} coins while boosting or fast, {1} at cruising speed", fast, slow));
 		Assert.All(pickUps, p => Assert.Equal(p.Value ? 2 : 1, p.Key));
 		int total = 0;
 		pickUps.ForEach(p => total += p.Key);
