@@ -20,7 +20,7 @@ public class PrizeTierScreen : UIScreen
 
     public override void OnBeginTransitionIn()
     {
-        m_returnTo = UIController.Transitioner.CurrentScreen;
+        m_returnTo = UIController.Instance.Transitioner.CurrentScreen;
         base.OnBeginTransitionIn();
         Populate();
     }

@@ -104,7 +104,7 @@ public class UITests : IDisposable
 
 	// ---- the jobs ----
 
-	[Fact(Skip = "in progress: the screen's controller in the test scene")]
+	[Fact]
 	public void AForwardTransitionMakesTheTargetCurrentAndCallsItsHooks()
 	{
 		BuildUI();
