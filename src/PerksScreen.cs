@@ -126,7 +126,7 @@ public class PerksScreen : UIScreen
 
         UIController.Instance.SetPreviousSelection(null);
         HangarController.Instance.StartRun();
-        UIController.SetTrigger("Run");
+        UIController.Instance.SetTrigger("Run");
     }
 
     private int GetEquippedPerksCost()

@@ -1,32 +1,33 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-// The coins collected in the current run.
+// The coins picked up in the current run.
 public class RunCoinCounter : MonoBehaviour
 {
     [SerializeField]
     private Text m_text;
 
+    private int m_count;
+
     void OnEnable()
     {
-        Game.Instance.RunStatTracker.CoinCollectedEvent += OnCoinCollected;
+        GameEventManager.Instance.CoinPickedUp += OnPickedUp;
     }
 
     void OnDisable()
     {
-        if (Game.Instance != null)
-        {
-            Game.Instance.RunStatTracker.CoinCollectedEvent -= OnCoinCollected;
-        }
+        GameEventManager.Instance.CoinPickedUp -= OnPickedUp;
     }
 
     public void ResetCounter()
     {
+        m_count = 0;
         m_text.text = "0";
     }
 
-    private void OnCoinCollected(int coins, int total)
+    private void OnPickedUp(int amount)
     {
-        m_text.text = Utilities.FormatCurrency(total);
+        m_count += amount;
+        m_text.text = Utilities.FormatCurrency(m_count);
     }
 }

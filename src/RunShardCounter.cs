@@ -1,32 +1,33 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-// The shards collected in the current run.
+// The shards picked up in the current run.
 public class RunShardCounter : MonoBehaviour
 {
     [SerializeField]
     private Text m_text;
 
+    private int m_count;
+
     void OnEnable()
     {
-        Game.Instance.RunStatTracker.ShardCollectedEvent += OnShardCollected;
+        GameEventManager.Instance.GemPickedUp += OnPickedUp;
     }
 
     void OnDisable()
     {
-        if (Game.Instance != null)
-        {
-            Game.Instance.RunStatTracker.ShardCollectedEvent -= OnShardCollected;
-        }
+        GameEventManager.Instance.GemPickedUp -= OnPickedUp;
     }
 
     public void ResetCounter()
     {
+        m_count = 0;
         m_text.text = "0";
     }
 
-    private void OnShardCollected(int shards, int total)
+    private void OnPickedUp(int amount)
     {
-        m_text.text = Utilities.FormatCurrency(total);
+        m_count += amount;
+        m_text.text = Utilities.FormatCurrency(m_count);
     }
 }

@@ -1,150 +1,127 @@
 using System;
-using System.Collections;
+using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 [Collection("Engine")]
 public class UITests : IDisposable
 {
-	readonly string m_dataPath;
 	UIController m_ui;
-	GameObject m_shield;
+	Game m_game;
+	readonly List<Component> m_managers = new List<Component>();
 
 	public UITests()
 	{
 		PlayerLoop.Reset();
-		m_dataPath = Path.Combine(Path.GetTempPath(), "UITests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(m_dataPath);
-		Application.persistentDataPath = m_dataPath;
+		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "UITests-" + Guid.NewGuid().ToString("N"));
 	}
 
 	public void Dispose()
 	{
+		string dataPath = Application.persistentDataPath;
 		PlayerLoop.Reset();
-		Directory.Delete(m_dataPath, true);
+		if (Directory.Exists(dataPath))
+			Directory.Delete(dataPath, true);
 	}
 
-	// ---- the scene: the UI root with its flow Animator, transitioner, input shield and popup manager ----
-
-	void BuildUI()
+	// The game's scene as the start builds it: the managers with their scene values, the interface, the run half; a
+	// returning player (past the intro) at the garage.
+	void BuildScene()
 	{
-		GameObject root = new GameObject("UIRoot");
-		root.SetActive(false);
-		root.tag = "UIRoot";
-		Animator animator = root.AddComponent<Animator>();
-		animator.runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("Animators/UIRoot");
-		animator.updateMode = AnimatorUpdateMode.UnscaledTime;
-		m_ui = Add<UIController>(root);
-		Set(m_ui, "m_animator", animator);
-		Set(m_ui, "m_transitioner", Add<UITransitioner>(root));
-		Set(m_ui, "m_hud", Add<GarageHud>(Child(root, "HUD")));
+		GameObject audio = Manager<AudioManager>(null).gameObject;
+		Manager<MusicTrackSelector>(audio).gameObject.AddComponent<MusicSwitcher>();
+		GameObject missions = Manager<DailyMissionManager>(null).gameObject;
+		Manager<DailyMissionLocaliser>(missions);
+		Manager<DailyMissionRewardsManager>(missions);
+		Manager<DailyMissionTracker>(missions);
+		foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources", "Scene"), "*.json"))
+		{
+			Type type = typeof(Game).Assembly.GetType(Path.GetFileNameWithoutExtension(file));
+			if (type != null && !typeof(UIScreen).IsAssignableFrom(type) && !m_managers.Exists(c => type.IsInstanceOfType(c)))
+				Manager(type, null);
+		}
+		foreach (Component manager in m_managers)
+			manager.transform.root.gameObject.SetActive(true);
+		Profile.PlayerProfile.Load();
+		NUFManager.Instance.State = NUFManager.NUFState.Complete;
 
-		m_shield = Child(root, "Shield");
-		m_shield.SetActive(false);
-		Set(Add<InputShield>(root), "m_shield", m_shield);
+		m_ui = UIScene.Build();
+		m_game = RunScene.Build(m_ui, m_ui.GetComponentInChildren<RetryScreen>(true));
+		m_ui.gameObject.SetActive(true);
+		PlayerLoop.Run(1.5f);
 
-		Add<PopupManager>(Child(root, "Popups"));
-		root.SetActive(true);
-		m_ui.SetTrigger("Garage");
-		PlayerLoop.Step();
+		m_ui.Transitioner.CurrentScreen.GetComponent<UISplashScreen>()._OnButtonClick_TransitionToGarage();
+		PlayerLoop.Run(0.5f);
 	}
 
-	T Screen<T>(string field) where T : UIScreen
+	// A manager of the scene, with its scene values, on its own object (inactive until the scene is built) or beside another.
+	T Manager<T>(GameObject beside) where T : Component
 	{
-		GameObject go = Child(m_ui.gameObject, typeof(T).Name);
-		go.SetActive(false);
-		T screen = Add<T>(go);
-		Set(m_ui, field, screen);
-		return screen;
+		return (T)Manager(typeof(T), beside);
 	}
 
-	T Popup<T>() where T : UIScreen
+	Component Manager(Type type, GameObject beside)
 	{
-		GameObject go = Child(UnityEngine.Object.FindObjectOfType<PopupManager>().gameObject, typeof(T).Name);
-		go.SetActive(false);
-		return Add<T>(go);
+		GameObject go = beside;
+		if (go == null)
+		{
+			go = new GameObject(type.Name);
+			go.SetActive(false);
+		}
+		Component manager = go.AddComponent(type);
+		TextAsset values = Resources.Load<TextAsset>("Scene/" + type.Name);
+		if (values != null)
+			JsonUtility.FromJsonOverwrite(values.text, manager);
+		m_managers.Add(manager);
+		return manager;
 	}
 
-	static GameObject Child(GameObject parent, string name)
+	[Fact]
+	public void TheSplashLeadsToTheGarage()
 	{
-		GameObject go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		return go;
-	}
+		BuildScene();
 
-	static void Set(object target, string field, object value)
-	{
-		FieldInfo f = null;
-		for (Type t = target.GetType(); f == null && t != null; t = t.BaseType)
-			f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-		f.SetValue(target, value);
+		Assert.Same(m_ui.GarageScreen, m_ui.Transitioner.CurrentScreen);
+		Assert.True(m_ui.Animator.GetCurrentAnimatorStateInfo(0).IsName("Garage"));
+		Assert.Equal(Game.GameState.Hangar, m_game.State);
+		Assert.True(m_ui.HUD.gameObject.activeSelf);
 	}
-
-	// A component as a scene holds it: empty lists, and a blank engine object in each reference the scene fills with art.
-	static T Add<T>(GameObject go) where T : Component
-	{
-		T component = go.AddComponent<T>();
-		for (Type t = typeof(T); t != typeof(MonoBehaviour); t = t.BaseType)
-			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-			{
-				if (f.GetValue(component) != null || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
-					continue;
-				if (typeof(IList).IsAssignableFrom(f.FieldType))
-					f.SetValue(component, f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Activator.CreateInstance(f.FieldType));
-				else if (f.FieldType == typeof(GameObject))
-					f.SetValue(component, Child(go, f.Name));
-				else if (typeof(Component).IsAssignableFrom(f.FieldType) && f.FieldType.Namespace != null && f.FieldType.Namespace.StartsWith("UnityEngine"))
-					f.SetValue(component, Child(go, f.Name).AddComponent(f.FieldType));
-			}
-		return component;
-	}
-
-	// ---- the jobs ----
 
 	[Fact]
 	public void AForwardTransitionMakesTheTargetCurrentAndCallsItsHooks()
 	{
-		BuildUI();
-		LeaderboardScreen leaderboard = Screen<LeaderboardScreen>("m_leaderboardScreen");
-		PrizeTierScreen tiers = Screen<PrizeTierScreen>("m_prizeTierScreen");
-		leaderboard.gameObject.SetActive(true);
-		m_ui.Transitioner.CurrentScreen = leaderboard;
+		BuildScene();
+		GarageScreen garage = m_ui.GarageScreen;
+		MissionScreen missions = m_ui.MissionScreen;
 		int completed = 0;
 		m_ui.Transitioner.ScreenTransitionComplete += () => completed++;
 
-		leaderboard.TransitionToLeaderboardTiers();
+		garage._TransitionToNext();
 
 		Assert.True(m_ui.Transitioner.IsTransitioning);
-		Assert.True(tiers.gameObject.activeSelf);
-		PlayerLoop.Step();
-		Assert.True(m_shield.activeSelf);
-		Assert.Same(leaderboard, m_ui.Transitioner.CurrentScreen);
+		Assert.True(missions.gameObject.activeSelf);
+		Assert.Same(garage, m_ui.Transitioner.CurrentScreen);
+		Assert.True(HangarController.Instance.Animator.GetBool("PowerUps"));
 
 		PlayerLoop.Run(1f);
 
 		Assert.False(m_ui.Transitioner.IsTransitioning);
-		Assert.Same(tiers, m_ui.Transitioner.CurrentScreen);
-		Assert.False(leaderboard.gameObject.activeSelf);
-		Assert.False(m_shield.activeSelf);
+		Assert.Same(missions, m_ui.Transitioner.CurrentScreen);
+		Assert.False(garage.gameObject.activeSelf);
 		Assert.Equal(1, completed);
+		Assert.Equal(3, missions.GetComponentsInChildren<UIDailyMission>().Length);
 	}
 
 	[Fact]
 	public void APopupOpenedOverAScreenAndClosedReturnsToIt()
 	{
-		BuildUI();
-		PrizeTierScreen screen = Screen<PrizeTierScreen>("m_prizeTierScreen");
-		screen.gameObject.SetActive(true);
-		m_ui.Transitioner.CurrentScreen = screen;
-		ErrorPopup error = Popup<ErrorPopup>();
-		TokenInfoPopUp tokenInfo = Popup<TokenInfoPopUp>();
+		BuildScene();
 		PopupManager popups = PopupManager.Instance;
-		Profile.PlayerProfile.Tokens.Spend(Profile.PlayerProfile.Tokens.Current, Profile.ProfileCurrency.ChangeType.Spent);
+		ErrorPopup error = popups.GetPopup<ErrorPopup>();
+		TokenInfoPopUp tokenInfo = popups.GetPopup<TokenInfoPopUp>();
 
-		MelriLor.Core.Singleton<OnlineState>.Instance.ShowOfflineErrorMessage();
+		OnlineState.Instance.ShowOfflineErrorMessage();
 		PlayerLoop.Run(0.5f);
 		bool bought = PurchaseManager.Instance.PurchaseItem(1, PurchaseManager.Currency.Token, null);
 		PlayerLoop.Run(0.5f);
@@ -165,7 +142,36 @@ public class UITests : IDisposable
 		Assert.Null(popups.TopPopUp);
 		Assert.False(popups.IsTransitioning);
 		Assert.False(error.gameObject.activeSelf);
-		Assert.Same(screen, popups.CurrentUIScreen);
-		Assert.True(screen.gameObject.activeSelf);
+		Assert.Same(m_ui.GarageScreen, popups.CurrentUIScreen);
+		Assert.True(m_ui.GarageScreen.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void TheResultsPhasesPlayInOrderAfterACrash()
+	{
+		BuildScene();
+		m_ui.PerksScreen._StartRun();
+		for (int i = 0; i < 300 && m_game.State != Game.GameState.Run; i++)
+			PlayerLoop.Step();
+		Assert.Equal(Game.GameState.Run, m_game.State);
+		Assert.Same(m_ui.RunScreen, m_ui.Transitioner.CurrentScreen);
+		m_game.RunStatTracker.UpdateCoinsCollectedCount(40);
+		int coins = Profile.PlayerProfile.SoftCurrency.Current;
+
+		m_ui.RunScreen._CrashShip();
+
+		Animator phases = m_ui.ResultsScreen.GetComponent<Animator>();
+		var played = new List<string>();
+		for (int i = 0; i < 600 && !played.Contains("Summary"); i++)
+		{
+			PlayerLoop.Step();
+			foreach (string phase in Enum.GetNames(typeof(ResultsScreen.Phase)))
+				if (phases.isActiveAndEnabled && phases.GetCurrentAnimatorStateInfo(0).IsName(phase) && (played.Count == 0 || played[played.Count - 1] != phase))
+					played.Add(phase);
+		}
+
+		Assert.Equal(new[] { "Distance", "Coins", "Shards", "Experience", "NextUnlock", "Summary" }, played);
+		Assert.Same(m_ui.ResultsScreen, m_ui.Transitioner.CurrentScreen);
+		Assert.Equal(coins + 40, Profile.PlayerProfile.SoftCurrency.Current);
 	}
 }

@@ -1,0 +1,419 @@
+// Stand-in for the interface half of the game's Unity scene (the scene file is not in the repo): builds in code the UI
+// root (tag "UIRoot") with its flow Animator, the screens, the garage HUD, the run overlay, the letterbox and the popups,
+// wired as the scene wired them, with scene values from Resources/Scene/<Component>.json, blank placeholders for art
+// and plain engine objects, and a button for each handler the inspector wired. The console start and the tests both call it.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+public static class UIScene
+{
+    const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+    // Handlers the inspector wired that are not named "_Handler".
+    static readonly Dictionary<Type, string[]> s_handlers = new Dictionary<Type, string[]>
+    {
+        { typeof(SkinsScreen), new[] { "TransitionBack", "TransitionForward" } },
+        { typeof(UISkinSelector), new[] { "OnEquipClick", "OnPurchaseClicked", "OnFastUnlockClick" } },
+        { typeof(LeaderboardScreen), new[] { "TransitionBack", "TransitionToLeaderboardTiers" } },
+        { typeof(SettingsScreen), new[] { "OnRestorePurchases", "VRPressed", "OnResolutionsOptionsClicked", "OnQualitySettingsClicked" } },
+        { typeof(AudioToggles), new[] { "ToggleMusic", "ToggleSound" } },
+        { typeof(UIInboxEntry), new[] { "OnButtonPress" } },
+    };
+
+    /// <summary>
+    /// Builds the interface, inactive: RunScene.Build wants it (and its RetryScreen, one of the popups) before the Game
+    /// exists; set it active afterwards. The splash screen is the current screen.
+    /// </summary>
+    public static UIController Build()
+    {
+        GameObject root = new GameObject("UIRoot");
+        root.AddComponent<RectTransform>();
+        root.SetActive(false);
+        root.tag = "UIRoot";
+        root.AddComponent<Canvas>();
+        Animator flow = Animator(root, "UIRoot", AnimatorUpdateMode.UnscaledTime);
+        UIController ui = root.AddComponent<UIController>();
+        UITransitioner transitioner = root.AddComponent<UITransitioner>();
+        Set(ui, "m_animator", flow);
+        Set(ui, "m_transitioner", transitioner);
+        Set(root.AddComponent<InputShield>(), "m_shield", Child(root, "InputShield", false));
+
+        UISplashScreen splash = Child(root, "Splash").AddComponent<UISplashScreen>();
+        Set(transitioner, "m_currentScreen", splash);
+
+        GarageScreen garage = Screen<GarageScreen>(ui, "m_garageScreen");
+        garage.gameObject.AddComponent<Animator>();
+        garage.PlayerEntry = Child(garage.gameObject, "PlayerEntry").AddComponent<UILeaderBoardEntry>().gameObject;
+        garage.NextTierInfo = NextTierInfo(garage.gameObject);
+        garage.LoadingWheel = Animator(Child(garage.gameObject, "LoadingWheel"), null, AnimatorUpdateMode.Normal).gameObject;
+        garage.ReplayKitButton = Child(garage.gameObject, "ReplayKitButton").AddComponent<Toggle>().gameObject;
+
+        MissionScreen missions = Screen<MissionScreen>(ui, "m_missionScreen");
+        UIDailyMissionGroup group = Child(missions.gameObject, "DailyMissions").AddComponent<UIDailyMissionGroup>();
+        group.Populator = Child(group.gameObject, "Missions").AddComponent<UIDailyMissionPopulator>();
+        group.Populator.DailyMissionPrefab = Template<UIDailyMission>(group.Populator.gameObject, "MissionEntry");
+        group.Populator.DailyMissionPrefab.gameObject.AddComponent<Animator>();
+        Set(missions, "m_missionGroup", group);
+        UILoyaltyRewardPopulator ladder = Child(missions.gameObject, "LoyaltyLadder").AddComponent<UILoyaltyRewardPopulator>();
+        ladder.LoyaltyRewardTemplate = Child(ladder.gameObject, "Day").AddComponent<UILoyaltyReward>();
+        ladder.FinalReward = Child(ladder.gameObject, "FinalDay").AddComponent<UILoyaltyReward>();
+
+        SkinsScreen skins = Screen<SkinsScreen>(ui, "m_skinsScreen");
+        skins.SkinsTab = Child(skins.gameObject, "SkinsTab").AddComponent<UISkinSelector>();
+        skins.SkinsTab.ListPopulator = Child(skins.SkinsTab.gameObject, "SkinList").AddComponent<UISkinPopulator>();
+        skins.SkinsTab.ListPopulator.SkinTemplate = Template<UISkinItem>(skins.SkinsTab.ListPopulator.gameObject, "SkinItem");
+        PowerUpsScreen powerUps = Child(skins.gameObject, "PowerUpsTab", false).AddComponent<PowerUpsScreen>();
+        Set(ui, "m_powerUpsScreen", powerUps);
+        UIPowerUpPopulator powerUpList = Child(powerUps.gameObject, "PowerUpList").AddComponent<UIPowerUpPopulator>();
+        UIPowerUpItem powerUpTemplate = Template<UIPowerUpItem>(powerUpList.gameObject, "PowerUpItem");
+        powerUpTemplate.gameObject.AddComponent<Animator>();
+        Set(powerUpList, "m_itemTemplate", powerUpTemplate);
+        Set(powerUpList, "m_itemContainers", Containers(powerUpList.gameObject, "Slot", 8));
+        Set(powerUps, "m_populator", powerUpList);
+        TabToggle(skins, "OnSkinsTabPressed", skins.SkinsTab.gameObject);
+        TabToggle(skins, "OnPowerupsTabPressed", powerUps.gameObject);
+
+        PerksScreen perks = Screen<PerksScreen>(ui, "m_perksScreen");
+        UIPerkItemPopulator perkList = Child(perks.gameObject, "PerkList").AddComponent<UIPerkItemPopulator>();
+        Set(perkList, "m_perkItemTemplate", Template<UIPerkItem>(perkList.gameObject, "PerkItem"));
+        Set(perkList, "m_perkItemContainers", Containers(perkList.gameObject, "Slot", 12));
+        UIPerkSlotPopulator perkSlots = Child(perks.gameObject, "PerkSlots").AddComponent<UIPerkSlotPopulator>();
+        Set(perkSlots, "m_perkSlotTemplate", Child(perkSlots.gameObject, "PerkSlot").AddComponent<UIPerkSlot>());
+        Set(perkSlots, "m_perkSlotContainers", Containers(perkSlots.gameObject, "Slot", PerkManager.MaxPerkSlots));
+        Set(perks, "m_itemPopulator", perkList);
+        Set(perks, "m_slotPopulator", perkSlots);
+
+        RunScreen run = Screen<RunScreen>(ui, "m_runScreen");
+        Set(run, "m_pursuerHUD", PursuerHUD(run.gameObject));
+        GameObject shelf = Child(run.gameObject, "PerkShelf");
+        shelf.AddComponent<Canvas>();
+        PerkShelf perkShelf = shelf.AddComponent<PerkShelf>();
+        List<Image> shelfIcons = new List<Image>();
+        for (int i = 0; i < PerkManager.MaxPerkSlots; ++i)
+        {
+            Image icon = Child(shelf, "Perk" + i).AddComponent<Image>();
+            icon.gameObject.AddComponent<Animator>();
+            shelfIcons.Add(icon);
+        }
+        Set(perkShelf, "m_slotIcons", shelfIcons);
+        Set(run, "m_perkShelf", perkShelf);
+        Set(run, "m_pauseCountdownAnimator", Animator(Child(run.gameObject, "PauseCountdown", false), "PauseCountdown", AnimatorUpdateMode.UnscaledTime));
+
+        ResultsScreen results = Screen<ResultsScreen>(ui, "m_resultsScreen");
+        Animator(results.gameObject, "ResultsScreen", AnimatorUpdateMode.Normal);
+        Set(results, "m_distancePhase", Child(results.gameObject, "Distance").AddComponent<ResultsDistancePhase>());
+        Set(results, "m_coinsPhase", Child(results.gameObject, "Coins").AddComponent<ResultsCurrencyPhase>());
+        Set(results, "m_shardsPhase", Child(results.gameObject, "Shards").AddComponent<ResultsCurrencyShardPhase>());
+        Set(results, "m_experienceBar", Child(results.gameObject, "Experience").AddComponent<ExperienceBar>());
+        Set(results, "m_nextUnlockPhase", Child(results.gameObject, "NextUnlock").AddComponent<ResultsNextUnlockPhase>());
+        GameObject summary = Child(results.gameObject, "Summary", false);
+        Set(results, "m_summaryButtons", summary);
+        Handler(summary, results, "_Continue");
+        Handler(summary, results, "_ShowLeaderboard");
+
+        Screen<InterstitialAdScreen>(ui, "m_interstitialAdScreen");
+
+        SettingsScreen settings = Screen<SettingsScreen>(ui, "m_settingsScreen");
+        settings.resoOpts = Child(settings.gameObject, "Resolutions").AddComponent<CanvasGroup>();
+        for (int i = 0; i < 12; ++i)
+        {
+            Child(settings.resoOpts.gameObject, "Resolution" + i).AddComponent<UIResolutionItem>();
+        }
+
+        Screen<CreditsScreen>(ui, "m_creditsScreen");
+
+        InboxScreen inbox = Screen<InboxScreen>(ui, "m_inboxScreen");
+        InboxPopulator inboxList = Child(inbox.gameObject, "Messages").AddComponent<InboxPopulator>();
+        inboxList.LoadingWheel = Animator(Child(inboxList.gameObject, "LoadingWheel"), null, AnimatorUpdateMode.Normal).gameObject;
+        inboxList.DefaultUITemplate = Template<UIInboxEntry>(inboxList.gameObject, "Message").gameObject;
+
+        LeaderboardScreen leaderboard = Screen<LeaderboardScreen>(ui, "m_leaderboardScreen");
+        LeaderboardPopulator scores = leaderboard.gameObject.AddComponent<LeaderboardPopulator>();
+        scores.LoadingWheel = Animator(Child(leaderboard.gameObject, "LoadingWheel"), null, AnimatorUpdateMode.Normal).gameObject;
+        scores.DefaultEntryUITemplate = Template<UILeaderBoardEntry>(leaderboard.gameObject, "Entry").gameObject;
+        scores.PlayerEntryUITemplate = Template<UILeaderBoardEntry>(leaderboard.gameObject, "PlayerEntry").gameObject;
+        scores.NextTierInfo = NextTierInfo(leaderboard.gameObject);
+
+        Screen<PrizeTierScreen>(ui, "m_prizeTierScreen");
+
+        Set(ui, "m_hud", Child(root, "GarageHud", false).AddComponent<GarageHud>());
+
+        CanvasOverlay overlay = Child(root, "Overlay").AddComponent<CanvasOverlay>();
+        overlay.Canvas = overlay.gameObject.AddComponent<Canvas>();
+        overlay.BetweenZoneDisplay = Child(overlay.gameObject, "BetweenZones", false).AddComponent<UIBetweenZoneDisplay>();
+        Set(ui, "m_overlay", overlay);
+
+        GameObject letterbox = Child(root, "Letterbox");
+        Set(letterbox.AddComponent<CinematicLetterbox>(), "m_animator", letterbox.AddComponent<Animator>());
+
+        BuildPopups(Child(root, "Popups").AddComponent<PopupManager>().gameObject);
+
+        foreach (MonoBehaviour behaviour in root.GetComponentsInChildren<MonoBehaviour>(true))
+        {
+            Values(behaviour);
+            Fill(behaviour, behaviour.gameObject, 0);
+        }
+        GameObject currencyIcons = Resources.Load<GameObject>("Prefabs/UI/CurrencyIcons");
+        foreach (MonoBehaviour behaviour in root.GetComponentsInChildren<MonoBehaviour>(true))
+        {
+            if (behaviour is CurrencyIcon)
+            {
+                Set(behaviour, "m_currencyIconSpritesPrefab", currencyIcons);
+            }
+            WireHandlers(behaviour);
+        }
+        return ui;
+    }
+
+    static void BuildPopups(GameObject popups)
+    {
+        foreach (Type type in new[]
+        {
+            typeof(StorePopup), typeof(CurrencyConvertPopUp), typeof(TokenInfoPopUp), typeof(StoreUpsellPopUp), typeof(UIThankYouPopUp),
+            typeof(OneTimeOfferUpsellPopup), typeof(AcceleratorPackUpsellPopup), typeof(UICloudConflictPopup), typeof(UIDailyMissionRewardPopUp),
+            typeof(RetryScreen), typeof(PausePopUp), typeof(ErrorPopup), typeof(LoadingPopup), typeof(FreeGiftPopup), typeof(SkinRewardPopup),
+            typeof(DuplicateSkinPopup), typeof(UILeaderboardRewardPopup), typeof(UILeaderboardExpiredPopup), typeof(ReplayKitUpsellPopup),
+            typeof(QuitConfirmationPopup), typeof(RewardDebugPopup),
+        })
+        {
+            Child(popups, type.Name, false).AddComponent(type);
+        }
+
+        StorePopup store = popups.GetComponentInChildren<StorePopup>(true);
+        Set(store, "m_doubler", Product(store.gameObject, "Doubler", "coin_doubler"));
+        Set(store, "m_firstTimeOffer", Product(store.gameObject, "FirstTimeOffer", "first_time_offer"));
+        Set(store, "m_bestDeal", Product(store.gameObject, "BestDeal", "shards_large"));
+        Product(store.gameObject, "ShardsSmall", "shards_small");
+        Product(store.gameObject, "ShardsMedium", "shards_medium");
+        Product(store.gameObject, "CoinsLarge", "coins_large");
+        popups.GetComponentInChildren<OneTimeOfferUpsellPopup>(true).Product = Product(popups, "OneTimeOffer", "first_time_offer");
+        popups.GetComponentInChildren<AcceleratorPackUpsellPopup>(true).Product = Product(popups, "Accelerator", "coin_doubler");
+
+        UICloudConflictPopup conflict = popups.GetComponentInChildren<UICloudConflictPopup>(true);
+        foreach (string info in new[] { "LocalInfo", "PCubedInfo", "CloudInfo", "ConfirmationInfo" })
+        {
+            typeof(UICloudConflictPopup).GetField(info).SetValue(conflict, Child(conflict.gameObject, info).AddComponent<UIConflictedCloudSave>().gameObject);
+        }
+
+        UIDailyMissionRewardPopUp reward = popups.GetComponentInChildren<UIDailyMissionRewardPopUp>(true);
+        reward.Icons = new UIRewardIcon[3];
+        for (int i = 0; i < reward.Icons.Length; ++i)
+        {
+            reward.Icons[i] = Child(reward.gameObject, "Icon" + i).AddComponent<UIRewardIcon>();
+        }
+        reward.CurrencyParent = Child(reward.gameObject, "Currency").AddComponent<CurrencyIconModel>().gameObject;
+    }
+
+    static T Screen<T>(UIController ui, string field) where T : UIScreen
+    {
+        T screen = Child(ui.gameObject, typeof(T).Name.Replace("Screen", ""), false).AddComponent<T>();
+        Set(ui, field, screen);
+        return screen;
+    }
+
+    // An inactive template the populator copies.
+    static T Template<T>(GameObject parent, string name) where T : Component
+    {
+        return Child(parent, name, false).AddComponent<T>();
+    }
+
+    static List<Transform> Containers(GameObject parent, string name, int count)
+    {
+        List<Transform> containers = new List<Transform>();
+        for (int i = 0; i < count; ++i)
+        {
+            containers.Add(Child(parent, name + i).transform);
+        }
+        return containers;
+    }
+
+    static GameObject NextTierInfo(GameObject parent)
+    {
+        GameObject go = Child(parent, "NextTierInfo");
+        go.AddComponent<Text>();
+        go.AddComponent<UILocaliseNextPrizeTier>();
+        return go;
+    }
+
+    static UIStoreProduct Product(GameObject parent, string name, string productID)
+    {
+        UIStoreProduct product = Child(parent, name).AddComponent<UIStoreProduct>();
+        Set(product, "m_productID", productID);
+        return product;
+    }
+
+    static PursuerHUD PursuerHUD(GameObject parent)
+    {
+        GameObject go = Child(parent, "PursuerHUD");
+        go.AddComponent<CanvasGroup>();
+        PursuerHUD hud = go.AddComponent<PursuerHUD>();
+        Slider[] sliders = new Slider[2];
+        Image[] fills = new Image[2];
+        RectTransform[] handles = new RectTransform[2];
+        for (int i = 0; i < 2; ++i)
+        {
+            sliders[i] = Child(go, "Slider" + i).AddComponent<Slider>();
+            sliders[i].fillRect = Child(sliders[i].gameObject, "Fill").AddComponent<Image>().rectTransform;
+            GameObject handle = Child(go, "Handle" + i);
+            handles[i] = (RectTransform)handle.transform;
+            fills[i] = Child(handle, "Fill").AddComponent<Image>();
+        }
+        GameObject scrambler = Child(go, "Scrambler");
+        scrambler.AddComponent<Image>().sprite = Resources.Load<Sprite>("UI/PursuerMask");
+        scrambler.AddComponent<Mask>();
+        Set(hud, "m_scrambler", scrambler.AddComponent<UIMaskScrambler>());
+        Set(hud, "m_pursuerSlider", sliders);
+        Set(hud, "m_handleContainers", handles);
+        Set(hud, "m_handleFills", fills);
+        return hud;
+    }
+
+    static Animator Animator(GameObject go, string controller, AnimatorUpdateMode mode)
+    {
+        Animator animator = go.AddComponent<Animator>();
+        animator.updateMode = mode;
+        if (controller != null)
+        {
+            animator.runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("Animators/" + controller);
+        }
+        return animator;
+    }
+
+    // A tab's toggle: shows its panel and calls the screen's handler, as the inspector wired it.
+    static void TabToggle(Component screen, string handler, GameObject panel)
+    {
+        Toggle toggle = Child(screen.gameObject, handler).AddComponent<Toggle>();
+        toggle.onValueChanged.AddListener(panel.SetActive);
+        toggle.onValueChanged.AddListener((UnityEngine.Events.UnityAction<bool>)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction<bool>), screen, handler));
+    }
+
+    static void Handler(GameObject parent, Component target, string handler)
+    {
+        Child(parent, handler).AddComponent<Button>().onClick.AddListener(
+            (UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), target, handler));
+    }
+
+    // A button (a toggle for a bool) for each of the component's inspector handlers not wired yet.
+    static void WireHandlers(MonoBehaviour c)
+    {
+        string[] named;
+        s_handlers.TryGetValue(c.GetType(), out named);
+        foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public))
+        {
+            ParameterInfo[] ps = m.GetParameters();
+            bool handler = m.Name.StartsWith("_") || named != null && Array.IndexOf(named, m.Name) >= 0;
+            if (!handler || m.ReturnType != typeof(void) || ps.Length > 1 || ps.Length == 1 && ps[0].ParameterType != typeof(bool)
+                || c.transform.Find(m.Name) != null || c is UIScreen && c.transform.Find("Summary/" + m.Name) != null)
+            {
+                continue;
+            }
+            GameObject go = Child(c.gameObject, m.Name);
+            if (ps.Length == 0)
+            {
+                go.AddComponent<Button>().onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), c, m));
+            }
+            else
+            {
+                go.AddComponent<Toggle>().onValueChanged.AddListener((UnityEngine.Events.UnityAction<bool>)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction<bool>), c, m));
+            }
+        }
+    }
+
+    // The component's scene values, if there are any.
+    static void Values(Component component)
+    {
+        TextAsset values = Resources.Load<TextAsset>("Scene/" + component.GetType().Name);
+        if (values != null)
+        {
+            JsonUtility.FromJsonOverwrite(values.text, component);
+        }
+    }
+
+    // What the scene filled in the inspector and nothing here set: a child object with the component for each reference
+    // (its own references filled in turn), blank art, empty lists and strings.
+    static void Fill(object target, GameObject host, int depth)
+    {
+        for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+        {
+            foreach (FieldInfo f in t.GetFields(Fields))
+            {
+                bool serialised = !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false));
+                object value = serialised ? f.GetValue(target) : null;
+                if (!serialised || (value is Object ? (Object)value != null : value != null))
+                {
+                    continue;
+                }
+
+                Type type = f.FieldType;
+                string name = f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name;
+                if (type == typeof(string))
+                {
+                    f.SetValue(target, "");
+                }
+                else if (type.IsArray)
+                {
+                    f.SetValue(target, Array.CreateInstance(type.GetElementType(), 0));
+                }
+                else if (typeof(IList).IsAssignableFrom(type))
+                {
+                    f.SetValue(target, Activator.CreateInstance(type));
+                }
+                else if (type == typeof(GameObject))
+                {
+                    f.SetValue(target, Child(host, name));
+                }
+                else if (type == typeof(Transform) || type == typeof(RectTransform))
+                {
+                    f.SetValue(target, Child(host, name).transform);
+                }
+                else if (typeof(Component).IsAssignableFrom(type) && depth < 4)
+                {
+                    Type concrete = type == typeof(Graphic) || type == typeof(MaskableGraphic) ? typeof(Image) : type == typeof(Selectable) ? typeof(Button) : type;
+                    if (!concrete.IsAbstract)
+                    {
+                        Component made = Child(host, name).AddComponent(concrete);
+                        if (made is MonoBehaviour)
+                        {
+                            Values(made);
+                            Fill(made, made.gameObject, depth + 1);
+                        }
+                        f.SetValue(target, made);
+                    }
+                }
+                else if (typeof(Object).IsAssignableFrom(type) && !typeof(ScriptableObject).IsAssignableFrom(type) && (type.Namespace ?? "").StartsWith("UnityEngine"))
+                {
+                    f.SetValue(target, Resources.Load(name, type));
+                }
+            }
+        }
+    }
+
+    // Everything under the canvas is laid out by a RectTransform.
+    static GameObject Child(GameObject parent, string name, bool active = true)
+    {
+        GameObject go = new GameObject(name);
+        go.AddComponent<RectTransform>();
+        go.transform.SetParent(parent.transform, false);
+        go.SetActive(active);
+        return go;
+    }
+
+    static void Set(object target, string field, object value)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(field, Fields);
+            if (f != null)
+            {
+                f.SetValue(target, value);
+                return;
+            }
+        }
+        throw new MissingFieldException(target.GetType().Name, field);
+    }
+}
