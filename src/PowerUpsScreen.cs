@@ -55,7 +55,7 @@ public class PowerUpsScreen : UIScreen
 
     public void _Upgrade()
     {
-        if (m_selected == null || m_selected.Data.AtMaxLevel)
+        if (m_selected == null || !CanUpgrade(m_selected.Data))
         {
             return;
         }
@@ -82,6 +82,12 @@ public class PowerUpsScreen : UIScreen
         ShowDetails(data);
     }
 
+    // Locked power-ups are unlocked by levelling up, not bought.
+    private static bool CanUpgrade(PowerUpData data)
+    {
+        return data.Unlocked && !data.AtMaxLevel && data.GetUpgradeCostType() != CostType.None;
+    }
+
     private void ShowDetails(PowerUpData data)
     {
         m_title.text = UILocalise.GetLocalizedString(data.Name);
@@ -90,7 +96,7 @@ public class PowerUpsScreen : UIScreen
         m_statB.text = data.GetStatDescriptionB();
         m_upgradeDescription.text = data.GetUpgradeDescription();
 
-        bool canUpgrade = !data.AtMaxLevel && data.GetUpgradeCostType() != CostType.None;
+        bool canUpgrade = CanUpgrade(data);
         m_upgradeButton.gameObject.SetActive(canUpgrade);
         m_upgradeCost.text = canUpgrade ? Utilities.FormatCurrency(data.GetUpgradeCost()) : string.Empty;
     }

@@ -14,7 +14,7 @@ public class UILoyaltyReward : MonoBehaviour
     [SerializeField]
     private Text m_day;
     [SerializeField]
-    private CurrencyIcon m_reward;
+    private UIDailyMissionRewardIcon m_reward;
     [SerializeField]
     private GameObject m_completeParent;
     [SerializeField]
@@ -29,7 +29,14 @@ public class UILoyaltyReward : MonoBehaviour
 
     public void SetReward(RewardType type, int quantity)
     {
-        m_reward.SetState(type, quantity);
+        if (type == RewardType.SoftCurrency || type == RewardType.HardCurrency || type == RewardType.Tokens)
+        {
+            m_reward.SetCurrencyIconState(type, quantity);
+        }
+        else
+        {
+            m_reward.SetPerksIconState(quantity);
+        }
     }
 
     public void SetState(State state)

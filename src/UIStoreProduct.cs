@@ -31,7 +31,7 @@ public class UIStoreProduct : MonoBehaviour
             return;
         }
 
-        m_name.text = UILocalise.GetLocalizedString(m_product.Name);
+        m_name.text = m_product.Name;
         m_amount.text = Utilities.FormatCurrency(m_product.Coins > 0 ? m_product.Coins : m_product.Shards + m_product.BonusShards);
         m_price.text = m_product.Price;
     }

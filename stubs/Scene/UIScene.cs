@@ -14,6 +14,8 @@ public static class UIScene
 {
     const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
+    static GameObject s_prefabs;
+
     // Handlers the inspector wired that are not named "_Handler".
     static readonly Dictionary<Type, string[]> s_handlers = new Dictionary<Type, string[]>
     {
@@ -43,6 +45,8 @@ public static class UIScene
         Set(ui, "m_transitioner", transitioner);
         Set(root.AddComponent<InputShield>(), "m_shield", Child(root, "InputShield", false));
 
+        s_prefabs = Child(root, "Prefabs", false);
+
         UISplashScreen splash = Child(root, "Splash").AddComponent<UISplashScreen>();
         Set(transitioner, "m_currentScreen", splash);
 
@@ -56,7 +60,7 @@ public static class UIScene
         MissionScreen missions = Screen<MissionScreen>(ui, "m_missionScreen");
         UIDailyMissionGroup group = Child(missions.gameObject, "DailyMissions").AddComponent<UIDailyMissionGroup>();
         group.Populator = Child(group.gameObject, "Missions").AddComponent<UIDailyMissionPopulator>();
-        group.Populator.DailyMissionPrefab = Template<UIDailyMission>(group.Populator.gameObject, "MissionEntry");
+        group.Populator.DailyMissionPrefab = Prefab<UIDailyMission>("MissionEntry");
         group.Populator.DailyMissionPrefab.gameObject.AddComponent<Animator>();
         Set(missions, "m_missionGroup", group);
         UILoyaltyRewardPopulator ladder = Child(missions.gameObject, "LoyaltyLadder").AddComponent<UILoyaltyRewardPopulator>();
@@ -66,11 +70,13 @@ public static class UIScene
         SkinsScreen skins = Screen<SkinsScreen>(ui, "m_skinsScreen");
         skins.SkinsTab = Child(skins.gameObject, "SkinsTab").AddComponent<UISkinSelector>();
         skins.SkinsTab.ListPopulator = Child(skins.SkinsTab.gameObject, "SkinList").AddComponent<UISkinPopulator>();
-        skins.SkinsTab.ListPopulator.SkinTemplate = Template<UISkinItem>(skins.SkinsTab.ListPopulator.gameObject, "SkinItem");
+        skins.SkinsTab.ListPopulator.SkinTemplate = Prefab<UISkinItem>("SkinItem");
+        skins.SkinsTab.ListPopulator.DividerTemplate = Child(skins.SkinsTab.ListPopulator.gameObject, "Divider", false);
+        Child(skins.SkinsTab.ListPopulator.DividerTemplate, "Title").AddComponent<Text>();
         PowerUpsScreen powerUps = Child(skins.gameObject, "PowerUpsTab", false).AddComponent<PowerUpsScreen>();
         Set(ui, "m_powerUpsScreen", powerUps);
         UIPowerUpPopulator powerUpList = Child(powerUps.gameObject, "PowerUpList").AddComponent<UIPowerUpPopulator>();
-        UIPowerUpItem powerUpTemplate = Template<UIPowerUpItem>(powerUpList.gameObject, "PowerUpItem");
+        UIPowerUpItem powerUpTemplate = Child(powerUpList.gameObject, "PowerUpItem").AddComponent<UIPowerUpItem>();
         powerUpTemplate.gameObject.AddComponent<Animator>();
         Set(powerUpList, "m_itemTemplate", powerUpTemplate);
         Set(powerUpList, "m_itemContainers", Containers(powerUpList.gameObject, "Slot", 8));
@@ -80,7 +86,7 @@ public static class UIScene
 
         PerksScreen perks = Screen<PerksScreen>(ui, "m_perksScreen");
         UIPerkItemPopulator perkList = Child(perks.gameObject, "PerkList").AddComponent<UIPerkItemPopulator>();
-        Set(perkList, "m_perkItemTemplate", Template<UIPerkItem>(perkList.gameObject, "PerkItem"));
+        Set(perkList, "m_perkItemTemplate", Child(perkList.gameObject, "PerkItem").AddComponent<UIPerkItem>());
         Set(perkList, "m_perkItemContainers", Containers(perkList.gameObject, "Slot", 12));
         UIPerkSlotPopulator perkSlots = Child(perks.gameObject, "PerkSlots").AddComponent<UIPerkSlotPopulator>();
         Set(perkSlots, "m_perkSlotTemplate", Child(perkSlots.gameObject, "PerkSlot").AddComponent<UIPerkSlot>());
@@ -130,13 +136,13 @@ public static class UIScene
         InboxScreen inbox = Screen<InboxScreen>(ui, "m_inboxScreen");
         InboxPopulator inboxList = Child(inbox.gameObject, "Messages").AddComponent<InboxPopulator>();
         inboxList.LoadingWheel = Animator(Child(inboxList.gameObject, "LoadingWheel"), null, AnimatorUpdateMode.Normal).gameObject;
-        inboxList.DefaultUITemplate = Template<UIInboxEntry>(inboxList.gameObject, "Message").gameObject;
+        inboxList.DefaultUITemplate = Prefab<UIInboxEntry>("Message").gameObject;
 
         LeaderboardScreen leaderboard = Screen<LeaderboardScreen>(ui, "m_leaderboardScreen");
         LeaderboardPopulator scores = leaderboard.gameObject.AddComponent<LeaderboardPopulator>();
         scores.LoadingWheel = Animator(Child(leaderboard.gameObject, "LoadingWheel"), null, AnimatorUpdateMode.Normal).gameObject;
-        scores.DefaultEntryUITemplate = Template<UILeaderBoardEntry>(leaderboard.gameObject, "Entry").gameObject;
-        scores.PlayerEntryUITemplate = Template<UILeaderBoardEntry>(leaderboard.gameObject, "PlayerEntry").gameObject;
+        scores.DefaultEntryUITemplate = Prefab<UILeaderBoardEntry>("LeaderboardEntry").gameObject;
+        scores.PlayerEntryUITemplate = Prefab<UILeaderBoardEntry>("LeaderboardPlayerEntry").gameObject;
         scores.NextTierInfo = NextTierInfo(leaderboard.gameObject);
 
         Screen<PrizeTierScreen>(ui, "m_prizeTierScreen");
@@ -216,10 +222,10 @@ public static class UIScene
         return screen;
     }
 
-    // An inactive template the populator copies.
-    static T Template<T>(GameObject parent, string name) where T : Component
+    // A prefab the scene refers to: kept out of sight, copied as it is.
+    static T Prefab<T>(string name) where T : Component
     {
-        return Child(parent, name, false).AddComponent<T>();
+        return Child(s_prefabs, name).AddComponent<T>();
     }
 
     static List<Transform> Containers(GameObject parent, string name, int count)

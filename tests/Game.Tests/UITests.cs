@@ -35,9 +35,11 @@ public class UITests : IDisposable
 		Manager<DailyMissionLocaliser>(missions);
 		Manager<DailyMissionRewardsManager>(missions);
 		Manager<DailyMissionTracker>(missions);
+		Manager<SaleTimer>(Manager<SaleManager>(null).gameObject);
 		foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources", "Scene"), "*.json"))
 		{
-			Type type = typeof(Game).Assembly.GetType(Path.GetFileNameWithoutExtension(file));
+			string name = Path.GetFileNameWithoutExtension(file);
+			Type type = Array.Find(typeof(Game).Assembly.GetTypes(), t => t.Name == name && typeof(Component).IsAssignableFrom(t));
 			if (type != null && !typeof(UIScreen).IsAssignableFrom(type) && !m_managers.Exists(c => type.IsInstanceOfType(c)))
 				Manager(type, null);
 		}
