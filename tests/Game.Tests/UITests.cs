@@ -29,8 +29,6 @@ public class UITests : IDisposable
 	// returning player (past the intro) at the garage.
 	void BuildScene()
 	{
-		GameObject audio = Manager<AudioManager>(null).gameObject;
-		Manager<MusicTrackSelector>(audio).gameObject.AddComponent<MusicSwitcher>();
 		GameObject missions = Manager<DailyMissionManager>(null).gameObject;
 		Manager<DailyMissionLocaliser>(missions);
 		Manager<DailyMissionRewardsManager>(missions);
@@ -43,6 +41,7 @@ public class UITests : IDisposable
 			if (type != null && !typeof(UIScreen).IsAssignableFrom(type) && !m_managers.Exists(c => type.IsInstanceOfType(c)))
 				Manager(type, null);
 		}
+		AudioScene.Build();
 		foreach (Component manager in m_managers)
 			manager.transform.root.gameObject.SetActive(true);
 		Profile.PlayerProfile.Load();
