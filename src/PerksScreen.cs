@@ -124,9 +124,9 @@ public class PerksScreen : UIScreen
         }
         Profile.PlayerProfile.Save();
 
+        // The hangar plays the launch; when it ends the UI flow goes on to the run.
         UIController.Instance.SetPreviousSelection(null);
         HangarController.Instance.StartRun();
-        UIController.Instance.SetTrigger("Run");
     }
 
     private int GetEquippedPerksCost()
