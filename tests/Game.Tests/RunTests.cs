@@ -1,0 +1,271 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[Collection("Engine")]
+public class RunTests : IDisposable
+{
+	readonly string m_dataPath;
+	Game m_game;
+
+	public RunTests()
+	{
+		PlayerLoop.Reset();
+		m_dataPath = Path.Combine(Path.GetTempPath(), "RunTests-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(m_dataPath);
+		Application.persistentDataPath = m_dataPath;
+	}
+
+	public void Dispose()
+	{
+		Rewired.ReInput.players.GetPlayer(0).SetButton("Boost", false);
+		PlayerLoop.Reset();
+		Directory.Delete(m_dataPath, true);
+	}
+
+	// ---- the scene: the managers with their scene values, the interface the run talks to, and the run scene ----
+
+	void BuildScene()
+	{
+		AudioScene.Build();
+		Manager(typeof(PerkManager));
+		Manager(typeof(RemoteConfigManager));
+		Manager(typeof(ShipManager));
+		Manager(typeof(MelriLor.Store.StoreManager));
+		Manager(typeof(SaleManager), typeof(SaleTimer));
+		Manager(typeof(DailyMissionManager), typeof(DailyMissionTracker), typeof(DailyMissionRewardsManager), typeof(DailyMissionLocaliser));
+
+		GameObject root = new GameObject("UIRoot");
+		root.SetActive(false);
+		UIController ui = Add<UIController>(root);
+		Set(ui, "m_animator", root.AddComponent<Animator>());
+		Set(ui, "m_transitioner", Add<UITransitioner>(root));
+		Set(ui, "m_hud", Add<GarageHud>(Child(root, "HUD")));
+		CanvasOverlay overlay = Add<CanvasOverlay>(Child(root, "Overlay"));
+		overlay.CoinCounter = Add<RunCoinCounter>(Child(overlay.gameObject, "Coins"));
+		overlay.ShardCounter = Add<RunShardCounter>(Child(overlay.gameObject, "Shards"));
+		overlay.BetweenZoneDisplay = Add<UIBetweenZoneDisplay>(Child(overlay.gameObject, "BetweenZones"));
+		Set(ui, "m_overlay", overlay);
+		RunScreen run = Add<RunScreen>(Child(root, "RunScreen"));
+		Set(run, "m_perkShelf", Add<PerkShelf>(Child(run.gameObject, "Perks")));
+		run.Perks.gameObject.AddComponent<Canvas>();
+		GameObject hudObject = Child(run.gameObject, "PursuerHUD");
+		hudObject.AddComponent<CanvasGroup>();
+		PursuerHUD hud = Add<PursuerHUD>(hudObject);
+		Slider slider = Child(hud.gameObject, "Slider").AddComponent<Slider>();
+		slider.fillRect = Child(slider.gameObject, "Fill").AddComponent<RectTransform>();
+		slider.fillRect.gameObject.AddComponent<Image>();
+		Set(hud, "m_pursuerSlider", new[] { slider });
+		Set(hud, "m_handleContainers", new[] { Child(hud.gameObject, "Handle").AddComponent<RectTransform>() });
+		Set(hud, "m_handleFills", new[] { Child(hud.gameObject, "HandleFill").AddComponent<Image>() });
+		Set(run, "m_pursuerHUD", hud);
+		Set(ui, "m_runScreen", run);
+		Set(ui, "m_resultsScreen", Add<ResultsScreen>(Child(root, "ResultsScreen")));
+		RetryScreen retry = Add<RetryScreen>(Child(Add<PopupManager>(Child(root, "Popups")).gameObject, "RetryScreen"));
+		run.gameObject.SetActive(false);
+		ui.ResultsScreen.gameObject.SetActive(false);
+		retry.gameObject.SetActive(false);
+
+		m_game = RunScene.Build(ui, retry);
+		PlayerLoop.Step();
+	}
+
+	// From the hangar into a fresh run, as the UI flow does.
+	void BeginRun()
+	{
+		m_game.SetState(Game.GameState.FreshRun);
+		m_game.SetState(Game.GameState.InitialisingRun);
+		for (int frame = 0; frame < 10 && m_game.State != Game.GameState.Run; ++frame)
+		{
+			PlayerLoop.Step();
+		}
+		Assert.Equal(Game.GameState.Run, m_game.State);
+	}
+
+	// A manager of the scene with its scene values (the parts of one on the same object).
+	static void Manager(params Type[] parts)
+	{
+		GameObject go = new GameObject(parts[0].Name);
+		go.SetActive(false);
+		foreach (Type part in parts)
+		{
+			TextAsset values = Resources.Load<TextAsset>("Scene/" + part.Name);
+			Component component = go.AddComponent(part);
+			if (values != null)
+				JsonUtility.FromJsonOverwrite(values.text, component);
+		}
+		go.SetActive(true);
+	}
+
+	// Seconds of play until the ship crashes (or the limit passes).
+	float RunUntilCrash(float limit)
+	{
+		float start = Time.time;
+		while (m_game.State != Game.GameState.Crash && Time.time - start < limit)
+		{
+			PlayerLoop.Step();
+		}
+		return Time.time - start;
+	}
+
+	static void HoldBoost()
+	{
+		Rewired.ReInput.players.GetPlayer(0).SetButton("Boost", true);
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.SetParent(parent.transform, false);
+		return go;
+	}
+
+	static void Set(object target, string field, object value)
+	{
+		FieldInfo f = null;
+		for (Type t = target.GetType(); f == null && t != null; t = t.BaseType)
+			f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+		f.SetValue(target, value);
+	}
+
+	// A component as a scene holds it: empty lists, and a blank engine object in each reference the scene fills with art.
+	static T Add<T>(GameObject go) where T : Component
+	{
+		T component = go.AddComponent<T>();
+		for (Type t = typeof(T); t != typeof(MonoBehaviour); t = t.BaseType)
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (f.GetValue(component) != null || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
+					continue;
+				if (typeof(IList).IsAssignableFrom(f.FieldType))
+					f.SetValue(component, f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Activator.CreateInstance(f.FieldType));
+				else if (f.FieldType == typeof(GameObject))
+					f.SetValue(component, Child(go, f.Name));
+				else if (typeof(Component).IsAssignableFrom(f.FieldType) && f.FieldType.Namespace != null && f.FieldType.Namespace.StartsWith("UnityEngine"))
+					f.SetValue(component, Child(go, f.Name).AddComponent(f.FieldType));
+			}
+		return component;
+	}
+
+	void StartRun()
+	{
+		BuildScene();
+		BeginRun();
+	}
+
+	// ---- the jobs ----
+
+	[Fact]
+	public void AShipSlowerThanThePursuersBaseGearIsCaughtWhileOneThatBoostsStaysAheadLonger()
+	{
+		StartRun();
+		Assert.True(m_game.Ship.Velocity.z < m_game.Ship.Transmission.Gears[2].MaxVelocityZ);
+		float cruising = RunUntilCrash(120f);
+
+		Assert.Equal(Game.GameState.Crash, m_game.State);
+		Assert.True(m_game.RunStatTracker.DeathByPursuer);
+		Assert.True(m_game.Ship.IsDead);
+
+		PlayerLoop.Reset();
+		StartRun();
+		m_game.Ship.Booster.Energy = 100f;
+		HoldBoost();
+		float boosting = RunUntilCrash(120f);
+
+		Assert.True(m_game.RunStatTracker.DeathByPursuer);
+		Assert.True(boosting > cruising + 3f, string.Format("boosting {0}s, cruising {1}s", boosting, cruising));
+	}
+
+	[Fact]
+	public void CoinsCollectedAddToTheRunsTotalAndFastMoneyAddsItsBonusWhileGoingFast()
+	{
+		BuildScene();
+		PerkManager.Instance.PerkSlots[0].SetPerk(PerkDatabase.Instance.GetPerkByEnum(PerkType.FastMoney));
+		var pickUps = new List<KeyValuePair<int, bool>>();
+		GameEventManager.Instance.CoinPickedUp += coins => pickUps.Add(new KeyValuePair<int, bool>(coins, m_game.Ship.Booster.IsBoosting || m_game.Ship.Velocity.z > m_game.Ship.Transmission.CruisingGear.MaxVelocityZ));
+		BeginRun();
+		m_game.Ship.Booster.Energy = 100f;
+		HoldBoost();
+		PlayerLoop.Run(12f);
+
+		Assert.Equal(Game.GameState.Run, m_game.State);
+		int fast = pickUps.FindAll(p => p.Value).Count, slow = pickUps.Count - fast;
+		Assert.True(fast > 3 && slow > 3, string.Format("{0} coins while boosting or fast, {1} at cruising speed", fast, slow));
+		Assert.All(pickUps, p => Assert.Equal(p.Value ? 2 : 1, p.Key));
+		int total = 0;
+		pickUps.ForEach(p => total += p.Key);
+		Assert.Equal(total, (int)m_game.RunStatTracker.SoftCurrencyAccumulated);
+	}
+
+	[Fact]
+	public void TheDistanceReachesTheRunStatTrackerAndTheMarkers()
+	{
+		BuildScene();
+		Profile.PlayerProfile.GameStatistics.GreatestDistance = 3000;
+		string events = "";
+		GameEventManager.Instance.ApproachingBestDistanceMarker += (marker, distance) => events += "approaching " + distance + " at " + (int)m_game.RunStatTracker.DistanceTravelled + "; ";
+		GameEventManager.Instance.PassedBestDistanceMarker += () => events += "passed at " + (int)m_game.RunStatTracker.DistanceTravelled + "; ";
+		BeginRun();
+		PlayerLoop.Run(8f);
+
+		Assert.Equal(Mathf.RoundToInt(m_game.Ship.BodyTransform.position.z), m_game.RunStatTracker.DistanceTravelled);
+		Assert.Matches("^approaching 3000 at 2[0-9]{3}; passed at 3[0-9]{3}; $", events);
+
+		RunUntilCrash(60f);
+		Assert.Equal(m_game.RunStatTracker.DistanceTravelled, Profile.PlayerProfile.GameStatistics.PreviousDistance);
+	}
+
+	[Fact]
+	public void TheLevelBuildsTheNextSectionAsTheShipAdvances()
+	{
+		StartRun();
+		m_game.Pursuer.DisableFollowing();
+		LevelGenerator level = m_game.LevelGenerator;
+		SetMetaData next = level.NextSetMetaData;
+		GameObject firstSection = level.m_tiles.Root;
+		Assert.Equal(1, level.CurrentSection);
+		Assert.NotNull(next);
+
+		float sectionLength = level.m_tiles.Length;
+		while (m_game.RunStatTracker.DistanceTravelled < sectionLength + 500f)
+		{
+			PlayerLoop.Step();
+		}
+
+		Assert.Equal(2, level.CurrentSection);
+		Assert.Equal(2, m_game.RunStatTracker.ZoneReached);
+		Assert.Same(next, level.ActiveSetMetaData);
+		Assert.NotNull(level.NextSetMetaData);
+		Assert.True(firstSection == null);
+		Assert.True(m_game.Ship.BodyTransform.position.z < 1000f);
+		Vector3 offset;
+		Tile tile = level.m_tiles.GetCurrentTile(out offset);
+		Assert.Contains(tile, level.m_tiles.Tiles);
+		Assert.Equal(m_game.Ship.BodyTransform.position, ((GameObject)tile.GetRoot()).transform.position + offset);
+	}
+
+	// The level of a map seed is the same for every run (and every player) of that seed.
+	string FirstSectionOfSeed(int seed)
+	{
+		PlayerLoop.Reset();
+		BuildScene();
+		Profile.PlayerProfile.GameStatistics.LastMapSeed = seed;
+		BeginRun();
+		LevelGenerator level = m_game.LevelGenerator;
+		return string.Join(",", level.m_tiles.Tiles.ConvertAll(t => t.GetTileData().name)) + " then " + level.NextSetMetaData.Name;
+	}
+
+	[Fact]
+	public void AMapSeedBuildsTheSameSections()
+	{
+		string first = FirstSectionOfSeed(42);
+		Assert.Equal(first, FirstSectionOfSeed(42));
+		Assert.StartsWith("Start,", first);
+		Assert.EndsWith(",End then Canyon", first);
+	}
+}
