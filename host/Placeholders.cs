@@ -1,22 +1,102 @@
 // Fills what a scene would have filled in the inspector with art or a plain engine object: every still-null
-// serialised reference gets a blank placeholder (a child object, a blank asset), lists and arrays are empty,
-// serialisable classes exist. References to the game's own components are the scene builder's to make.
+// serialised reference gets a blank placeholder (a child object, a blank asset), serialisable classes exist, lists
+// and arrays are empty unless the code indexes them with a constant (then they hold that many). What the code
+// reads from the scene is found in its IL (Uses). References to the game's own components are the scene builder's.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
 public static class Placeholders
 {
-	const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+	public const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+	// What a type's code does with the scene: the fields it indexes with a constant (the count it needs), the components
+	// it fetches from its own object (field null) or from a field's object, and the methods it calls (for `tap`).
+	public class Uses
+	{
+		public readonly Dictionary<FieldInfo, int> Indexed = new Dictionary<FieldInfo, int>();
+		public readonly List<KeyValuePair<FieldInfo, Type>> Fetched = new List<KeyValuePair<FieldInfo, Type>>();
+		public readonly List<MethodBase> Calls = new List<MethodBase>();
+	}
+
+	static readonly Dictionary<Type, Uses> s_uses = new Dictionary<Type, Uses>();
+
+	public static Uses Of(Type type)
+	{
+		Uses uses;
+		if (s_uses.TryGetValue(type, out uses))
+			return uses;
+		uses = new Uses();
+		for (Type t = type; t != null && t.Assembly == typeof(Game).Assembly; t = t.BaseType)
+			foreach (MethodInfo m in t.GetMethods(Fields | BindingFlags.Static))
+				Scan(m, uses);
+		return s_uses[type] = uses;
+	}
+
+	// Reads IL as byte patterns: ldarg.0 [ldfld f] [call get_gameObject] call GetComponent<T>, and ldarg.0 ldfld f ldc.i4 k ldelem/get_Item.
+	public static void Scan(MethodBase m, Uses uses)
+	{
+		byte[] il = m == null || m.GetMethodBody() == null ? null : m.GetMethodBody().GetILAsByteArray();
+		Type[] generics = m != null && m.DeclaringType.IsGenericType ? m.DeclaringType.GetGenericArguments() : null;
+		for (int i = 0; il != null && i + 4 < il.Length; i++)
+		{
+			if (il[i] != 0x02)
+				continue;
+			int j = i + 1;
+			FieldInfo field = Resolve(il, j, 0x7B, t => m.Module.ResolveField(t, generics, null));
+			if (field != null)
+			{
+				j += 5;
+				int k = j < il.Length && il[j] >= 0x16 && il[j] <= 0x1E ? il[j] - 0x16 : j + 1 < il.Length && il[j] == 0x1F ? il[j + 1] : -1;
+				int next = j + (k < 0 ? 0 : il[j] == 0x1F ? 2 : 1);
+				MethodBase getter = Resolve(il, next, 0x6F, t => m.Module.ResolveMethod(t, generics, null));
+				if (k >= 0 && next < il.Length && (il[next] == 0x9A || il[next] == 0xA3 || il[next] == 0x8F || getter != null && getter.Name == "get_Item"))
+				{
+					int count;
+					uses.Indexed[field] = Math.Max(k + 1, uses.Indexed.TryGetValue(field, out count) ? count : 0);
+				}
+			}
+			MethodBase call = Resolve(il, j, 0x28, t => m.Module.ResolveMethod(t, generics, null)) ?? Resolve(il, j, 0x6F, t => m.Module.ResolveMethod(t, generics, null));
+			if (call != null && call.Name == "get_gameObject")
+			{
+				j += 5;
+				call = Resolve(il, j, 0x28, t => m.Module.ResolveMethod(t, generics, null)) ?? Resolve(il, j, 0x6F, t => m.Module.ResolveMethod(t, generics, null));
+			}
+			if (call != null && call.Name == "GetComponent" && call.IsGenericMethod)
+				uses.Fetched.Add(new KeyValuePair<FieldInfo, Type>(field, ((MethodInfo)call).GetGenericArguments()[0]));
+		}
+		for (int i = 0; il != null && i + 4 < il.Length; i++)
+		{
+			MethodBase called = Resolve(il, i, 0x28, t => m.Module.ResolveMethod(t, generics, null)) ?? Resolve(il, i, 0x6F, t => m.Module.ResolveMethod(t, generics, null));
+			if (called != null)
+			{
+				uses.Calls.Add(called);
+				i += 4;
+			}
+		}
+	}
+
+	static T Resolve<T>(byte[] il, int at, byte opcode, Func<int, T> resolve) where T : class
+	{
+		if (at + 4 >= il.Length || il[at] != opcode)
+			return null;
+		try
+		{
+			return resolve(BitConverter.ToInt32(il, at + 1));
+		}
+		catch (ArgumentException) { return null; }
+		catch (BadImageFormatException) { return null; }
+	}
 
 	public static void Fill(Component component)
 	{
-		Fill(component, component.gameObject, 0);
+		Fill(component, component.gameObject, Of(component.GetType()), 0);
 	}
 
-	static void Fill(object target, GameObject host, int depth)
+	static void Fill(object target, GameObject host, Uses uses, int depth)
 	{
 		for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
 			foreach (FieldInfo f in t.GetFields(Fields))
@@ -24,19 +104,44 @@ public static class Placeholders
 				if (!IsSerialised(f))
 					continue;
 				object value = f.GetValue(target);
-				if (value is Object ? (Object)value != null : value != null)
+				int count;
+				int had = value is IList ? ((IList)value).Count : 0;
+				if (uses.Indexed.TryGetValue(f, out count) && had < count && Element(f.FieldType) != null)
+				{
+					Type element = Element(f.FieldType);
+					IList list = f.FieldType.IsArray ? Array.CreateInstance(element, count) : (IList)(value ?? Activator.CreateInstance(f.FieldType));
+					for (int i = 0; i < had && f.FieldType.IsArray; i++)
+						list[i] = ((IList)value)[i];
+					for (int i = had; i < count; i++)
+					{
+						object made = Make(element, f.Name + i, host, uses, depth);
+						if (f.FieldType.IsArray)
+							list[i] = made;
+						else
+							list.Add(made);
+					}
+					f.SetValue(target, list);
+				}
+				else if (value is Object ? (Object)value != null : value != null)
 				{
 					if (depth < 3 && !(value is Object) && IsSerialisableClass(f.FieldType))
-						Fill(value, host, depth + 1);
-					continue;
+						Fill(value, host, uses, depth + 1);
 				}
-				object made = Make(f.FieldType, f.Name, host, depth);
-				if (made != null)
-					f.SetValue(target, made);
+				else
+				{
+					object made = Make(f.FieldType, f.Name, host, uses, depth);
+					if (made != null)
+						f.SetValue(target, made);
+				}
 			}
 	}
 
-	static object Make(Type type, string name, GameObject host, int depth)
+	static Type Element(Type listType)
+	{
+		return listType.IsArray ? listType.GetElementType() : listType.IsGenericType ? listType.GetGenericArguments()[0] : null;
+	}
+
+	static object Make(Type type, string name, GameObject host, Uses uses, int depth)
 	{
 		if (type.IsArray)
 			return Array.CreateInstance(type.GetElementType(), 0);
@@ -50,7 +155,16 @@ public static class Placeholders
 			if (concrete == null)
 				return null;
 			GameObject child = Child(host, name);
-			return concrete == typeof(Transform) ? child.transform : child.AddComponent(concrete);
+			if (concrete.Namespace == "UnityEngine.UI" || concrete.Namespace == "TMPro")
+				child.AddComponent<RectTransform>();
+			Component made = concrete == typeof(Transform) ? child.transform : child.AddComponent(concrete);
+			if (made is UnityEngine.UI.Slider)  // as Unity makes one: with a fill image
+			{
+				GameObject fill = Child(child, "Fill");
+				((UnityEngine.UI.Slider)made).fillRect = fill.AddComponent<RectTransform>();
+				fill.AddComponent<UnityEngine.UI.Image>();
+			}
+			return made;
 		}
 		if (typeof(Object).IsAssignableFrom(type))
 			return IsArt(type) ? Resources.Load(name, type) : null;
@@ -58,7 +172,7 @@ public static class Placeholders
 		{
 			object instance = Activator.CreateInstance(type, true);
 			if (depth < 3)
-				Fill(instance, host, depth + 1);
+				Fill(instance, host, uses, depth + 1);
 			return instance;
 		}
 		return null;
@@ -94,7 +208,7 @@ public static class Placeholders
 		return go;
 	}
 
-	static bool IsSerialised(FieldInfo f)
+	public static bool IsSerialised(FieldInfo f)
 	{
 		return !f.IsStatic && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false));
 	}

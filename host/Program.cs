@@ -63,11 +63,25 @@ public static class Program
 
 	static bool Command(string[] w)
 	{
+		Rewired.Player player = Rewired.ReInput.players.GetPlayer(0);
 		switch (w[0] + "/" + w.Length)
 		{
 			case "tap/2":
 			case "tap/3":
 				Tap(w[1], w.Length > 2 ? w[2] : null);
+				PlayerLoop.Step();
+				break;
+			case "press/2":
+				player.PressButton(w[1]);
+				PlayerLoop.Step();
+				break;
+			case "hold/3":
+				player.SetButton(w[1], true);
+				PlayerLoop.Run(Number(w[2]));
+				player.SetButton(w[1], false);
+				break;
+			case "axis/3":
+				player.SetAxis(w[1], Number(w[2]));
 				PlayerLoop.Step();
 				break;
 			case "key/2":
@@ -102,48 +116,62 @@ public static class Program
 
 	// ---- tap: the active button (or toggle) whose click calls <Component>.<Method> ----
 
+	struct Handler
+	{
+		public Component Target;
+		public string Method;
+		public SceneBuilder.PersistentCall Call;
+	}
+
 	static void Tap(string handler, string arg)
 	{
 		int dot = handler.LastIndexOf('.');
-		if (dot <= 0)
-		{
-			Console.WriteLine("Error: tap wants <Component>.<Method>");
-			return;
-		}
-		string type = handler.Substring(0, dot), method = handler.Substring(dot + 1);
+		string type = dot > 0 ? handler.Substring(0, dot) : "", method = handler.Substring(dot + 1);
 		List<Selectable> found = new List<Selectable>();
 		SceneBuilder.PersistentCall call = null;
 		foreach (Selectable s in Object.FindObjectsOfType<Selectable>())
-		{
-			UnityEventBase e = s is Button ? ((Button)s).onClick : s is Toggle ? (UnityEventBase)((Toggle)s).onValueChanged : null;
-			for (int i = 0; e != null && s.IsInteractable() && i < e.GetPersistentEventCount(); i++)
-			{
-				Object target = e.GetPersistentTarget(i);
-				string name = e.GetPersistentMethodName(i);
-				SceneBuilder.PersistentCall pc = target as SceneBuilder.PersistentCall;
-				if (pc != null)
-				{
-					target = pc.Target;
-					name = pc.Method.Name;
-				}
-				if (target is Component && IsA(target.GetType(), type) && (name == method || Calls(target.GetType(), name, method)))
+			foreach (Handler h in Handlers(s))
+				if (h.Method == method && IsA(h.Target.GetType(), type))
 				{
 					found.Add(s);
-					if (pc != null)
-						call = pc;
+					call = h.Call;
 					break;
 				}
-			}
-		}
 		Selectable chosen = Choose(found, call == null ? arg : null);
 		if (chosen == null)
 		{
-			Console.WriteLine("Error: no active button calls " + handler + (found.Count > 1 ? " (" + found.Count + " do; say which: an index or a text)" : ""));
+			Console.WriteLine("Error: no active button calls " + handler + (found.Count > 1 ? " (" + found.Count + " do: say which, by index or by a text it shows)" : ""));
 			return;
 		}
 		if (call != null)
-			chosen.GetComponent<SceneBuilder.PersistentCall>().Argument = arg;
+			call.Argument = arg;
 		ExecuteEvents.Execute<IPointerClickHandler>(chosen.gameObject, new PointerEventData(EventSystem.current), (h, d) => h.OnPointerClick((PointerEventData)d));
+	}
+
+	// What an interactable button's listeners call; a listener written as a lambda calls the game's methods in its body.
+	static List<Handler> Handlers(Selectable s)
+	{
+		List<Handler> handlers = new List<Handler>();
+		UnityEventBase e = s is Button ? ((Button)s).onClick : s is Toggle ? (UnityEventBase)((Toggle)s).onValueChanged : null;
+		for (int i = 0; e != null && s.IsInteractable() && i < e.GetPersistentEventCount(); i++)
+		{
+			Component target = e.GetPersistentTarget(i) as Component;
+			string name = e.GetPersistentMethodName(i);
+			SceneBuilder.PersistentCall call = target as SceneBuilder.PersistentCall;
+			if (call != null)
+				handlers.Add(new Handler { Target = call.Target, Method = call.Method.Name, Call = call });
+			else if (target != null && name.StartsWith("<"))
+			{
+				Placeholders.Uses uses = new Placeholders.Uses();
+				Placeholders.Scan(target.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic), uses);
+				foreach (MethodBase called in uses.Calls)
+					if (called.DeclaringType.Assembly == typeof(Game).Assembly && !called.IsSpecialName)
+						handlers.Add(new Handler { Target = target, Method = called.Name });
+			}
+			else if (target != null)
+				handlers.Add(new Handler { Target = target, Method = name });
+		}
+		return handlers;
 	}
 
 	static Selectable Choose(List<Selectable> found, string arg)
@@ -154,7 +182,7 @@ public static class Program
 		if (int.TryParse(arg, out index))
 			return index >= 0 && index < found.Count ? found[index] : null;
 		foreach (Selectable s in found)
-			for (Transform t = s.transform; t != null; t = t.parent)
+			for (Transform t = s.transform; t != null && !found.Exists(o => o != s && o.transform.IsChildOf(t)); t = t.parent)
 				if (t.name.IndexOf(arg, StringComparison.OrdinalIgnoreCase) >= 0 || Texts(t.gameObject).Exists(x => x.IndexOf(arg, StringComparison.OrdinalIgnoreCase) >= 0))
 					return s;
 		return null;
@@ -168,35 +196,43 @@ public static class Program
 		return false;
 	}
 
-	// A listener written as a lambda: does its body call the handler?
-	static bool Calls(Type type, string lambda, string method)
-	{
-		if (!lambda.StartsWith("<"))
-			return false;
-		MethodInfo m = type.GetMethod(lambda, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
-		byte[] il = m == null || m.GetMethodBody() == null ? null : m.GetMethodBody().GetILAsByteArray();
-		for (int i = 0; il != null && i + 4 < il.Length; i++)
-			if (il[i] == 0x28 || il[i] == 0x6F)
-			{
-				try
-				{
-					if (m.Module.ResolveMethod(BitConverter.ToInt32(il, i + 1)).Name == method)
-						return true;
-				}
-				catch (ArgumentException) { }
-			}
-		return false;
-	}
-
-	// ---- screen: the flow state, the screen and popups, and the texts they show ----
+	// ---- screen: the flow state, the screen and popups, the texts they show and their buttons ----
 
 	static void Screen()
 	{
-		foreach (Animator animator in Object.FindObjectsOfType<Animator>())
-			if (animator.CompareTag("UIRoot") || animator.name == "UIRoot")
-				Console.WriteLine("UI flow: " + States(animator));
-		foreach (string text in Texts(null))
-			Console.WriteLine("  " + text);
+		Game game = Object.FindObjectOfType<Game>();
+		UIController ui = UIController.Instance;
+		Console.WriteLine("Game: " + (game != null ? game.State.ToString() : "(none)"));
+		if (ui == null)
+			return;
+		Console.WriteLine("UI flow: " + States(ui.Animator));
+		List<GameObject> shown = new List<GameObject>();
+		UIScreen current = ui.Transitioner.CurrentScreen;
+		Console.WriteLine("Screen: " + (current != null ? current.GetType().Name : "(none)") + (ui.Transitioner.IsTransitioning ? " (in transition)" : ""));
+		if (current != null)
+			shown.Add(current.gameObject);
+		List<string> popups = new List<string>();
+		foreach (UIScreen popup in PopupManager.Instance.GetComponentsInChildren<UIScreen>())
+			if (popup.gameObject != PopupManager.Instance.gameObject)
+			{
+				popups.Add(popup.GetType().Name + (popup == PopupManager.Instance.TopPopUp ? " (top)" : ""));
+				shown.Add(popup.gameObject);
+			}
+		Console.WriteLine("Popups: " + (popups.Count > 0 ? string.Join(", ", popups) : "(none)"));
+		if (ui.HUD != null && ui.HUD.gameObject.activeInHierarchy)
+			shown.Add(ui.HUD.gameObject);
+		foreach (GameObject go in shown)
+		{
+			foreach (string text in Texts(go))
+				Console.WriteLine("  " + text);
+			List<string> taps = new List<string>();
+			foreach (Selectable s in go.GetComponentsInChildren<Selectable>())
+				foreach (Handler h in Handlers(s))
+					if (!taps.Contains(h.Target.GetType().Name + "." + h.Method))
+						taps.Add(h.Target.GetType().Name + "." + h.Method);
+			if (taps.Count > 0)
+				Console.WriteLine("  [" + go.name + " buttons] " + string.Join(" ", taps));
+		}
 	}
 
 	static string States(Animator animator)
@@ -219,19 +255,21 @@ public static class Program
 		return string.Join(", ", states);
 	}
 
-	// The texts shown under an object (null: the whole scene), as "path: text".
+	// The texts shown under an object, as "path: text".
 	static List<string> Texts(GameObject under)
 	{
 		List<string> texts = new List<string>();
-		Component[] found = under == null ? (Component[])Object.FindObjectsOfType<Text>() : under.GetComponentsInChildren<Text>();
-		foreach (Component c in found)
-			if (!string.IsNullOrEmpty(((Text)c).text))
-				texts.Add(PathOf(c.transform) + ": " + ((Text)c).text);
+		foreach (Text c in under.GetComponentsInChildren<Text>())
+			if (!string.IsNullOrEmpty(c.text))
+				texts.Add(PathOf(c.transform, under.transform) + ": " + c.text);
+		foreach (TMPro.TextMeshProUGUI c in under.GetComponentsInChildren<TMPro.TextMeshProUGUI>())
+			if (!string.IsNullOrEmpty(c.text))
+				texts.Add(PathOf(c.transform, under.transform) + ": " + c.text);
 		return texts;
 	}
 
-	static string PathOf(Transform t)
+	static string PathOf(Transform t, Transform top)
 	{
-		return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+		return t == top || t.parent == null ? t.name : PathOf(t.parent, top) + "/" + t.name;
 	}
 }

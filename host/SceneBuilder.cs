@@ -1,11 +1,13 @@
-// Builds the game scene in code, as the Unity scene held it: the objects are made inactive, filled (scene values from
-// Resources/Scene/<Component>.json, blank placeholders for art and plain engine objects, a button for each
-// inspector handler `_Name`), then set active in scene order, which sends Awake and OnEnable.
+// Builds the game scene in code, as the Unity scene held it: the objects are made inactive and filled (scene values
+// from Resources/Scene/<Component>.json, the game's own parts, blank placeholders for art and plain engine objects,
+// a button for each inspector handler `_Name`), then set active in scene order, which sends Awake and OnEnable.
+// The run half (Game, ship, level, cameras, hangar) is RunScene's.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 public static class SceneBuilder
@@ -24,40 +26,95 @@ public static class SceneBuilder
 		}
 	}
 
-	static readonly List<Component> s_built = new List<Component>();
-	static readonly List<GameObject> s_roots = new List<GameObject>();
+	const BindingFlags Fields = Placeholders.Fields;
 
-	public static void Build()
+	static readonly List<Component> s_built = new List<Component>();
+	static readonly Dictionary<Type, Component> s_main = new Dictionary<Type, Component>();
+
+	public static Game Build()
 	{
 		s_built.Clear();
-		s_roots.Clear();
+		s_main.Clear();
 
-		GameObject hangar = Root("Hangar");
-		Add<HangarController>(hangar);
+		GameObject managers = Root("Managers");
+		GameObject audio = SceneBuilder.Child(managers, "AudioManager");
+		Add<AudioManager>(audio);
+		Add<MusicTrackSelector>(audio);
+		Add<MusicSwitcher>(audio);
+		Add<BeatObserver>(audio);
+		Add<BeatCounter>(audio);
+		GameObject missions = SceneBuilder.Child(managers, "DailyMissions");
+		Add<DailyMissionManager>(missions);
+		Add<DailyMissionTracker>(missions);
+		Add<DailyMissionRewardsManager>(missions);
+		Add<DailyMissionLocaliser>(missions);
+		GameObject pcubed = SceneBuilder.Child(managers, "PCubed");
+		Add<MelriLor.PCubed.PCubedManager>(pcubed);
+		Add<FRPCubedManager>(pcubed);
+		Add<MelriLor.Store.ProductCatalogueConfig>(pcubed);
+		Add<MelriLor.Store.StoreMessaging>(pcubed);
 
-		Managers();
+		UIController ui = BuildUI();
+		Managers(managers);
 		Finish();
+
+		managers.SetActive(true);
+		Game game = RunScene.Build(ui, PopupManager.Instance.GetPopup<RetryScreen>());
+		ui.gameObject.SetActive(true);
+		return game;
 	}
 
-	// Every persistent manager with scene values, each on its own object.
-	static void Managers()
+	static UIController BuildUI()
 	{
-		string folder = Path.Combine(AppContext.BaseDirectory, "Resources", "Scene");
-		if (!Directory.Exists(folder))
-			return;
-		foreach (string file in Directory.GetFiles(folder, "*.json"))
-		{
-			Type type = typeof(HangarController).Assembly.GetType(Path.GetFileNameWithoutExtension(file));
-			if (type != null && typeof(Component).IsAssignableFrom(type) && !s_built.Exists(c => type.IsInstanceOfType(c)))
-				Add(Root(type.Name), type);
-		}
+		GameObject root = Root("UIRoot");
+		root.tag = "UIRoot";
+		root.AddComponent<RectTransform>();
+		Animator animator = root.AddComponent<Animator>();
+		animator.runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("Animators/UIRoot");
+		animator.updateMode = AnimatorUpdateMode.UnscaledTime;
+		UIController ui = Add<UIController>(root);
+		Set(ui, "m_animator", animator);
+		UITransitioner transitioner = Add<UITransitioner>(root);
+
+		GameObject shield = SceneBuilder.Child(root, "Shield", false);
+		Set(Add<InputShield>(root), "m_shield", shield);
+
+		foreach (FieldInfo f in typeof(UIController).GetFields(Fields))
+			if (typeof(UIScreen).IsAssignableFrom(f.FieldType))
+				f.SetValue(ui, Add(SceneBuilder.Child(root, f.FieldType.Name, false), f.FieldType));
+		UISplashScreen splash = Add<UISplashScreen>(SceneBuilder.Child(root, "SplashScreen"));
+		Set(transitioner, "m_currentScreen", splash);
+
+		Add<CinematicLetterbox>(SceneBuilder.Child(root, "Letterbox"));
+		GameObject popups = SceneBuilder.Child(root, "Popups");
+		Add<PopupManager>(popups);
+		foreach (Type t in typeof(UIPopup).Assembly.GetTypes())
+			if (typeof(UIPopup).IsAssignableFrom(t) && !t.IsAbstract && t != typeof(UIPopup))
+				Add(SceneBuilder.Child(popups, t.Name, false), t);
+		return ui;
+	}
+
+	// Every other manager, each on its own object: the singletons and what has scene values.
+	static void Managers(GameObject managers)
+	{
+		List<string> names = new List<string>();
+		foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources", "Scene"), "*.json"))
+			names.Add(Path.GetFileNameWithoutExtension(file));
+		foreach (Type type in typeof(Game).Assembly.GetTypes())
+			if (!type.IsAbstract && !type.IsGenericType && typeof(Component).IsAssignableFrom(type) && !s_main.ContainsKey(type)
+				&& (names.Contains(type.Name) || IsSingleton(type)))
+				Add(SceneBuilder.Child(managers, type.Name), type);
+	}
+
+	static bool IsSingleton(Type type)
+	{
+		return type.BaseType.IsGenericType && type.BaseType.GetGenericTypeDefinition() == typeof(MelriLor.Core.Singleton<>);
 	}
 
 	static GameObject Root(string name)
 	{
 		GameObject go = new GameObject(name);
 		go.SetActive(false);
-		s_roots.Add(go);
 		return go;
 	}
 
@@ -81,40 +138,103 @@ public static class SceneBuilder
 		if (values != null)
 			JsonUtility.FromJsonOverwrite(values.text, c);
 		s_built.Add(c);
+		if (!s_main.ContainsKey(type))
+			s_main[type] = c;
+		if (IsSingleton(type))  // found by Singleton<T>.Instance before it is active, as Unity finds a scene object before its Awake
+			typeof(MelriLor.Core.Singleton<>).MakeGenericType(type).GetField("s_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, c);
 		return c;
+	}
+
+	static void Set(object target, string field, object value)
+	{
+		for (Type t = target.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(field, Fields);
+			if (f != null)
+			{
+				f.SetValue(target, value);
+				return;
+			}
+		}
+		throw new MissingFieldException(target.GetType().Name, field);
 	}
 
 	static void Finish()
 	{
-		foreach (Component c in s_built.ToArray())
+		for (int i = 0; i < s_built.Count; i++)
 		{
-			Placeholders.Fill(c);
-			WireHandlers(c);
+			Parts(s_built[i]);
+			Placeholders.Fill(s_built[i]);
+			Siblings(s_built[i]);
+			WireHandlers(s_built[i]);
 		}
-		foreach (GameObject root in s_roots)
-			root.SetActive(true);
 	}
 
-	// A button (a toggle for a bool) on the component's object for each of its inspector handlers.
+	// What the code fetches from its own object, or from a field's object, was on that object in the scene.
+	static void Siblings(Component c)
+	{
+		foreach (KeyValuePair<FieldInfo, Type> fetched in Placeholders.Of(c.GetType()).Fetched)
+		{
+			Type wanted = fetched.Value;
+			object owner = fetched.Key == null ? c : fetched.Key.DeclaringType.IsInstanceOfType(c) ? fetched.Key.GetValue(c) : null;
+			GameObject go = owner is GameObject ? (GameObject)owner : owner is Component && (Component)owner != null ? ((Component)owner).gameObject : null;
+			if (go == null || wanted.IsAbstract || wanted.IsInterface || !typeof(Component).IsAssignableFrom(wanted) || go.GetComponent(wanted) != null)
+				continue;
+			if (wanted.Assembly == typeof(Game).Assembly)
+				Add(go, wanted);
+			else if (go.AddComponent(wanted) is Animator)
+				((Animator)go.GetComponent(wanted)).runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("Animators/" + c.GetType().Name);
+		}
+	}
+
+	// The game's own components a field refers to: the scene's one of that type, else a part of its own.
+	static void Parts(Component c)
+	{
+		for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
+			foreach (FieldInfo f in t.GetFields(Fields))
+			{
+				Type type = f.FieldType;
+				if (type.Assembly != typeof(Game).Assembly || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract
+					|| !Placeholders.IsSerialised(f) || (Component)f.GetValue(c) != null)
+					continue;
+				Component existing;
+				f.SetValue(c, s_main.TryGetValue(type, out existing) && existing != c ? existing : Add(SceneBuilder.Child(c.gameObject, f.Name.Replace("m_", "")), type));
+			}
+	}
+
+	// A button (a toggle for a bool) for each inspector handler: the component's own button field named like it, else a new one.
 	static void WireHandlers(Component c)
 	{
 		foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public))
 		{
 			ParameterInfo[] ps = m.GetParameters();
-			if (!m.Name.StartsWith("_") || m.ReturnType != typeof(void) || ps.Length > 1)
+			if (!m.Name.StartsWith("_") || m.ReturnType != typeof(void) || ps.Length > 1 || !(c is UIScreen || c.transform.root.CompareTag("UIRoot")))
 				continue;
-			GameObject go = Child(c.gameObject, m.Name);
-			if (ps.Length == 0)
-				go.AddComponent<Button>().onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), c, m));
-			else if (ps[0].ParameterType == typeof(bool))
-				go.AddComponent<Toggle>().onValueChanged.AddListener((UnityEngine.Events.UnityAction<bool>)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction<bool>), c, m));
+			if (ps.Length == 1 && ps[0].ParameterType == typeof(bool))
+				Child(c.gameObject, m.Name).AddComponent<Toggle>().onValueChanged.AddListener((UnityAction<bool>)Delegate.CreateDelegate(typeof(UnityAction<bool>), c, m));
+			else if (ps.Length == 0)
+				ButtonFor(c, m).onClick.AddListener((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), c, m));
 			else if (ps[0].ParameterType == typeof(string) || ps[0].ParameterType == typeof(int))
 			{
-				PersistentCall call = go.AddComponent<PersistentCall>();
+				Button button = ButtonFor(c, m);
+				PersistentCall call = button.gameObject.AddComponent<PersistentCall>();
 				call.Target = c;
 				call.Method = m;
-				go.AddComponent<Button>().onClick.AddListener(call.Invoke);
+				button.onClick.AddListener(call.Invoke);
 			}
 		}
+	}
+
+	static Button ButtonFor(Component c, MethodInfo m)
+	{
+		for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+			foreach (FieldInfo f in t.GetFields(Fields))
+			{
+				Button button = f.FieldType == typeof(Button) ? (Button)f.GetValue(c) : null;
+				string name = f.Name.Replace("m_", "").Replace("Button", "").Replace("button", "");
+				if (button != null && name.Length > 2 && m.Name.IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0 && button.onClick.GetPersistentEventCount() == 0)
+					return button;
+			}
+		return Child(c.gameObject, m.Name).AddComponent<Button>();
 	}
 }
