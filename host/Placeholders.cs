@@ -30,7 +30,7 @@ public static class Placeholders
 		if (s_uses.TryGetValue(type, out uses))
 			return uses;
 		uses = new Uses();
-		for (Type t = type; t != null && t.Assembly == typeof(Game).Assembly; t = t.BaseType)
+		for (Type t = type; t != null && !IsEngine(t) && t.Assembly == typeof(Game).Assembly; t = t.BaseType)
 			foreach (MethodInfo m in t.GetMethods(Fields | BindingFlags.Static))
 				Scan(m, uses);
 		return s_uses[type] = uses;
@@ -158,6 +158,7 @@ public static class Placeholders
 			if (concrete.Namespace == "UnityEngine.UI" || concrete.Namespace == "TMPro")
 				child.AddComponent<RectTransform>();
 			Component made = concrete == typeof(Transform) ? child.transform : child.AddComponent(concrete);
+			Art(made);
 			if (made is UnityEngine.UI.Slider)  // as Unity makes one: with a fill image
 			{
 				GameObject fill = Child(child, "Fill");
@@ -178,11 +179,25 @@ public static class Placeholders
 		return null;
 	}
 
-	// Engine and plug-in components (Text, Image, Button, Animator, Camera, ...); an abstract one as its plainest kind.
-	static Type Concrete(Type type)
+	// An engine component's own art (an image's sprite, a renderer's material): blank placeholders.
+	public static void Art(Component c)
+	{
+		for (Type t = c.GetType(); t != null && t != typeof(Component); t = t.BaseType)
+			foreach (FieldInfo f in t.GetFields(Fields))
+				if (IsSerialised(f) && IsArt(f.FieldType) && (Object)f.GetValue(c) == null)
+					f.SetValue(c, Resources.Load(c.name, f.FieldType));
+	}
+
+	public static bool IsEngine(Type type)
 	{
 		string ns = type.Namespace ?? "";
-		if (!ns.StartsWith("UnityEngine") && ns != "TMPro")
+		return ns.StartsWith("UnityEngine") || ns == "TMPro";
+	}
+
+	// Engine components (Text, Image, Button, Animator, Camera, ...); an abstract one as its plainest kind.
+	static Type Concrete(Type type)
+	{
+		if (!IsEngine(type))
 			return null;
 		if (type == typeof(Renderer))
 			return typeof(MeshRenderer);
@@ -197,7 +212,7 @@ public static class Placeholders
 
 	static bool IsArt(Type type)
 	{
-		return !type.IsAbstract && !typeof(ScriptableObject).IsAssignableFrom(type) && !typeof(Component).IsAssignableFrom(type)
+		return typeof(Object).IsAssignableFrom(type) && !type.IsAbstract && !typeof(ScriptableObject).IsAssignableFrom(type) && !typeof(Component).IsAssignableFrom(type)
 			&& type != typeof(GameObject) && (type.Namespace ?? "").StartsWith("UnityEngine");
 	}
 

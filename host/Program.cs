@@ -165,7 +165,7 @@ public static class Program
 				Placeholders.Uses uses = new Placeholders.Uses();
 				Placeholders.Scan(target.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic), uses);
 				foreach (MethodBase called in uses.Calls)
-					if (called.DeclaringType.Assembly == typeof(Game).Assembly && !called.IsSpecialName)
+					if (!Placeholders.IsEngine(called.DeclaringType) && !called.IsSpecialName)
 						handlers.Add(new Handler { Target = target, Method = called.Name });
 			}
 			else if (target != null)
@@ -228,7 +228,7 @@ public static class Program
 			List<string> taps = new List<string>();
 			foreach (Selectable s in go.GetComponentsInChildren<Selectable>())
 				foreach (Handler h in Handlers(s))
-					if (!taps.Contains(h.Target.GetType().Name + "." + h.Method))
+					if (h.Target.GetType().GetMethod(h.Method) != null && !taps.Contains(h.Target.GetType().Name + "." + h.Method))
 						taps.Add(h.Target.GetType().Name + "." + h.Method);
 			if (taps.Count > 0)
 				Console.WriteLine("  [" + go.name + " buttons] " + string.Join(" ", taps));

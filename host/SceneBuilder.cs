@@ -37,18 +37,18 @@ public static class SceneBuilder
 		s_main.Clear();
 
 		GameObject managers = Root("Managers");
-		GameObject audio = SceneBuilder.Child(managers, "AudioManager");
+		GameObject audio = Child(managers, "AudioManager");
 		Add<AudioManager>(audio);
 		Add<MusicTrackSelector>(audio);
 		Add<MusicSwitcher>(audio);
 		Add<BeatObserver>(audio);
 		Add<BeatCounter>(audio);
-		GameObject missions = SceneBuilder.Child(managers, "DailyMissions");
+		GameObject missions = Child(managers, "DailyMissions");
 		Add<DailyMissionManager>(missions);
 		Add<DailyMissionTracker>(missions);
 		Add<DailyMissionRewardsManager>(missions);
 		Add<DailyMissionLocaliser>(missions);
-		GameObject pcubed = SceneBuilder.Child(managers, "PCubed");
+		GameObject pcubed = Child(managers, "PCubed");
 		Add<MelriLor.PCubed.PCubedManager>(pcubed);
 		Add<FRPCubedManager>(pcubed);
 		Add<MelriLor.Store.ProductCatalogueConfig>(pcubed);
@@ -76,21 +76,21 @@ public static class SceneBuilder
 		Set(ui, "m_animator", animator);
 		UITransitioner transitioner = Add<UITransitioner>(root);
 
-		GameObject shield = SceneBuilder.Child(root, "Shield", false);
+		GameObject shield = Child(root, "Shield", false);
 		Set(Add<InputShield>(root), "m_shield", shield);
 
 		foreach (FieldInfo f in typeof(UIController).GetFields(Fields))
 			if (typeof(UIScreen).IsAssignableFrom(f.FieldType))
-				f.SetValue(ui, Add(SceneBuilder.Child(root, f.FieldType.Name, false), f.FieldType));
-		UISplashScreen splash = Add<UISplashScreen>(SceneBuilder.Child(root, "SplashScreen"));
+				f.SetValue(ui, Add(Child(root, f.FieldType.Name, false), f.FieldType));
+		UISplashScreen splash = Add<UISplashScreen>(Child(root, "SplashScreen"));
 		Set(transitioner, "m_currentScreen", splash);
 
-		Add<CinematicLetterbox>(SceneBuilder.Child(root, "Letterbox"));
-		GameObject popups = SceneBuilder.Child(root, "Popups");
+		Add<CinematicLetterbox>(Child(root, "Letterbox"));
+		GameObject popups = Child(root, "Popups");
 		Add<PopupManager>(popups);
 		foreach (Type t in typeof(UIPopup).Assembly.GetTypes())
 			if (typeof(UIPopup).IsAssignableFrom(t) && !t.IsAbstract && t != typeof(UIPopup))
-				Add(SceneBuilder.Child(popups, t.Name, false), t);
+				Add(Child(popups, t.Name, false), t);
 		return ui;
 	}
 
@@ -103,7 +103,7 @@ public static class SceneBuilder
 		foreach (Type type in typeof(Game).Assembly.GetTypes())
 			if (!type.IsAbstract && !type.IsGenericType && typeof(Component).IsAssignableFrom(type) && !s_main.ContainsKey(type)
 				&& (names.Contains(type.Name) || IsSingleton(type)))
-				Add(SceneBuilder.Child(managers, type.Name), type);
+				Add(Child(managers, type.Name), type);
 	}
 
 	static bool IsSingleton(Type type)
@@ -131,14 +131,14 @@ public static class SceneBuilder
 		return (T)Add(go, typeof(T));
 	}
 
-	static Component Add(GameObject go, Type type)
+	static Component Add(GameObject go, Type type, bool main = true)
 	{
 		Component c = go.AddComponent(type);
 		TextAsset values = Resources.Load<TextAsset>("Scene/" + type.Name);
 		if (values != null)
 			JsonUtility.FromJsonOverwrite(values.text, c);
 		s_built.Add(c);
-		if (!s_main.ContainsKey(type))
+		if (main && !s_main.ContainsKey(type))
 			s_main[type] = c;
 		if (IsSingleton(type))  // found by Singleton<T>.Instance before it is active, as Unity finds a scene object before its Awake
 			typeof(MelriLor.Core.Singleton<>).MakeGenericType(type).GetField("s_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, c);
@@ -180,25 +180,35 @@ public static class SceneBuilder
 			GameObject go = owner is GameObject ? (GameObject)owner : owner is Component && (Component)owner != null ? ((Component)owner).gameObject : null;
 			if (go == null || wanted.IsAbstract || wanted.IsInterface || !typeof(Component).IsAssignableFrom(wanted) || go.GetComponent(wanted) != null)
 				continue;
-			if (wanted.Assembly == typeof(Game).Assembly)
+			if (!Placeholders.IsEngine(wanted))
 				Add(go, wanted);
-			else if (go.AddComponent(wanted) is Animator)
-				((Animator)go.GetComponent(wanted)).runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("Animators/" + c.GetType().Name);
+			else
+			{
+				Component made = go.AddComponent(wanted);
+				Placeholders.Art(made);
+				if (made is Animator)
+					((Animator)made).runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("Animators/" + c.GetType().Name);
+			}
 		}
 	}
 
-	// The game's own components a field refers to: the scene's one of that type, else a part of its own.
+	// The game's own components a field refers to: one on the object or above it, else the scene's main one of
+	// that type (a screen, a popup, a manager), else a part of its own on a child.
 	static void Parts(Component c)
 	{
 		for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
 			foreach (FieldInfo f in t.GetFields(Fields))
 			{
 				Type type = f.FieldType;
-				if (type.Assembly != typeof(Game).Assembly || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract
+				if (Placeholders.IsEngine(type) || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract
 					|| !Placeholders.IsSerialised(f) || (Component)f.GetValue(c) != null)
 					continue;
-				Component existing;
-				f.SetValue(c, s_main.TryGetValue(type, out existing) && existing != c ? existing : Add(SceneBuilder.Child(c.gameObject, f.Name.Replace("m_", "")), type));
+				Component found = null, main;
+				for (Transform up = c.transform; up != null && found == null; up = up.parent)
+					found = up.GetComponent(type);
+				if (found == null && s_main.TryGetValue(type, out main))
+					found = main;
+				f.SetValue(c, found != null ? found : Add(Child(c.gameObject, f.Name.Replace("m_", "")), type, false));
 			}
 	}
 
