@@ -59,6 +59,9 @@ public static class Placeholders
 					uses.Indexed[field] = Math.Max(k + 1, uses.Indexed.TryGetValue(field, out count) ? count : 0);
 				}
 			}
+			if (field != null)
+				foreach (Type fetched in PassedOn(m, il, j, field.FieldType, 0))
+					uses.Fetched.Add(new KeyValuePair<FieldInfo, Type>(field, fetched));
 			MethodBase call = Resolve(il, j, 0x28, t => m.Module.ResolveMethod(t, generics, null)) ?? Resolve(il, j, 0x6F, t => m.Module.ResolveMethod(t, generics, null));
 			if (call != null && call.Name == "get_gameObject")
 			{
@@ -77,6 +80,35 @@ public static class Placeholders
 				i += 4;
 			}
 		}
+	}
+
+	// An object handed to a static helper of the game (the first call after it is loaded, with one parameter of its
+	// type): what the helper, or a helper it hands it on to, fetches from it.
+	static List<Type> PassedOn(MethodBase m, byte[] il, int from, Type type, int depth)
+	{
+		List<Type> fetched = new List<Type>();
+		for (int k = from; depth < 3 && k < from + 16 && k + 4 < il.Length; k++)
+		{
+			MethodBase helper = Resolve(il, k, 0x28, t => m.Module.ResolveMethod(t));
+			if (helper == null)
+				continue;
+			ParameterInfo[] ps = helper.GetParameters();
+			int p = Array.FindIndex(ps, x => x.ParameterType.IsAssignableFrom(type));
+			if (!helper.IsStatic || IsEngine(helper.DeclaringType) || p < 0 || Array.FindLastIndex(ps, x => x.ParameterType.IsAssignableFrom(type)) != p)
+				break;
+			byte[] body = helper.GetMethodBody() == null ? null : helper.GetMethodBody().GetILAsByteArray();
+			for (int x = 0; body != null && x + 4 < body.Length; x++)
+			{
+				int next = p <= 3 && body[x] == 0x02 + p ? x + 1 : body[x] == 0x0E && body[x + 1] == p ? x + 2 : -1;
+				MethodBase call = next < 0 ? null : Resolve(body, next, 0x6F, t => helper.Module.ResolveMethod(t)) ?? Resolve(body, next, 0x28, t => helper.Module.ResolveMethod(t));
+				if (call != null && call.Name == "GetComponent" && call.IsGenericMethod)
+					fetched.Add(((MethodInfo)call).GetGenericArguments()[0]);
+				else if (next > 0)
+					fetched.AddRange(PassedOn(helper, body, next, type, depth + 1));
+			}
+			break;
+		}
+		return fetched;
 	}
 
 	static T Resolve<T>(byte[] il, int at, byte opcode, Func<int, T> resolve) where T : class
@@ -143,6 +175,8 @@ public static class Placeholders
 
 	static object Make(Type type, string name, GameObject host, Uses uses, int depth)
 	{
+		if (type == typeof(string))
+			return "";
 		if (type.IsArray)
 			return Array.CreateInstance(type.GetElementType(), 0);
 		if (typeof(IList).IsAssignableFrom(type) && !type.IsAbstract)

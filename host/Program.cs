@@ -109,6 +109,7 @@ public static class Program
 	static void Quit()
 	{
 		PlayerLoop.Pause(true);
+		Profile.PlayerProfile.Save();
 		KeyValueStorage.Flush();
 		PlayerPrefs.Save();
 		Console.WriteLine("Quit.");

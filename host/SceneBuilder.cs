@@ -59,6 +59,7 @@ public static class SceneBuilder
 		Finish();
 
 		managers.SetActive(true);
+		Profile.PlayerProfile.Load();
 		Game game = RunScene.Build(ui, PopupManager.Instance.GetPopup<RetryScreen>());
 		ui.gameObject.SetActive(true);
 		return game;
