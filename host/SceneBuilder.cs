@@ -36,13 +36,8 @@ public static class SceneBuilder
 		s_built.Clear();
 		s_main.Clear();
 
+		AudioScene.Build();
 		GameObject managers = Root("Managers");
-		GameObject audio = Child(managers, "AudioManager");
-		Add<AudioManager>(audio);
-		Add<MusicTrackSelector>(audio);
-		Add<MusicSwitcher>(audio);
-		Add<BeatObserver>(audio);
-		Add<BeatCounter>(audio);
 		GameObject missions = Child(managers, "DailyMissions");
 		Add<DailyMissionManager>(missions);
 		Add<DailyMissionTracker>(missions);
@@ -102,7 +97,7 @@ public static class SceneBuilder
 		foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources", "Scene"), "*.json"))
 			names.Add(Path.GetFileNameWithoutExtension(file));
 		foreach (Type type in typeof(Game).Assembly.GetTypes())
-			if (!type.IsAbstract && !type.IsGenericType && typeof(Component).IsAssignableFrom(type) && !s_main.ContainsKey(type)
+			if (!type.IsAbstract && !type.IsGenericType && typeof(Component).IsAssignableFrom(type) && !s_main.ContainsKey(type) && UnityEngine.Object.FindObjectOfType(type) == null
 				&& (names.Contains(type.Name) || IsSingleton(type)))
 				Add(Child(managers, type.Name), type);
 	}
