@@ -48,6 +48,7 @@ public static class SceneBuilder
 		Add<FRPCubedManager>(pcubed);
 		Add<MelriLor.Store.ProductCatalogueConfig>(pcubed);
 		Add<MelriLor.Store.StoreMessaging>(pcubed);
+		Add<OnlineState>(pcubed);
 
 		UIController ui = BuildUI();
 		Managers(managers);
