@@ -36,17 +36,24 @@ public static class Placeholders
 		return s_uses[type] = uses;
 	}
 
-	// Reads IL as byte patterns: ldarg.0 [ldfld f] [call get_gameObject] call GetComponent<T>, and ldarg.0 ldfld f ldc.i4 k ldelem/get_Item.
+	// Reads IL as byte patterns: ldarg.0 ldfld f [call Instantiate] [stloc n .. ldloc n] [get_gameObject] GetComponent<T>
+	// (or GetComponentInChildren<T>), and ldarg.0 ldfld f ldc.i4 k ldelem/get_Item.
 	public static void Scan(MethodBase m, Uses uses)
 	{
 		byte[] il = m == null || m.GetMethodBody() == null ? null : m.GetMethodBody().GetILAsByteArray();
 		Type[] generics = m != null && m.DeclaringType.IsGenericType ? m.DeclaringType.GetGenericArguments() : null;
+		Func<int, MethodBase> method = at => Resolve(il, at, 0x28, t => m.Module.ResolveMethod(t, generics, null)) ?? Resolve(il, at, 0x6F, t => m.Module.ResolveMethod(t, generics, null));
+		Dictionary<int, FieldInfo> locals = new Dictionary<int, FieldInfo>();
 		for (int i = 0; il != null && i + 4 < il.Length; i++)
 		{
+			int length;
+			FieldInfo field;
+			if (locals.TryGetValue(Local(il, i, 0x06, 0x11, out length), out field))
+				Fetch(method, il, i + length, field, uses);
 			if (il[i] != 0x02)
 				continue;
 			int j = i + 1;
-			FieldInfo field = Resolve(il, j, 0x7B, t => m.Module.ResolveField(t, generics, null));
+			field = Resolve(il, j, 0x7B, t => m.Module.ResolveField(t, generics, null));
 			if (field != null)
 			{
 				j += 5;
@@ -58,28 +65,69 @@ public static class Placeholders
 					int count;
 					uses.Indexed[field] = Math.Max(k + 1, uses.Indexed.TryGetValue(field, out count) ? count : 0);
 				}
-			}
-			if (field != null)
 				foreach (Type fetched in PassedOn(m, il, j, field.FieldType, 0))
 					uses.Fetched.Add(new KeyValuePair<FieldInfo, Type>(field, fetched));
-			MethodBase call = Resolve(il, j, 0x28, t => m.Module.ResolveMethod(t, generics, null)) ?? Resolve(il, j, 0x6F, t => m.Module.ResolveMethod(t, generics, null));
-			if (call != null && call.Name == "get_gameObject")
-			{
-				j += 5;
-				call = Resolve(il, j, 0x28, t => m.Module.ResolveMethod(t, generics, null)) ?? Resolve(il, j, 0x6F, t => m.Module.ResolveMethod(t, generics, null));
+				MethodBase instantiate = method(j);
+				if (instantiate != null && instantiate.Name == "Instantiate")
+				{
+					j += j + 5 < il.Length && (il[j + 5] == 0x74 || il[j + 5] == 0x75) ? 10 : 5;
+					int stored = Local(il, j, 0x0A, 0x13, out length);
+					if (stored >= 0)
+						locals[stored] = field;
+					continue;
+				}
 			}
-			if (call != null && call.Name == "GetComponent" && call.IsGenericMethod)
-				uses.Fetched.Add(new KeyValuePair<FieldInfo, Type>(field, ((MethodInfo)call).GetGenericArguments()[0]));
+			Fetch(method, il, j, field, uses);
 		}
 		for (int i = 0; il != null && i + 4 < il.Length; i++)
 		{
-			MethodBase called = Resolve(il, i, 0x28, t => m.Module.ResolveMethod(t, generics, null)) ?? Resolve(il, i, 0x6F, t => m.Module.ResolveMethod(t, generics, null));
+			MethodBase called = Resolve(il, i, 0x28, t => m.Module.ResolveMethod(t, generics, null)) ?? Resolve(il, i, 0x6F, t => m.Module.ResolveMethod(t, generics, null))
+				?? (il[i] == 0xFE ? Resolve(il, i + 1, 0x06, t => m.Module.ResolveMethod(t, generics, null)) ?? Resolve(il, i + 1, 0x07, t => m.Module.ResolveMethod(t, generics, null)) : null);
 			if (called != null)
 			{
 				uses.Calls.Add(called);
 				i += 4;
 			}
 		}
+	}
+
+	// [get_gameObject] GetComponent<T> / GetComponentInChildren<T> at `at`: T is wanted on the field's object (null: on this one).
+	static void Fetch(Func<int, MethodBase> method, byte[] il, int at, FieldInfo field, Uses uses)
+	{
+		MethodBase call = method(at);
+		if (call != null && call.Name == "get_gameObject")
+			call = method(at + 5);
+		if (call != null && (call.Name == "GetComponent" || call.Name == "GetComponentInChildren") && call.IsGenericMethod)
+			uses.Fetched.Add(new KeyValuePair<FieldInfo, Type>(field, ((MethodInfo)call).GetGenericArguments()[0]));
+	}
+
+	// The local a ldloc (first = ldloc.0 opcode, shortForm = ldloc.s) or stloc at `at` names; -1 if none.
+	static int Local(byte[] il, int at, byte first, byte shortForm, out int length)
+	{
+		length = 1;
+		if (il[at] >= first && il[at] <= first + 3)
+			return il[at] - first;
+		length = 2;
+		return il[at] == shortForm && at + 1 < il.Length ? il[at + 1] : -1;
+	}
+
+	static HashSet<MethodBase> s_called;
+
+	// Whether any of the game's code calls the method (or takes it as a delegate).
+	public static bool IsCalled(MethodInfo method)
+	{
+		if (s_called == null)
+		{
+			Uses all = new Uses();
+			foreach (Type t in typeof(Game).Assembly.GetTypes())
+				if (!t.IsGenericTypeDefinition)
+					foreach (MethodBase m in t.GetMethods(Fields | BindingFlags.Static))
+						Scan(m, all);
+			s_called = new HashSet<MethodBase>();
+			foreach (MethodBase m in all.Calls)
+				s_called.Add(m is MethodInfo ? ((MethodInfo)m).GetBaseDefinition() : m);
+		}
+		return s_called.Contains(method.GetBaseDefinition());
 	}
 
 	// An object handed to a static helper of the game (the first call after it is loaded, with one parameter of its

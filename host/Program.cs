@@ -129,23 +129,23 @@ public static class Program
 		int dot = handler.LastIndexOf('.');
 		string type = dot > 0 ? handler.Substring(0, dot) : "", method = handler.Substring(dot + 1);
 		List<Selectable> found = new List<Selectable>();
-		SceneBuilder.PersistentCall call = null;
+		bool takesArg = false;
 		foreach (Selectable s in Object.FindObjectsOfType<Selectable>())
 			foreach (Handler h in Handlers(s))
 				if (h.Method == method && IsA(h.Target.GetType(), type))
 				{
 					found.Add(s);
-					call = h.Call;
+					takesArg = h.Call != null && h.Call.Method.GetParameters().Length == 1 && !(s is Toggle);
 					break;
 				}
-		Selectable chosen = Choose(found, call == null ? arg : null);
+		Selectable chosen = takesArg ? (found.Count > 0 ? found[0] : null) : Choose(found, arg);
 		if (chosen == null)
 		{
 			Console.WriteLine("Error: no active button calls " + handler + (found.Count > 1 ? " (" + found.Count + " do: say which, by index or by a text it shows)" : ""));
 			return;
 		}
-		if (call != null)
-			call.Argument = arg;
+		if (takesArg)
+			chosen.GetComponent<SceneBuilder.PersistentCall>().Argument = arg;
 		ExecuteEvents.Execute<IPointerClickHandler>(chosen.gameObject, new PointerEventData(EventSystem.current), (h, d) => h.OnPointerClick((PointerEventData)d));
 	}
 

@@ -12,17 +12,41 @@ using UnityEngine.UI;
 
 public static class SceneBuilder
 {
-	// A button's persistent call with an argument (Unity keeps it in the inspector; `tap` sets it).
+	// A button's (or toggle's) persistent call, as the inspector keeps it: it goes with the button when the button is
+	// copied (Instantiate), and hooks itself onto the button when it wakes. A call with an argument gets it from `tap`.
 	public class PersistentCall : MonoBehaviour
 	{
-		public Component Target;
-		public MethodInfo Method;
+		[SerializeField] Component m_target;
+		[SerializeField] string m_method;
 		public string Argument;
+
+		public Component Target { get { return m_target; } }
+		public MethodInfo Method { get { return m_target.GetType().GetMethod(m_method); } }
+
+		public static void Wire(Selectable selectable, Component target, MethodInfo method)
+		{
+			PersistentCall call = selectable.gameObject.AddComponent<PersistentCall>();
+			call.m_target = target;
+			call.m_method = method.Name;
+		}
+
+		void Awake()
+		{
+			if (GetComponent<Button>() != null)
+				GetComponent<Button>().onClick.AddListener(Invoke);
+			if (GetComponent<Toggle>() != null)
+				GetComponent<Toggle>().onValueChanged.AddListener(Invoke);
+		}
 
 		public void Invoke()
 		{
-			ParameterInfo p = Method.GetParameters()[0];
-			Method.Invoke(Target, new[] { Argument == null ? p.DefaultValue : Convert.ChangeType(Argument, p.ParameterType) });
+			ParameterInfo[] ps = Method.GetParameters();
+			Method.Invoke(m_target, ps.Length == 0 ? null : new[] { Argument == null ? ps[0].DefaultValue : Convert.ChangeType(Argument, ps[0].ParameterType) });
+		}
+
+		void Invoke(bool on)
+		{
+			Method.Invoke(m_target, new object[] { on });
 		}
 	}
 
@@ -73,6 +97,7 @@ public static class SceneBuilder
 		Set(ui, "m_animator", animator);
 		UITransitioner transitioner = Add<UITransitioner>(root);
 
+		Set(ui, "m_hud", Add<GarageHud>(Child(root, "HUD", false)));
 		GameObject shield = Child(root, "Shield", false);
 		Set(Add<InputShield>(root), "m_shield", shield);
 
@@ -209,27 +234,32 @@ public static class SceneBuilder
 			}
 	}
 
-	// A button (a toggle for a bool) for each inspector handler: the component's own button field named like it, else a new one.
+	static readonly string[] s_messages = { "Awake", "Start", "Update", "LateUpdate", "FixedUpdate", "OnEnable", "OnDisable", "OnDestroy", "Reset", "OnValidate", "OnGUI", "OnApplicationPause", "OnApplicationFocus", "OnApplicationQuit" };
+
+	// A button (a toggle for a bool) for each inspector handler of the interface: a public `_Name` method, or one with
+	// no caller in the game's code; the component's own button field named like it, else a new one.
 	static void WireHandlers(Component c)
 	{
+		if (!(c is UIScreen) && !c.transform.root.CompareTag("UIRoot"))
+			return;
 		foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public))
 		{
 			ParameterInfo[] ps = m.GetParameters();
-			if (!m.Name.StartsWith("_") || m.ReturnType != typeof(void) || ps.Length > 1 || !(c is UIScreen || c.transform.root.CompareTag("UIRoot")))
+			Type arg = ps.Length == 1 ? ps[0].ParameterType : null;
+			if (m.ReturnType != typeof(void) || m.IsSpecialName || ps.Length > 1 || Placeholders.IsEngine(m.DeclaringType) || m.DeclaringType == typeof(object)
+				|| arg != null && arg != typeof(bool) && arg != typeof(string) && arg != typeof(int)
+				|| !m.Name.StartsWith("_") && (Placeholders.IsCalled(m) || Array.IndexOf(s_messages, m.Name) >= 0 || Placeholders.IsEngine(m.GetBaseDefinition().DeclaringType) || IsInterface(m)))
 				continue;
-			if (ps.Length == 1 && ps[0].ParameterType == typeof(bool))
-				Child(c.gameObject, m.Name).AddComponent<Toggle>().onValueChanged.AddListener((UnityAction<bool>)Delegate.CreateDelegate(typeof(UnityAction<bool>), c, m));
-			else if (ps.Length == 0)
-				ButtonFor(c, m).onClick.AddListener((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), c, m));
-			else if (ps[0].ParameterType == typeof(string) || ps[0].ParameterType == typeof(int))
-			{
-				Button button = ButtonFor(c, m);
-				PersistentCall call = button.gameObject.AddComponent<PersistentCall>();
-				call.Target = c;
-				call.Method = m;
-				button.onClick.AddListener(call.Invoke);
-			}
+			PersistentCall.Wire(arg == typeof(bool) ? Child(c.gameObject, m.Name).AddComponent<Toggle>() : (Selectable)ButtonFor(c, m), c, m);
 		}
+	}
+
+	static bool IsInterface(MethodInfo m)
+	{
+		foreach (Type i in m.DeclaringType.GetInterfaces())
+			if (Array.IndexOf(m.DeclaringType.GetInterfaceMap(i).TargetMethods, m) >= 0)
+				return true;
+		return false;
 	}
 
 	static Button ButtonFor(Component c, MethodInfo m)
@@ -237,10 +267,11 @@ public static class SceneBuilder
 		for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
 			foreach (FieldInfo f in t.GetFields(Fields))
 			{
-				Button button = f.FieldType == typeof(Button) ? (Button)f.GetValue(c) : null;
+				object value = f.GetValue(c);
+				GameObject go = value is Button ? ((Button)value).gameObject : value as GameObject;
 				string name = f.Name.Replace("m_", "").Replace("Button", "").Replace("button", "");
-				if (button != null && name.Length > 2 && m.Name.IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0 && button.onClick.GetPersistentEventCount() == 0)
-					return button;
+				if (go != null && name.Length > 2 && m.Name.IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0 && go.GetComponent<PersistentCall>() == null)
+					return go.GetComponent<Button>() ?? go.AddComponent<Button>();
 			}
 		return Child(c.gameObject, m.Name).AddComponent<Button>();
 	}
