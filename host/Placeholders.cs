@@ -241,6 +241,11 @@ public static class Placeholders
 				child.AddComponent<RectTransform>();
 			Component made = concrete == typeof(Transform) ? child.transform : child.AddComponent(concrete);
 			Art(made);
+			if (made is Animator && name.EndsWith("Animator"))  // m_pauseCountdownAnimator: the interface's Animators/PauseCountdown
+			{
+				((Animator)made).runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("Animators/" + char.ToUpperInvariant(child.name[0]) + child.name.Substring(1, child.name.Length - 9));
+				((Animator)made).updateMode = AnimatorUpdateMode.UnscaledTime;
+			}
 			if (made is UnityEngine.UI.Slider)  // as Unity makes one: with a fill image
 			{
 				GameObject fill = Child(child, "Fill");

@@ -43,7 +43,7 @@ public static class Program
 		string line;
 		while (!Application.QuitRequested && (line = Console.ReadLine()) != null)
 		{
-			string[] words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+			string[] words = Array.ConvertAll(System.Linq.Enumerable.ToArray(System.Text.RegularExpressions.Regex.Matches(line.Trim(), "\"[^\"]*\"|\\S+")), m => m.Value.Trim('"'));
 			if (words.Length == 0 || words[0].StartsWith("#"))
 				continue;
 			Console.WriteLine("> " + line.Trim());
