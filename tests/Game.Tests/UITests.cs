@@ -175,4 +175,59 @@ public class UITests : IDisposable
 		Assert.Same(m_ui.ResultsScreen, m_ui.Transitioner.CurrentScreen);
 		Assert.Equal(coins + 40, Profile.PlayerProfile.SoftCurrency.Current);
 	}
+
+	void StartRun()
+	{
+		m_ui.PerksScreen._StartRun();
+		for (int i = 0; i < 300 && m_game.State != Game.GameState.Run; i++)
+			PlayerLoop.Step();
+		Assert.Equal(Game.GameState.Run, m_game.State);
+	}
+
+	[Fact]
+	public void APausedRunStandsStillAndGoesOnAfterTheResumeCountdown()
+	{
+		BuildScene();
+		StartRun();
+		Rewired.ReInput.players.GetPlayer(0).PressButton("Pause");
+		PlayerLoop.Run(1f);
+		PausePopUp pause = PopupManager.Instance.GetPopup<PausePopUp>();
+		Assert.Same(pause, PopupManager.Instance.TopPopUp);
+		float z = m_game.Ship.BodyTransform.position.z;
+		PlayerLoop.Run(2f);
+		Assert.Equal(z, m_game.Ship.BodyTransform.position.z);
+
+		pause._Resume();
+		PlayerLoop.Run(1f);
+		Assert.True(PauseManager.IsPaused);
+		PlayerLoop.Run(3f);
+
+		Assert.False(PauseManager.IsPaused);
+		Assert.Null(PopupManager.Instance.TopPopUp);
+		Assert.True(m_game.Ship.BodyTransform.position.z > z + 100f);
+	}
+
+	[Fact]
+	public void AfterACrashARetryPaidInShardsGoesOnWithTheRun()
+	{
+		BuildScene();
+		Profile.PlayerProfile.GameStatistics.GameCount = 2;
+		Profile.PlayerProfile.HardCurrency.Increase(7, Profile.ProfileCurrency.ChangeType.Awarded);
+		StartRun();
+		PlayerLoop.Run(3f);
+		m_ui.RunScreen._CrashShip();
+		RetryScreen retry = PopupManager.Instance.GetPopup<RetryScreen>();
+		for (int i = 0; i < 300 && PopupManager.Instance.TopPopUp != retry; i++)
+			PlayerLoop.Step();
+		Assert.Same(retry, PopupManager.Instance.TopPopUp);
+
+		retry._Retry();
+		for (int i = 0; i < 300 && m_game.State != Game.GameState.Run; i++)
+			PlayerLoop.Step();
+
+		Assert.Equal(Game.GameState.Run, m_game.State);
+		Assert.True(m_game.RunStatTracker.IsRetry);
+		Assert.Equal(2, Profile.PlayerProfile.HardCurrency.Current);
+		Assert.Same(m_ui.RunScreen, m_ui.Transitioner.CurrentScreen);
+	}
 }
