@@ -268,4 +268,22 @@ public class RunTests : IDisposable
 		Assert.StartsWith("Start,", first);
 		Assert.EndsWith(",End then Canyon", first);
 	}
+
+	[Fact]
+	public void TheBestRunComesBackAsAGhostAlongItsPathInTheNextRun()
+	{
+		StartRun();
+		RunUntilCrash(120f);
+		PlayerLoop.Run(4f);
+		Assert.True(File.Exists(Path.Combine(m_dataPath, "ghost_best.txt")));
+
+		BeginRun();
+		PlayerLoop.Run(3f);
+		Ghost ghost = Array.Find(UnityEngine.Object.FindObjectsOfType<Ghost>(), g => g.enabled);
+
+		Assert.NotNull(ghost);
+		Assert.NotSame(m_game.Ship.gameObject, ghost.gameObject);
+		Assert.InRange(ghost.transform.position.z, m_game.Ship.BodyTransform.position.z - 200f, m_game.Ship.BodyTransform.position.z + 200f);
+		Assert.True(ghost.transform.position.z > 100f);
+	}
 }

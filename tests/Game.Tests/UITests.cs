@@ -230,4 +230,27 @@ public class UITests : IDisposable
 		Assert.Equal(2, Profile.PlayerProfile.HardCurrency.Current);
 		Assert.Same(m_ui.RunScreen, m_ui.Transitioner.CurrentScreen);
 	}
+
+	static bool Playing(string clip)
+	{
+		return Array.Exists(AudioManager.Instance.GetComponentsInChildren<AudioSource>(), s => s.isPlaying && s.clip != null && s.clip.name == clip);
+	}
+
+	[Fact]
+	public void TheMenuMusicAndTheHangarsLoopsGiveWayToTheRunMusicWhenARunStarts()
+	{
+		BuildScene();
+		PlayerLoop.Run(3f);
+		Assert.True(Playing("Menu"));
+		Assert.True(Playing("HarddriveLoop"));
+		Assert.True(Playing("IndustrialMachineLoop"));
+
+		StartRun();
+		PlayerLoop.Run(3f);
+
+		Assert.True(Playing("Run"));
+		Assert.False(Playing("Menu"));
+		Assert.False(Playing("HarddriveLoop"));
+		Assert.False(Playing("IndustrialMachineLoop"));
+	}
 }
