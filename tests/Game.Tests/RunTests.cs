@@ -286,4 +286,17 @@ public class RunTests : IDisposable
 		Assert.InRange(ghost.transform.position.z, m_game.Ship.BodyTransform.position.z - 200f, m_game.Ship.BodyTransform.position.z + 200f);
 		Assert.True(ghost.transform.position.z > 100f);
 	}
+
+	[Fact]
+	public void APowerUpTheLevelPlacesOnTheShipsPathIsPickedUpAndActivated()
+	{
+		BuildScene();
+		var activated = new List<PowerUpType>();
+		GameEventManager.Instance.PowerUpActivated += p => activated.Add(p.Type);
+		BeginRun();
+		RunUntilCrash(120f);
+
+		Assert.Equal(new[] { PowerUpType.Magnet }, activated);
+		Assert.Equal(1, m_game.RunStatTracker.PowerUpsPickedUpCount);
+	}
 }
