@@ -299,4 +299,21 @@ public class RunTests : IDisposable
 		Assert.Equal(new[] { PowerUpType.Magnet }, activated);
 		Assert.Equal(1, m_game.RunStatTracker.PowerUpsPickedUpCount);
 	}
+
+	[Fact]
+	public void TheShipSteersToTheSideTheStickIsHeld()
+	{
+		StartRun();
+		Rewired.Player player = Rewired.ReInput.players.GetPlayer(0);
+		float x = m_game.Ship.BodyTransform.position.x;
+		player.SetAxis("Move Horizontal", 1f);
+		PlayerLoop.Run(1f);
+		float right = m_game.Ship.BodyTransform.position.x;
+		player.SetAxis("Move Horizontal", -1f);
+		PlayerLoop.Run(2f);
+		player.SetAxis("Move Horizontal", 0f);
+
+		Assert.True(right > x + 10f);
+		Assert.True(m_game.Ship.BodyTransform.position.x < right - 10f);
+	}
 }
