@@ -1,7 +1,8 @@
 // Stand-in for the model part of the game's Unity scene (the scene file is not in the repo): the persistent managers
 // that hold the player's ships and skins, perks, power-ups, levels and daily missions, with scene values from
 // Resources/Scene/<Component>.json; the daily-mission components share one object (they find each other with
-// GetComponent). Once they are awake the profile is loaded into them. The console start and the tests both call it.
+// GetComponent). Once they are awake the profile is loaded into them. The tests call it (the start builds the
+// same managers in host/SceneBuilder).
 using System;
 using System.Reflection;
 using UnityEngine;
