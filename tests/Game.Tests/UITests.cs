@@ -148,16 +148,31 @@ public class UITests : IDisposable
 	}
 
 	[Fact]
-	public void TheResultsPhasesPlayInOrderAfterACrash()
+	public void TheResultsPhasesPlayInOrderAfterACrashEveryRun()
 	{
 		BuildScene();
+		int coins = Profile.PlayerProfile.SoftCurrency.Current;
+
+		Assert.Equal(new[] { "Distance", "Coins", "Shards", "Experience", "NextUnlock", "Summary" }, RunAndCrash());
+		Assert.Same(m_ui.ResultsScreen, m_ui.Transitioner.CurrentScreen);
+		Assert.Equal(coins + 40, Profile.PlayerProfile.SoftCurrency.Current);
+
+		m_ui.ResultsScreen._Continue();
+		for (int i = 0; i < 300 && m_ui.Transitioner.CurrentScreen != m_ui.GarageScreen; i++)
+			PlayerLoop.Step();
+		Assert.Equal(new[] { "Distance", "Coins", "Shards", "Experience", "NextUnlock", "Summary" }, RunAndCrash());
+		Assert.Equal(coins + 80, Profile.PlayerProfile.SoftCurrency.Current);
+	}
+
+	// Launches a run from the garage, collects 40 coins, crashes, and lists the results phases as they play.
+	List<string> RunAndCrash()
+	{
 		m_ui.PerksScreen._StartRun();
 		for (int i = 0; i < 300 && m_game.State != Game.GameState.Run; i++)
 			PlayerLoop.Step();
 		Assert.Equal(Game.GameState.Run, m_game.State);
 		Assert.Same(m_ui.RunScreen, m_ui.Transitioner.CurrentScreen);
 		m_game.RunStatTracker.UpdateCoinsCollectedCount(40);
-		int coins = Profile.PlayerProfile.SoftCurrency.Current;
 
 		m_ui.RunScreen._CrashShip();
 
@@ -170,9 +185,6 @@ public class UITests : IDisposable
 				if (phases.isActiveAndEnabled && phases.GetCurrentAnimatorStateInfo(0).IsName(phase) && (played.Count == 0 || played[played.Count - 1] != phase))
 					played.Add(phase);
 		}
-
-		Assert.Equal(new[] { "Distance", "Coins", "Shards", "Experience", "NextUnlock", "Summary" }, played);
-		Assert.Same(m_ui.ResultsScreen, m_ui.Transitioner.CurrentScreen);
-		Assert.Equal(coins + 40, Profile.PlayerProfile.SoftCurrency.Current);
+		return played;
 	}
 }

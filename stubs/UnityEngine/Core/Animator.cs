@@ -66,11 +66,13 @@ namespace UnityEngine
 			return (int)~crc;
 		}
 
-		// Enabling (or activating) an Animator starts its controller afresh in its default states; parameters and a
-		// Play given while it was off (e.g. by a sibling's OnEnable) are kept. Disabling it forgets them.
+		// Enabling (or activating) an Animator starts its controller afresh in its default states, with fresh behaviour
+		// instances; parameters and a Play given while it was off (e.g. by a sibling's OnEnable) are kept. Disabling it
+		// forgets them.
 		internal override void OnBecameEnabled() { Bind(); }
 		internal override void OnBecameDisabled()
 		{
+			m_behaviours.Clear();
 			m_parameters.Clear();
 			m_layers = new LayerState[0];
 			m_pendingPlay = null;
