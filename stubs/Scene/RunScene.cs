@@ -100,7 +100,6 @@ public static class RunScene
         Set(ship, "m_frameworkRenderer", Renderer(model, "Framework", frame));
         Set(ship, "m_panelsRenderer", Renderer(model, "Panels", new Material(Shader.Find("Custom/Ship Panels"))));
         Set(ship, "m_glassRenderer", Renderer(model, "Glass", new Material(Shader.Find("Custom/Ship Glass"))));
-        Set(ship, "m_miscFrameRenderers", new MeshRenderer[0]);
         Set(ship, "m_engineSounds", go.GetComponent<ShipEngineSounds>());
 
         GameObject collision = Child(go, "Collision");

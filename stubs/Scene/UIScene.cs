@@ -3,7 +3,6 @@
 // wired as the scene wired them, with scene values from Resources/Scene/<Component>.json, blank placeholders for art
 // and plain engine objects, and a button for each handler the inspector wired. The console start and the tests both call it.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -341,7 +340,7 @@ public static class UIScene
     }
 
     // What the scene filled in the inspector and nothing here set: a child object with the component for each reference
-    // (its own references filled in turn), blank art, empty lists and strings.
+    // (its own references filled in turn), blank art.
     static void Fill(object target, GameObject host, int depth)
     {
         for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
@@ -357,19 +356,7 @@ public static class UIScene
 
                 Type type = f.FieldType;
                 string name = f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name;
-                if (type == typeof(string))
-                {
-                    f.SetValue(target, "");
-                }
-                else if (type.IsArray)
-                {
-                    f.SetValue(target, Array.CreateInstance(type.GetElementType(), 0));
-                }
-                else if (typeof(IList).IsAssignableFrom(type))
-                {
-                    f.SetValue(target, Activator.CreateInstance(type));
-                }
-                else if (type == typeof(GameObject))
+                if (type == typeof(GameObject))
                 {
                     f.SetValue(target, Child(host, name));
                 }

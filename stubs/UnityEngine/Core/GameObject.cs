@@ -89,6 +89,7 @@ namespace UnityEngine
 			if (type.IsDefined(typeof(DisallowMultipleComponent), true) && GetComponent(type) != null)
 				return null;
 			Component c = (Component)Activator.CreateInstance(type, true);
+			SerializedData.FillDefaults(c);
 			AttachComponent(c);
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
 				foreach (Type required in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })

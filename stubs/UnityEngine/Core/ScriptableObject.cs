@@ -30,7 +30,9 @@ namespace UnityEngine
 		// An instance without messages, for the loader to fill before Activate.
 		internal static ScriptableObject CreateRaw(Type type)
 		{
-			return (ScriptableObject)Activator.CreateInstance(type, true);
+			ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
+			SerializedData.FillDefaults(so);
+			return so;
 		}
 
 		internal void Activate()

@@ -110,8 +110,33 @@ namespace UnityEngine
 			}
 		}
 
+		// Unity's serializer leaves no serialised field null but a UnityEngine.Object reference: a string is "", a list or
+		// array empty, a [Serializable] class a new instance (its own fields likewise).
+		internal static void FillDefaults(object target, int depth = 0)
+		{
+			foreach (FieldInfo f in Fields(target.GetType()))
+			{
+				Type t = f.FieldType;
+				if (t.IsValueType || typeof(Object).IsAssignableFrom(t))
+					continue;
+				object value = f.GetValue(target);
+				if (value == null)
+				{
+					if (t == typeof(string))
+						f.SetValue(target, "");
+					else if (ElementType(t) != null)
+						f.SetValue(target, t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : Activator.CreateInstance(t));
+					else if (depth < MaxDepth)
+						f.SetValue(target, value = CreateInstance(t));
+				}
+				if (value != null && t != typeof(string) && ElementType(t) == null && depth < MaxDepth)
+					FillDefaults(value, depth + 1);
+			}
+		}
+
 		// ---- reading ----
 
+		// Reads the JSON's fields into target; a read from Resources (ctx given) then gives the rest Unity's defaults.
 		internal static void Fill(object target, JsonElement json, ReadContext ctx)
 		{
 			foreach (FieldInfo f in Fields(target.GetType()))
@@ -123,6 +148,8 @@ namespace UnityEngine
 					f.SetValue(target, Read(value, f.FieldType, f.GetValue(target), ctx, o => field.SetValue(target, o)));
 				}
 			}
+			if (ctx != null)
+				FillDefaults(target);
 			ISerializationCallbackReceiver receiver = target as ISerializationCallbackReceiver;
 			if (receiver != null)
 				receiver.OnAfterDeserialize();
@@ -296,6 +323,7 @@ namespace UnityEngine
 				receiver.OnBeforeSerialize();
 			foreach (FieldInfo f in Fields(source.GetType()))
 				f.SetValue(target, Copy(f.GetValue(source), f.FieldType, remap, depth));
+			FillDefaults(target);
 			receiver = target as ISerializationCallbackReceiver;
 			if (receiver != null)
 				receiver.OnAfterDeserialize();
