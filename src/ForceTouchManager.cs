@@ -28,11 +28,15 @@ public class ForceTouchManager : Singleton<ForceTouchManager>
 		return DeviceHasForceTouchSupport && !Profile.PlayerProfile.GameSettings.ForceTouchDisabled;
 	}
 
-	// The touches of this frame with their force. The engine stand-in reports no touches
-	// (Input.touchCount is always 0 and it has no Input.GetTouch), so the list stays empty.
+	// The touches of this frame with their force.
 	public List<ForceTouch> GetTouches()
 	{
 		m_touches.Clear();
+		for (int i = 0; i < Input.touchCount; i++)
+		{
+			Touch touch = Input.GetTouch(i);
+			m_touches.Add(new ForceTouch { position = touch.position, force = touch.pressure, maxForce = touch.maximumPossiblePressure });
+		}
 		return m_touches;
 	}
 }

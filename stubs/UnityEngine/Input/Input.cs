@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Input: keys and mouse buttons fed by the console start
-// (SetKey holds or releases a key, PressKey taps it for one frame); no joysticks, no touches.
+// Stand-in for UnityEngine.Input: keys, mouse buttons and one touch fed by the console start
+// (SetKey holds or releases a key, PressKey taps it for one frame, SetTouch/ReleaseTouch a finger); no joysticks.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -12,7 +12,24 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> s_tapped = new HashSet<KeyCode>();
 
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
-		public static int touchCount { get { return 0; } }
+		static Touch? s_touch;
+
+		public static int touchCount { get { return s_touch.HasValue ? 1 : 0; } }
+
+		public static Touch GetTouch(int index)
+		{
+			if (index != 0 || !s_touch.HasValue)
+				throw new System.ArgumentException("Index out of bounds.");
+			return s_touch.Value;
+		}
+
+		// Puts (or moves) a finger on the screen with a pressure from 0 to 1, held until ReleaseTouch.
+		public static void SetTouch(Vector2 position, float pressure)
+		{
+			s_touch = new Touch { position = position, pressure = pressure, maximumPossiblePressure = 1f };
+		}
+
+		public static void ReleaseTouch() { s_touch = null; }
 
 		public static bool GetKey(KeyCode key) { return s_held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return s_down.Contains(key); }
@@ -41,7 +58,7 @@ namespace UnityEngine
 		static Input()
 		{
 			PlayerLoop.FrameEnded += EndFrame;
-			PlayerLoop.Resetting += () => { s_held.Clear(); s_tapped.Clear(); EndFrame(); };
+			PlayerLoop.Resetting += () => { s_held.Clear(); s_tapped.Clear(); s_touch = null; EndFrame(); };
 		}
 
 		static void EndFrame()
