@@ -1,8 +1,7 @@
 // Fills what a scene would have filled in the inspector with art or a plain engine object: every still-null
-// serialised reference gets a blank placeholder (a child object, a blank asset), lists and arrays are empty,
-// serialisable classes exist. References to the game's own components are the scene builder's to make.
+// serialised reference gets a blank placeholder (a child object, a blank asset), in serialisable classes too.
+// References to the game's own components are the scene builder's to make.
 using System;
-using System.Collections;
 using System.Reflection;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -30,18 +29,14 @@ public static class Placeholders
 						Fill(value, host, depth + 1);
 					continue;
 				}
-				object made = Make(f.FieldType, f.Name, host, depth);
+				object made = Make(f.FieldType, f.Name, host);
 				if (made != null)
 					f.SetValue(target, made);
 			}
 	}
 
-	static object Make(Type type, string name, GameObject host, int depth)
+	static object Make(Type type, string name, GameObject host)
 	{
-		if (type.IsArray)
-			return Array.CreateInstance(type.GetElementType(), 0);
-		if (typeof(IList).IsAssignableFrom(type) && !type.IsAbstract)
-			return Activator.CreateInstance(type);
 		if (type == typeof(GameObject))
 			return Child(host, name);
 		if (typeof(Component).IsAssignableFrom(type))
@@ -54,13 +49,6 @@ public static class Placeholders
 		}
 		if (typeof(Object).IsAssignableFrom(type))
 			return IsArt(type) ? Resources.Load(name, type) : null;
-		if (IsSerialisableClass(type))
-		{
-			object instance = Activator.CreateInstance(type, true);
-			if (depth < 3)
-				Fill(instance, host, depth + 1);
-			return instance;
-		}
 		return null;
 	}
 
