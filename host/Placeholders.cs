@@ -237,10 +237,13 @@ public static class Placeholders
 			if (concrete == null)
 				return null;
 			GameObject child = Child(host, name);
-			if (concrete.Namespace == "UnityEngine.UI" || concrete.Namespace == "TMPro")
+			if ((concrete.Namespace == "UnityEngine.UI" || concrete.Namespace == "TMPro") && !(child.transform is RectTransform))
 				child.AddComponent<RectTransform>();
 			Component made = concrete == typeof(Transform) ? child.transform : child.AddComponent(concrete);
 			Art(made);
+			string controller = child.name.Replace("Animator", "").Replace("animator", "");
+			if (made is Animator && controller.Length > 0)  // its controller, when there is one named like the field
+				((Animator)made).runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("Animators/" + char.ToUpper(controller[0]) + controller.Substring(1));
 			if (made is UnityEngine.UI.Slider)  // as Unity makes one: with a fill image
 			{
 				GameObject fill = Child(child, "Fill");
@@ -298,9 +301,12 @@ public static class Placeholders
 			&& type != typeof(GameObject) && (type.Namespace ?? "").StartsWith("UnityEngine");
 	}
 
-	static GameObject Child(GameObject host, string name)
+	// A child object; under the interface (a RectTransform) it is laid out with a RectTransform too.
+	public static GameObject Child(GameObject host, string name)
 	{
 		GameObject go = new GameObject(name.StartsWith("m_") ? name.Substring(2) : name);
+		if (host.transform is RectTransform)
+			go.AddComponent<RectTransform>();
 		go.transform.SetParent(host.transform, false);
 		return go;
 	}

@@ -122,6 +122,7 @@ public static class Program
 		public Component Target;
 		public string Method;
 		public SceneBuilder.PersistentCall Call;
+		public bool Public;
 	}
 
 	static void Tap(string handler, string arg)
@@ -160,17 +161,17 @@ public static class Program
 			string name = e.GetPersistentMethodName(i);
 			SceneBuilder.PersistentCall call = target as SceneBuilder.PersistentCall;
 			if (call != null)
-				handlers.Add(new Handler { Target = call.Target, Method = call.Method.Name, Call = call });
+				handlers.Add(new Handler { Target = call.Target, Method = call.Method.Name, Call = call, Public = true });
 			else if (target != null && name.StartsWith("<"))
 			{
 				Placeholders.Uses uses = new Placeholders.Uses();
 				Placeholders.Scan(target.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic), uses);
 				foreach (MethodBase called in uses.Calls)
 					if (!Placeholders.IsEngine(called.DeclaringType) && !called.IsSpecialName)
-						handlers.Add(new Handler { Target = target, Method = called.Name });
+						handlers.Add(new Handler { Target = target, Method = called.Name, Public = called.IsPublic });
 			}
 			else if (target != null)
-				handlers.Add(new Handler { Target = target, Method = name });
+				handlers.Add(new Handler { Target = target, Method = name, Public = target.GetType().GetMethod(name) != null });
 		}
 		return handlers;
 	}
@@ -229,7 +230,7 @@ public static class Program
 			List<string> taps = new List<string>();
 			foreach (Selectable s in go.GetComponentsInChildren<Selectable>())
 				foreach (Handler h in Handlers(s))
-					if (h.Target.GetType().GetMethod(h.Method) != null && !taps.Contains(h.Target.GetType().Name + "." + h.Method))
+					if (h.Public && !taps.Contains(h.Target.GetType().Name + "." + h.Method))
 						taps.Add(h.Target.GetType().Name + "." + h.Method);
 			if (taps.Count > 0)
 				Console.WriteLine("  [" + go.name + " buttons] " + string.Join(" ", taps));

@@ -77,6 +77,8 @@ public static class SceneBuilder
 		UIController ui = BuildUI();
 		Managers(managers);
 		Finish();
+		foreach (Animator animator in ui.GetComponentsInChildren<Animator>(true))
+			animator.updateMode = AnimatorUpdateMode.UnscaledTime;  // the interface animates while the run is paused
 
 		managers.SetActive(true);
 		Profile.PlayerProfile.Load();
@@ -142,8 +144,7 @@ public static class SceneBuilder
 
 	public static GameObject Child(GameObject parent, string name, bool active = true)
 	{
-		GameObject go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
+		GameObject go = Placeholders.Child(parent, name);
 		go.SetActive(active);
 		return go;
 	}
@@ -167,6 +168,11 @@ public static class SceneBuilder
 		return c;
 	}
 
+	static void Slots(Type type, string field, int count)
+	{
+		Placeholders.Of(type).Indexed[type.GetField(field, Fields)] = count;
+	}
+
 	static void Set(object target, string field, object value)
 	{
 		for (Type t = target.GetType(); t != null; t = t.BaseType)
@@ -183,6 +189,12 @@ public static class SceneBuilder
 
 	static void Finish()
 	{
+		// Lists the scene lays out one to an item of the game's data (the code walks them with its own counts).
+		Slots(typeof(UIPerkItemPopulator), "m_perkItemContainers", PerkDatabase.Instance.Perks.Count);
+		Slots(typeof(UIPerkSlotPopulator), "m_perkSlotContainers", PerkManager.MaxPerkSlots);
+		Slots(typeof(UIPowerUpPopulator), "m_itemContainers", PowerUpDatabase.Instance.PowerUps.Count);
+		Slots(typeof(PerkShelf), "m_slotIcons", PerkManager.MaxPerkSlots);
+
 		for (int i = 0; i < s_built.Count; i++)
 		{
 			Parts(s_built[i]);
