@@ -61,40 +61,43 @@ public static class Program
 		return 0;
 	}
 
+	// An action or axis name may hold spaces ("Move Horizontal"): it is everything between the command and its number.
 	static bool Command(string[] w)
 	{
 		Rewired.Player player = Rewired.ReInput.players.GetPlayer(0);
-		switch (w[0] + "/" + w.Length)
+		string all = string.Join(" ", w, 1, w.Length - 1), name = w.Length > 2 ? string.Join(" ", w, 1, w.Length - 2) : null;
+		switch (w[0] + (w.Length == 1 ? "" : name == null ? " 1" : " 2+"))
 		{
-			case "tap/2":
-			case "tap/3":
-				Tap(w[1], w.Length > 2 ? w[2] : null);
+			case "tap 1":
+			case "tap 2+":
+				Tap(w[1], w.Length > 2 ? string.Join(" ", w, 2, w.Length - 2) : null);
 				PlayerLoop.Step();
 				break;
-			case "press/2":
-				player.PressButton(w[1]);
+			case "press 1":
+			case "press 2+":
+				player.PressButton(all);
 				PlayerLoop.Step();
 				break;
-			case "hold/3":
-				player.SetButton(w[1], true);
-				PlayerLoop.Run(Number(w[2]));
-				player.SetButton(w[1], false);
+			case "hold 2+":
+				player.SetButton(name, true);
+				PlayerLoop.Run(Number(w[w.Length - 1]));
+				player.SetButton(name, false);
 				break;
-			case "axis/3":
-				player.SetAxis(w[1], Number(w[2]));
+			case "axis 2+":
+				player.SetAxis(name, Number(w[w.Length - 1]));
 				PlayerLoop.Step();
 				break;
-			case "key/2":
+			case "key 1":
 				Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true));
 				PlayerLoop.Step();
 				break;
-			case "wait/2":
+			case "wait 1":
 				PlayerLoop.Run(Number(w[1]));
 				break;
-			case "screen/1":
+			case "screen":
 				Screen();
 				break;
-			case "quit/1":
+			case "quit":
 				return false;
 			default:
 				Console.WriteLine(Usage);

@@ -1,13 +1,13 @@
-// Builds the game scene in code, as the Unity scene held it: the objects are made inactive and filled (scene values
-// from Resources/Scene/<Component>.json, the game's own parts, blank placeholders for art and plain engine objects,
-// a button for each inspector handler `_Name`), then set active in scene order, which sends Awake and OnEnable.
-// The run half (Game, ship, level, cameras, hangar) is RunScene's.
+// Builds the game scene in code, as the Unity scene held it: the audio, model, interface and run parts from their
+// builders (AudioScene, ModelScene, UIScene, RunScene), and here the rest of the persistent managers (the online part
+// and every other singleton, scene values from Resources/Scene/<Component>.json, blank placeholders for the rest) and
+// a button for each inspector handler of the interface its builder did not wire. Objects are built inactive and set
+// active in scene order, which sends Awake and OnEnable.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 public static class SceneBuilder
@@ -51,83 +51,47 @@ public static class SceneBuilder
 	}
 
 	const BindingFlags Fields = Placeholders.Fields;
+	static readonly string[] s_messages = { "Awake", "Start", "Update", "LateUpdate", "FixedUpdate", "OnEnable", "OnDisable", "OnDestroy", "Reset", "OnValidate", "OnGUI", "OnApplicationPause", "OnApplicationFocus", "OnApplicationQuit" };
 
-	static readonly List<Component> s_built = new List<Component>();
-	static readonly Dictionary<Type, Component> s_main = new Dictionary<Type, Component>();
+	static readonly Dictionary<Type, Component> s_scene = new Dictionary<Type, Component>();
 
 	public static Game Build()
 	{
-		s_built.Clear();
-		s_main.Clear();
-
+		s_scene.Clear();
 		AudioScene.Build();
-		GameObject managers = Root("Managers");
-		GameObject missions = Child(managers, "DailyMissions");
-		Add<DailyMissionManager>(missions);
-		Add<DailyMissionTracker>(missions);
-		Add<DailyMissionRewardsManager>(missions);
-		Add<DailyMissionLocaliser>(missions);
-		GameObject pcubed = Child(managers, "PCubed");
-		Add<MelriLor.PCubed.PCubedManager>(pcubed);
-		Add<FRPCubedManager>(pcubed);
-		Add<MelriLor.Store.ProductCatalogueConfig>(pcubed);
-		Add<MelriLor.Store.StoreMessaging>(pcubed);
-		Add<OnlineState>(pcubed);
+		ModelScene.Build();
+		UIController ui = UIScene.Build();
+		foreach (MonoBehaviour b in ui.GetComponentsInChildren<MonoBehaviour>(true))
+		{
+			if (!s_scene.ContainsKey(b.GetType()))
+				s_scene[b.GetType()] = b;
+			WireHandlers(b);
+		}
 
-		UIController ui = BuildUI();
-		Managers(managers);
-		Finish();
-		foreach (Animator animator in ui.GetComponentsInChildren<Animator>(true))
-			animator.updateMode = AnimatorUpdateMode.UnscaledTime;  // the interface animates while the run is paused
+		GameObject managers = new GameObject("Managers");
+		managers.SetActive(false);
+		GameObject pcubed = Child(managers, "PCubed");  // they find the PCubedManager (and OnlineState the FRPCubedManager) beside them
+		foreach (Type type in new[] { typeof(MelriLor.PCubed.PCubedManager), typeof(FRPCubedManager), typeof(MelriLor.Store.ProductCatalogueConfig), typeof(MelriLor.Store.StoreMessaging), typeof(OnlineState) })
+			Add(pcubed, type);
+		List<string> values = new List<string>();
+		foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources", "Scene"), "*.json"))
+			values.Add(Path.GetFileNameWithoutExtension(file));
+		foreach (Type type in typeof(Game).Assembly.GetTypes())
+			if (!type.IsAbstract && !type.IsGenericType && typeof(MonoBehaviour).IsAssignableFrom(type) && (IsSingleton(type) || values.Contains(type.Name))
+				&& !s_scene.ContainsKey(type) && UnityEngine.Object.FindObjectOfType(type) == null && !Placeholders.IsAdded(type))
+				Add(Child(managers, type.Name), type);
+		foreach (Component c in managers.GetComponentsInChildren<Component>(true))
+			if (!(c is Transform))
+				Fill(c);
 
+		// Singleton<T>.Instance finds these before they are active, as Unity finds a scene object before its Awake.
+		foreach (KeyValuePair<Type, Component> part in s_scene)
+			if (IsSingleton(part.Key))
+				typeof(MelriLor.Core.Singleton<>).MakeGenericType(part.Key).GetField("s_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, part.Value);
 		managers.SetActive(true);
-		Profile.PlayerProfile.Load();
-		Game game = RunScene.Build(ui, PopupManager.Instance.GetPopup<RetryScreen>());
+		Game game = RunScene.Build(ui, ui.GetComponentInChildren<RetryScreen>(true));
 		ui.gameObject.SetActive(true);
 		return game;
-	}
-
-	static UIController BuildUI()
-	{
-		GameObject root = Root("UIRoot");
-		root.tag = "UIRoot";
-		root.AddComponent<RectTransform>();
-		Animator animator = root.AddComponent<Animator>();
-		animator.runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("Animators/UIRoot");
-		animator.updateMode = AnimatorUpdateMode.UnscaledTime;
-		UIController ui = Add<UIController>(root);
-		Set(ui, "m_animator", animator);
-		UITransitioner transitioner = Add<UITransitioner>(root);
-
-		Set(ui, "m_hud", Add<GarageHud>(Child(root, "HUD", false)));
-		GameObject shield = Child(root, "Shield", false);
-		Set(Add<InputShield>(root), "m_shield", shield);
-
-		foreach (FieldInfo f in typeof(UIController).GetFields(Fields))
-			if (typeof(UIScreen).IsAssignableFrom(f.FieldType))
-				f.SetValue(ui, Add(Child(root, f.FieldType.Name, false), f.FieldType));
-		UISplashScreen splash = Add<UISplashScreen>(Child(root, "SplashScreen"));
-		Set(transitioner, "m_currentScreen", splash);
-
-		Add<CinematicLetterbox>(Child(root, "Letterbox"));
-		GameObject popups = Child(root, "Popups");
-		Add<PopupManager>(popups);
-		foreach (Type t in typeof(UIPopup).Assembly.GetTypes())
-			if (typeof(UIPopup).IsAssignableFrom(t) && !t.IsAbstract && t != typeof(UIPopup))
-				Add(Child(popups, t.Name, false), t);
-		return ui;
-	}
-
-	// Every other manager, each on its own object: the singletons and what has scene values.
-	static void Managers(GameObject managers)
-	{
-		List<string> names = new List<string>();
-		foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources", "Scene"), "*.json"))
-			names.Add(Path.GetFileNameWithoutExtension(file));
-		foreach (Type type in typeof(Game).Assembly.GetTypes())
-			if (!type.IsAbstract && !type.IsGenericType && typeof(Component).IsAssignableFrom(type) && !s_main.ContainsKey(type) && UnityEngine.Object.FindObjectOfType(type) == null
-				&& (names.Contains(type.Name) || IsSingleton(type)))
-				Add(Child(managers, type.Name), type);
 	}
 
 	static bool IsSingleton(Type type)
@@ -135,135 +99,68 @@ public static class SceneBuilder
 		return type.BaseType.IsGenericType && type.BaseType.GetGenericTypeDefinition() == typeof(MelriLor.Core.Singleton<>);
 	}
 
-	static GameObject Root(string name)
+	static GameObject Child(GameObject parent, string name)
 	{
-		GameObject go = new GameObject(name);
-		go.SetActive(false);
-		return go;
+		return Placeholders.Child(parent, name);
 	}
 
-	public static GameObject Child(GameObject parent, string name, bool active = true)
-	{
-		GameObject go = Placeholders.Child(parent, name);
-		go.SetActive(active);
-		return go;
-	}
-
-	public static T Add<T>(GameObject go) where T : Component
-	{
-		return (T)Add(go, typeof(T));
-	}
-
-	static Component Add(GameObject go, Type type, bool main = true)
+	static Component Add(GameObject go, Type type)
 	{
 		Component c = go.AddComponent(type);
 		TextAsset values = Resources.Load<TextAsset>("Scene/" + type.Name);
 		if (values != null)
 			JsonUtility.FromJsonOverwrite(values.text, c);
-		s_built.Add(c);
-		if (main && !s_main.ContainsKey(type))
-			s_main[type] = c;
-		if (IsSingleton(type))  // found by Singleton<T>.Instance before it is active, as Unity finds a scene object before its Awake
-			typeof(MelriLor.Core.Singleton<>).MakeGenericType(type).GetField("s_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, c);
+		if (!s_scene.ContainsKey(type))
+			s_scene[type] = c;
 		return c;
 	}
 
-	static void Slots(Type type, string field, int count)
+	// A manager as the scene held it: what its code fetches from its own object beside it, the game's components it
+	// refers to (the scene's one of that type, else a part of its own), placeholders for the rest.
+	static void Fill(Component c)
 	{
-		Placeholders.Of(type).Indexed[type.GetField(field, Fields)] = count;
-	}
-
-	static void Set(object target, string field, object value)
-	{
-		for (Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, Fields);
-			if (f != null)
-			{
-				f.SetValue(target, value);
-				return;
-			}
-		}
-		throw new MissingFieldException(target.GetType().Name, field);
-	}
-
-	static void Finish()
-	{
-		// Lists the scene lays out one to an item of the game's data (the code walks them with its own counts).
-		Slots(typeof(UIPerkItemPopulator), "m_perkItemContainers", PerkDatabase.Instance.Perks.Count);
-		Slots(typeof(UIPerkSlotPopulator), "m_perkSlotContainers", PerkManager.MaxPerkSlots);
-		Slots(typeof(UIPowerUpPopulator), "m_itemContainers", PowerUpDatabase.Instance.PowerUps.Count);
-		Slots(typeof(PerkShelf), "m_slotIcons", PerkManager.MaxPerkSlots);
-
-		for (int i = 0; i < s_built.Count; i++)
-		{
-			Parts(s_built[i]);
-			Placeholders.Fill(s_built[i]);
-			Siblings(s_built[i]);
-			WireHandlers(s_built[i]);
-		}
-	}
-
-	// What the code fetches from its own object, or from a field's object, was on that object in the scene.
-	static void Siblings(Component c)
-	{
-		foreach (KeyValuePair<FieldInfo, Type> fetched in Placeholders.Of(c.GetType()).Fetched)
-		{
-			Type wanted = fetched.Value;
-			object owner = fetched.Key == null ? c : fetched.Key.DeclaringType.IsInstanceOfType(c) ? fetched.Key.GetValue(c) : null;
-			GameObject go = owner is GameObject ? (GameObject)owner : owner is Component && (Component)owner != null ? ((Component)owner).gameObject : null;
-			if (go == null || wanted.IsAbstract || wanted.IsInterface || !typeof(Component).IsAssignableFrom(wanted) || go.GetComponent(wanted) != null)
-				continue;
-			if (!Placeholders.IsEngine(wanted))
-				Add(go, wanted);
-			else
-			{
-				Component made = go.AddComponent(wanted);
-				Placeholders.Art(made);
-				if (made is Animator)
-					((Animator)made).runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("Animators/" + c.GetType().Name);
-			}
-		}
-	}
-
-	// The game's own components a field refers to: one on the object or above it, else the scene's main one of
-	// that type (a screen, a popup, a manager), else a part of its own on a child.
-	static void Parts(Component c)
-	{
+		foreach (Type fetched in Placeholders.Of(c.GetType()).Fetched)
+			if (!fetched.IsAbstract && typeof(Component).IsAssignableFrom(fetched) && c.GetComponent(fetched) == null)
+				Add(c.gameObject, fetched);
 		for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
 			foreach (FieldInfo f in t.GetFields(Fields))
 			{
 				Type type = f.FieldType;
-				if (Placeholders.IsEngine(type) || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract
-					|| !Placeholders.IsSerialised(f) || (Component)f.GetValue(c) != null)
+				Component part;
+				if (Placeholders.IsEngine(type) || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract || !Placeholders.IsSerialised(f) || (Component)f.GetValue(c) != null)
 					continue;
-				Component found = null, main;
-				for (Transform up = c.transform; up != null && found == null; up = up.parent)
-					found = up.GetComponent(type);
-				if (found == null && s_main.TryGetValue(type, out main))
-					found = main;
-				f.SetValue(c, found != null ? found : Add(Child(c.gameObject, f.Name.Replace("m_", "")), type, false));
+				f.SetValue(c, s_scene.TryGetValue(type, out part) ? part : Add(Child(c.gameObject, f.Name.Replace("m_", "")), type));
 			}
+		Placeholders.Fill(c);
 	}
 
-	static readonly string[] s_messages = { "Awake", "Start", "Update", "LateUpdate", "FixedUpdate", "OnEnable", "OnDisable", "OnDestroy", "Reset", "OnValidate", "OnGUI", "OnApplicationPause", "OnApplicationFocus", "OnApplicationQuit" };
-
-	// A button (a toggle for a bool) for each inspector handler of the interface: a public `_Name` method, or one with
-	// no caller in the game's code; the component's own button field named like it, else a new one.
+	// A button (a toggle for a bool) for each inspector handler of the interface that has none: a public `_Name` method,
+	// or one nothing in the game's code calls; the component's own button (or object) named like it, else a new one.
 	static void WireHandlers(Component c)
 	{
-		if (!(c is UIScreen) && !c.transform.root.CompareTag("UIRoot"))
-			return;
 		foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public))
 		{
 			ParameterInfo[] ps = m.GetParameters();
 			Type arg = ps.Length == 1 ? ps[0].ParameterType : null;
 			if (m.ReturnType != typeof(void) || m.IsSpecialName || ps.Length > 1 || Placeholders.IsEngine(m.DeclaringType) || m.DeclaringType == typeof(object)
 				|| arg != null && arg != typeof(bool) && arg != typeof(string) && arg != typeof(int)
-				|| !m.Name.StartsWith("_") && (Placeholders.IsCalled(m) || Array.IndexOf(s_messages, m.Name) >= 0 || Placeholders.IsEngine(m.GetBaseDefinition().DeclaringType) || IsInterface(m)))
+				|| !m.Name.StartsWith("_") && (Placeholders.IsCalled(m) || Array.IndexOf(s_messages, m.Name) >= 0 || Placeholders.IsEngine(m.GetBaseDefinition().DeclaringType) || IsInterface(m))
+				|| IsWired(c, m))
 				continue;
 			PersistentCall.Wire(arg == typeof(bool) ? Child(c.gameObject, m.Name).AddComponent<Toggle>() : (Selectable)ButtonFor(c, m), c, m);
 		}
+	}
+
+	static bool IsWired(Component c, MethodInfo m)
+	{
+		foreach (Selectable s in c.GetComponentsInChildren<Selectable>(true))
+		{
+			UnityEngine.Events.UnityEventBase e = s is Button ? ((Button)s).onClick : s is Toggle ? (UnityEngine.Events.UnityEventBase)((Toggle)s).onValueChanged : null;
+			for (int i = 0; e != null && i < e.GetPersistentEventCount(); i++)
+				if (e.GetPersistentTarget(i) == c && e.GetPersistentMethodName(i) == m.Name)
+					return true;
+		}
+		return false;
 	}
 
 	static bool IsInterface(MethodInfo m)
@@ -282,7 +179,8 @@ public static class SceneBuilder
 				object value = f.GetValue(c);
 				GameObject go = value is Button ? ((Button)value).gameObject : value as GameObject;
 				string name = f.Name.Replace("m_", "").Replace("Button", "").Replace("button", "");
-				if (go != null && name.Length > 2 && m.Name.IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0 && go.GetComponent<PersistentCall>() == null)
+				if (go != null && name.Length > 2 && m.Name.IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0 && go.GetComponent<PersistentCall>() == null
+					&& (go.GetComponent<Button>() == null || go.GetComponent<Button>().onClick.GetPersistentEventCount() == 0))
 					return go.GetComponent<Button>() ?? go.AddComponent<Button>();
 			}
 		return Child(c.gameObject, m.Name).AddComponent<Button>();
