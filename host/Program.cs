@@ -224,8 +224,9 @@ public static class Program
 				shown.Add(popup.gameObject);
 			}
 		Console.WriteLine("Popups: " + (popups.Count > 0 ? string.Join(", ", popups) : "(none)"));
-		if (ui.HUD != null && ui.HUD.gameObject.activeInHierarchy)
-			shown.Add(ui.HUD.gameObject);
+		foreach (Component part in new Component[] { ui.HUD, ui.Overlay })
+			if (part != null && part.gameObject.activeInHierarchy)
+				shown.Add(part.gameObject);
 		foreach (GameObject go in shown)
 		{
 			foreach (string text in Texts(go))
@@ -265,12 +266,21 @@ public static class Program
 	{
 		List<string> texts = new List<string>();
 		foreach (Text c in under.GetComponentsInChildren<Text>())
-			if (!string.IsNullOrEmpty(c.text))
+			if (!string.IsNullOrEmpty(c.text) && Shown(c))
 				texts.Add(PathOf(c.transform, under.transform) + ": " + c.text);
 		foreach (TMPro.TextMeshProUGUI c in under.GetComponentsInChildren<TMPro.TextMeshProUGUI>())
-			if (!string.IsNullOrEmpty(c.text))
+			if (!string.IsNullOrEmpty(c.text) && Shown(c))
 				texts.Add(PathOf(c.transform, under.transform) + ": " + c.text);
 		return texts;
+	}
+
+	// Not under a canvas that is switched off.
+	static bool Shown(Component c)
+	{
+		foreach (Canvas canvas in c.GetComponentsInParent<Canvas>(true))
+			if (!canvas.enabled)
+				return false;
+		return true;
 	}
 
 	static string PathOf(Transform t, Transform top)
