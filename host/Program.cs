@@ -61,40 +61,43 @@ public static class Program
 		return 0;
 	}
 
+	// An action or axis name may hold spaces ("Move Horizontal"): it is everything between the command and its number.
 	static bool Command(string[] w)
 	{
 		Rewired.Player player = Rewired.ReInput.players.GetPlayer(0);
-		switch (w[0] + "/" + w.Length)
+		string all = string.Join(" ", w, 1, w.Length - 1), name = w.Length > 2 ? string.Join(" ", w, 1, w.Length - 2) : null;
+		switch (w[0] + (w.Length == 1 ? "" : name == null ? " 1" : " 2+"))
 		{
-			case "tap/2":
-			case "tap/3":
-				Tap(w[1], w.Length > 2 ? w[2] : null);
+			case "tap 1":
+			case "tap 2+":
+				Tap(w[1], w.Length > 2 ? string.Join(" ", w, 2, w.Length - 2) : null);
 				PlayerLoop.Step();
 				break;
-			case "press/2":
-				player.PressButton(w[1]);
+			case "press 1":
+			case "press 2+":
+				player.PressButton(all);
 				PlayerLoop.Step();
 				break;
-			case "hold/3":
-				player.SetButton(w[1], true);
-				PlayerLoop.Run(Number(w[2]));
-				player.SetButton(w[1], false);
+			case "hold 2+":
+				player.SetButton(name, true);
+				PlayerLoop.Run(Number(w[w.Length - 1]));
+				player.SetButton(name, false);
 				break;
-			case "axis/3":
-				player.SetAxis(w[1], Number(w[2]));
+			case "axis 2+":
+				player.SetAxis(name, Number(w[w.Length - 1]));
 				PlayerLoop.Step();
 				break;
-			case "key/2":
+			case "key 1":
 				Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true));
 				PlayerLoop.Step();
 				break;
-			case "wait/2":
+			case "wait 1":
 				PlayerLoop.Run(Number(w[1]));
 				break;
-			case "screen/1":
+			case "screen":
 				Screen();
 				break;
-			case "quit/1":
+			case "quit":
 				return false;
 			default:
 				Console.WriteLine(Usage);
@@ -122,6 +125,7 @@ public static class Program
 		public Component Target;
 		public string Method;
 		public SceneBuilder.PersistentCall Call;
+		public bool Public;
 	}
 
 	static void Tap(string handler, string arg)
@@ -160,17 +164,17 @@ public static class Program
 			string name = e.GetPersistentMethodName(i);
 			SceneBuilder.PersistentCall call = target as SceneBuilder.PersistentCall;
 			if (call != null)
-				handlers.Add(new Handler { Target = call.Target, Method = call.Method.Name, Call = call });
+				handlers.Add(new Handler { Target = call.Target, Method = call.Method.Name, Call = call, Public = true });
 			else if (target != null && name.StartsWith("<"))
 			{
 				Placeholders.Uses uses = new Placeholders.Uses();
 				Placeholders.Scan(target.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic), uses);
 				foreach (MethodBase called in uses.Calls)
 					if (!Placeholders.IsEngine(called.DeclaringType) && !called.IsSpecialName)
-						handlers.Add(new Handler { Target = target, Method = called.Name });
+						handlers.Add(new Handler { Target = target, Method = called.Name, Public = called.IsPublic });
 			}
 			else if (target != null)
-				handlers.Add(new Handler { Target = target, Method = name });
+				handlers.Add(new Handler { Target = target, Method = name, Public = target.GetType().GetMethod(name) != null });
 		}
 		return handlers;
 	}
@@ -220,8 +224,9 @@ public static class Program
 				shown.Add(popup.gameObject);
 			}
 		Console.WriteLine("Popups: " + (popups.Count > 0 ? string.Join(", ", popups) : "(none)"));
-		if (ui.HUD != null && ui.HUD.gameObject.activeInHierarchy)
-			shown.Add(ui.HUD.gameObject);
+		foreach (Component part in new Component[] { ui.HUD, ui.Overlay })
+			if (part != null && part.gameObject.activeInHierarchy)
+				shown.Add(part.gameObject);
 		foreach (GameObject go in shown)
 		{
 			foreach (string text in Texts(go))
@@ -229,7 +234,7 @@ public static class Program
 			List<string> taps = new List<string>();
 			foreach (Selectable s in go.GetComponentsInChildren<Selectable>())
 				foreach (Handler h in Handlers(s))
-					if (h.Target.GetType().GetMethod(h.Method) != null && !taps.Contains(h.Target.GetType().Name + "." + h.Method))
+					if (h.Public && !taps.Contains(h.Target.GetType().Name + "." + h.Method))
 						taps.Add(h.Target.GetType().Name + "." + h.Method);
 			if (taps.Count > 0)
 				Console.WriteLine("  [" + go.name + " buttons] " + string.Join(" ", taps));
@@ -261,12 +266,21 @@ public static class Program
 	{
 		List<string> texts = new List<string>();
 		foreach (Text c in under.GetComponentsInChildren<Text>())
-			if (!string.IsNullOrEmpty(c.text))
+			if (!string.IsNullOrEmpty(c.text) && Shown(c))
 				texts.Add(PathOf(c.transform, under.transform) + ": " + c.text);
 		foreach (TMPro.TextMeshProUGUI c in under.GetComponentsInChildren<TMPro.TextMeshProUGUI>())
-			if (!string.IsNullOrEmpty(c.text))
+			if (!string.IsNullOrEmpty(c.text) && Shown(c))
 				texts.Add(PathOf(c.transform, under.transform) + ": " + c.text);
 		return texts;
+	}
+
+	// Not under a canvas that is switched off.
+	static bool Shown(Component c)
+	{
+		foreach (Canvas canvas in c.GetComponentsInParent<Canvas>(true))
+			if (!canvas.enabled)
+				return false;
+		return true;
 	}
 
 	static string PathOf(Transform t, Transform top)
