@@ -26,8 +26,8 @@ public class UITests : IDisposable
 	}
 
 	// The game's scene as the start builds it: the managers with their scene values, the interface, the run half; a
-	// returning player (past the intro) at the garage.
-	void BuildScene()
+	// returning player (past the intro), or a new one once the intro has played, at the garage.
+	void BuildScene(bool returning = true)
 	{
 		GameObject missions = Manager<DailyMissionManager>(null).gameObject;
 		Manager<DailyMissionLocaliser>(missions);
@@ -45,12 +45,13 @@ public class UITests : IDisposable
 		foreach (Component manager in m_managers)
 			manager.transform.root.gameObject.SetActive(true);
 		Profile.PlayerProfile.Load();
-		NUFManager.Instance.State = NUFManager.NUFState.Complete;
+		if (returning)
+			Profile.PlayerProfile.NUF.State = NUFManager.NUFState.Complete;
 
 		m_ui = UIScene.Build();
 		m_game = RunScene.Build(m_ui, m_ui.GetComponentInChildren<RetryScreen>(true));
 		m_ui.gameObject.SetActive(true);
-		PlayerLoop.Run(1.5f);
+		PlayerLoop.Run(returning ? 1.5f : 3.5f);
 
 		m_ui.Transitioner.CurrentScreen.GetComponent<UISplashScreen>()._OnButtonClick_TransitionToGarage();
 		PlayerLoop.Run(0.5f);
@@ -87,6 +88,16 @@ public class UITests : IDisposable
 		Assert.True(m_ui.Animator.GetCurrentAnimatorStateInfo(0).IsName("Garage"));
 		Assert.Equal(Game.GameState.Hangar, m_game.State);
 		Assert.True(m_ui.HUD.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void ANewPlayersIntroLeadsThroughTheSplashToTheGarage()
+	{
+		BuildScene(false);
+
+		Assert.Same(m_ui.GarageScreen, m_ui.Transitioner.CurrentScreen);
+		Assert.True(HangarController.Instance.Animator.GetCurrentAnimatorStateInfo(0).IsName("Hangar"));
+		Assert.Equal(NUFManager.NUFState.Nuw_TransitionToWorld, NUFManager.Instance.State);
 	}
 
 	[Fact]
