@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using MelriLor.Core;
 using MelriLor.Core.Storage;
 using MelriLor.PCubed;
@@ -21,6 +23,7 @@ public class CloudSaveManager : Singleton<CloudSaveManager>
 	private Timeout m_saveTimeout;
 	private ConflictedCloudSave m_pcubedConflict;
 	private ConflictedCloudSave m_cloudConflict;
+	private Dictionary<string, KeyValue> m_pcubedSave;
 
 	public bool HasConflict
 	{
@@ -42,6 +45,22 @@ public class CloudSaveManager : Singleton<CloudSaveManager>
 			Log.Info("CloudSave: the Steam cloud save (" + cloudSave + ") has got further than this one.");
 			m_cloudConflict = cloudSave;
 		}
+		FRPCubedManager.PCubedLoggedInEvent += ReadPCubedSave;
+	}
+
+	// At each login the PCubed cloud save is read back and compared with this one.
+	private void ReadPCubedSave()
+	{
+		CoreObjectManager.ServiceManager.GetService<CloudSaveService>().Retrieve((success, values, status) =>
+		{
+			ConflictedCloudSave save = success ? CloudSaveHelper.GenerateConflictInfo(values.Where(pair => pair.Value is Value).ToDictionary(pair => pair.Key, pair => (object)pair.Value.ToString())) : null;
+			if (save != null && save.HasProgressBeyond(CloudSaveHelper.GenerateClientConflictInfo()))
+			{
+				Log.Info("CloudSave: the PCubed save (" + save + ") has got further than this one.");
+				m_pcubedConflict = save;
+				m_pcubedSave = values;
+			}
+		});
 	}
 
 	public void ShowConflictPopup()
@@ -105,6 +124,11 @@ public class CloudSaveManager : Singleton<CloudSaveManager>
 				if (m_pcubedConflict == null)
 				{
 					Log.Warning("CloudSave: there is no PCubed save to restore; keeping this one.");
+				}
+				else
+				{
+					KeyValueStorage.Execute(m_pcubedSave.ToList());
+					PlayerProfile.Load();
 				}
 				break;
 		}

@@ -131,6 +131,13 @@ namespace MelriLor.PCubed
 			Save();
 		}
 
+		// The user's cloud save as the server sends it (JSON), or null if they have none.
+		public Dictionary<string, object> LoadCloudSave(long userId)
+		{
+			object data;
+			return FindUser(userId).TryGetValue("CloudSave", out data) ? (Dictionary<string, object>)JSON.Deserialise(JSON.Serialise(data)) : null;
+		}
+
 		User ToUser(Dictionary<string, object> record)
 		{
 			List<object> auths = (List<object>)record["Auth"];

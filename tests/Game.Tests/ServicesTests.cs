@@ -119,4 +119,39 @@ public class ServicesTests : IDisposable
 		Assert.False(cloudSave.HasConflict);
 		Assert.Equal(6, PlayerProfile.Experience.CurrentLevel);
 	}
+
+	[Fact]
+	public void APCubedCloudSaveThatGotFurtherIsAConflictResolvedByRestoringIt()
+	{
+		StartOnline();
+		PlayerProfile.Experience.CurrentLevel = 6;
+		PlayerProfile.Save();
+		Singleton<CloudSaveManager>.Instance.Save(true);
+
+		// This install falls behind the save on the server; the next start logs in and reads it.
+		PlayerProfile.Experience.CurrentLevel = 2;
+		PlayerProfile.Save();
+		PlayerLoop.Reset();
+		StartOnline();
+		CloudSaveManager cloudSave = Singleton<CloudSaveManager>.Instance;
+		Assert.True(cloudSave.HasConflict);
+
+		cloudSave.ResolveConflictWith(CloudSaveDataSource.PCubed);
+		Assert.False(cloudSave.HasConflict);
+		Assert.Equal(6, PlayerProfile.Experience.CurrentLevel);
+	}
+
+	// The model and the PCubed managers with their scene values; the player logs in.
+	private static void StartOnline()
+	{
+		ModelScene.Build();
+		GameObject online = new GameObject("Online");
+		online.SetActive(false);
+		JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>("Scene/RemoteConfigManager").text, online.AddComponent<RemoteConfigManager>());
+		online.AddComponent<MelriLor.PCubed.PCubedManager>();
+		online.AddComponent<FRPCubedManager>();
+		online.SetActive(true);
+		PlayerLoop.Run(0.5f);
+		Assert.True(FRPCubedManager.Instance.LoggedIn);
+	}
 }
