@@ -141,6 +141,25 @@ public class ServicesTests : IDisposable
 		Assert.Equal(6, PlayerProfile.Experience.CurrentLevel);
 	}
 
+	[Fact]
+	public void AKiipMomentsRewardReachesThePlayerWhenItsNoticeIsShown()
+	{
+		Application.platform = RuntimePlatform.Android;
+		ModelScene.Build();
+		PlayerProfile.NUF.State = NUFManager.NUFState.Complete;
+		int shards = PlayerProfile.HardCurrency.Current;
+		AdvertisingManager adverts = Singleton<AdvertisingManager>.Instance;
+
+		adverts.SaveKiipMoment("completed_runs", 5);
+		PlayerLoop.Step();
+		Assert.True(adverts.ShouldShowKiipReward());
+		Assert.Equal(shards, PlayerProfile.HardCurrency.Current);
+
+		adverts.ShowKiipReward();
+		Assert.Equal(shards + 5, PlayerProfile.HardCurrency.Current);
+		Assert.False(adverts.ShouldShowKiipReward());
+	}
+
 	// The model and the PCubed managers with their scene values; the player logs in.
 	private static void StartOnline()
 	{

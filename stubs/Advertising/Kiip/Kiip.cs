@@ -1,4 +1,5 @@
-// Stand-in for the Kiip rewards service: a saved moment is answered (at the end of the frame) with a poptart while online.
+// Stand-in for the Kiip rewards service: a saved moment is answered (at the end of the frame) with a poptart while online;
+// a shown poptart fills and finishes at once, a moment with a value bringing that many shards.
 using System;
 using MelriLor.Core;
 
@@ -35,13 +36,21 @@ namespace MelriLor.Advertising.Kiip
 			{
 				if (online && MomentSaveSuccess != null)
 				{
-					MomentSaveSuccess(new Poptart(id));
+					MomentSaveSuccess(new Poptart(id, value));
 				}
 				else if (!online && MomentSaveFailed != null)
 				{
 					MomentSaveFailed("offline: moment " + id + " not saved");
 				}
 			});
+		}
+
+		internal static void Finish(double value)
+		{
+			if (value >= 1 && ContentReceived != null)
+			{
+				ContentReceived(new Content { Quantity = (int)value, Name = "shards" });
+			}
 		}
 	}
 }
