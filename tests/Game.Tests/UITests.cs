@@ -91,13 +91,27 @@ public class UITests : IDisposable
 	}
 
 	[Fact]
-	public void ANewPlayersIntroLeadsThroughTheSplashToTheGarage()
+	public void ANewPlayerIsLedFromTheIntroThroughTheSplashToTheGarageAndDoneOnceNamed()
 	{
 		BuildScene(false);
 
 		Assert.Same(m_ui.GarageScreen, m_ui.Transitioner.CurrentScreen);
 		Assert.True(HangarController.Instance.Animator.GetCurrentAnimatorStateInfo(0).IsName("Hangar"));
 		Assert.Equal(NUFManager.NUFState.Nuw_TransitionToWorld, NUFManager.Instance.State);
+
+		// Back in the hangar after the first run, the player picks a name.
+		m_ui.PerksScreen._StartRun();
+		for (int i = 0; i < 300 && m_game.State != Game.GameState.Run; i++)
+			PlayerLoop.Step();
+		m_ui.RunScreen._CrashShip();
+		for (int i = 0; i < 600 && m_ui.Transitioner.CurrentScreen != m_ui.ResultsScreen; i++)
+			PlayerLoop.Step();
+		m_ui.ResultsScreen._Continue();
+		PlayerLoop.Run(1f);
+		Assert.Equal(NUFManager.NUFState.NameEntry, NUFManager.Instance.State);
+
+		UserAlias.Instance.ChangeAlias("Pilot");
+		Assert.Equal(NUFManager.NUFState.Complete, NUFManager.Instance.State);
 	}
 
 	[Fact]
