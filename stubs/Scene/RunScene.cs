@@ -28,7 +28,6 @@ public static class RunScene
 
         GameObject[] hangarCameras;
         HangarController hangar = BuildHangar(roots, out hangarCameras);
-        Root("NUFManager", roots).AddComponent<NUFManager>();
         GameObject graphics = Root("GraphicsManager", roots);
         graphics.AddComponent<GraphicsManager>();
 

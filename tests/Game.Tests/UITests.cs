@@ -34,6 +34,7 @@ public class UITests : IDisposable
 		Manager<DailyMissionRewardsManager>(missions);
 		Manager<DailyMissionTracker>(missions);
 		Manager<SaleTimer>(Manager<SaleManager>(null).gameObject);
+		Manager<NUFManager>(null);
 		foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources", "Scene"), "*.json"))
 		{
 			string name = Path.GetFileNameWithoutExtension(file);
