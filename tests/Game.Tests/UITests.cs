@@ -26,14 +26,15 @@ public class UITests : IDisposable
 	}
 
 	// The game's scene as the start builds it: the managers with their scene values, the interface, the run half; a
-	// returning player (past the intro) at the garage.
-	void BuildScene()
+	// returning player (past the intro), or a new one once the intro has played, at the garage.
+	void BuildScene(bool returning = true)
 	{
 		GameObject missions = Manager<DailyMissionManager>(null).gameObject;
 		Manager<DailyMissionLocaliser>(missions);
 		Manager<DailyMissionRewardsManager>(missions);
 		Manager<DailyMissionTracker>(missions);
 		Manager<SaleTimer>(Manager<SaleManager>(null).gameObject);
+		Manager<NUFManager>(null);
 		foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources", "Scene"), "*.json"))
 		{
 			string name = Path.GetFileNameWithoutExtension(file);
@@ -45,12 +46,13 @@ public class UITests : IDisposable
 		foreach (Component manager in m_managers)
 			manager.transform.root.gameObject.SetActive(true);
 		Profile.PlayerProfile.Load();
-		NUFManager.Instance.State = NUFManager.NUFState.Complete;
+		if (returning)
+			Profile.PlayerProfile.NUF.State = NUFManager.NUFState.Complete;
 
 		m_ui = UIScene.Build();
 		m_game = RunScene.Build(m_ui, m_ui.GetComponentInChildren<RetryScreen>(true));
 		m_ui.gameObject.SetActive(true);
-		PlayerLoop.Run(1.5f);
+		PlayerLoop.Run(returning ? 1.5f : 3.5f);
 
 		m_ui.Transitioner.CurrentScreen.GetComponent<UISplashScreen>()._OnButtonClick_TransitionToGarage();
 		PlayerLoop.Run(0.5f);
@@ -87,6 +89,30 @@ public class UITests : IDisposable
 		Assert.True(m_ui.Animator.GetCurrentAnimatorStateInfo(0).IsName("Garage"));
 		Assert.Equal(Game.GameState.Hangar, m_game.State);
 		Assert.True(m_ui.HUD.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void ANewPlayerIsLedFromTheIntroThroughTheSplashToTheGarageAndDoneOnceNamed()
+	{
+		BuildScene(false);
+
+		Assert.Same(m_ui.GarageScreen, m_ui.Transitioner.CurrentScreen);
+		Assert.True(HangarController.Instance.Animator.GetCurrentAnimatorStateInfo(0).IsName("Hangar"));
+		Assert.Equal(NUFManager.NUFState.Nuw_TransitionToWorld, NUFManager.Instance.State);
+
+		// Back in the hangar after the first run, the player picks a name.
+		m_ui.PerksScreen._StartRun();
+		for (int i = 0; i < 300 && m_game.State != Game.GameState.Run; i++)
+			PlayerLoop.Step();
+		m_ui.RunScreen._CrashShip();
+		for (int i = 0; i < 600 && m_ui.Transitioner.CurrentScreen != m_ui.ResultsScreen; i++)
+			PlayerLoop.Step();
+		m_ui.ResultsScreen._Continue();
+		PlayerLoop.Run(1f);
+		Assert.Equal(NUFManager.NUFState.NameEntry, NUFManager.Instance.State);
+
+		UserAlias.Instance.ChangeAlias("Pilot");
+		Assert.Equal(NUFManager.NUFState.Complete, NUFManager.Instance.State);
 	}
 
 	[Fact]
@@ -148,16 +174,31 @@ public class UITests : IDisposable
 	}
 
 	[Fact]
-	public void TheResultsPhasesPlayInOrderAfterACrash()
+	public void TheResultsPhasesPlayInOrderAfterACrashEveryRun()
 	{
 		BuildScene();
+		int coins = Profile.PlayerProfile.SoftCurrency.Current;
+
+		Assert.Equal(new[] { "Distance", "Coins", "Shards", "Experience", "NextUnlock", "Summary" }, RunAndCrash());
+		Assert.Same(m_ui.ResultsScreen, m_ui.Transitioner.CurrentScreen);
+		Assert.Equal(coins + 40, Profile.PlayerProfile.SoftCurrency.Current);
+
+		m_ui.ResultsScreen._Continue();
+		for (int i = 0; i < 300 && m_ui.Transitioner.CurrentScreen != m_ui.GarageScreen; i++)
+			PlayerLoop.Step();
+		Assert.Equal(new[] { "Distance", "Coins", "Shards", "Experience", "NextUnlock", "Summary" }, RunAndCrash());
+		Assert.Equal(coins + 80, Profile.PlayerProfile.SoftCurrency.Current);
+	}
+
+	// Launches a run from the garage, collects 40 coins, crashes, and lists the results phases as they play.
+	List<string> RunAndCrash()
+	{
 		m_ui.PerksScreen._StartRun();
 		for (int i = 0; i < 300 && m_game.State != Game.GameState.Run; i++)
 			PlayerLoop.Step();
 		Assert.Equal(Game.GameState.Run, m_game.State);
 		Assert.Same(m_ui.RunScreen, m_ui.Transitioner.CurrentScreen);
 		m_game.RunStatTracker.UpdateCoinsCollectedCount(40);
-		int coins = Profile.PlayerProfile.SoftCurrency.Current;
 
 		m_ui.RunScreen._CrashShip();
 
@@ -170,10 +211,7 @@ public class UITests : IDisposable
 				if (phases.isActiveAndEnabled && phases.GetCurrentAnimatorStateInfo(0).IsName(phase) && (played.Count == 0 || played[played.Count - 1] != phase))
 					played.Add(phase);
 		}
-
-		Assert.Equal(new[] { "Distance", "Coins", "Shards", "Experience", "NextUnlock", "Summary" }, played);
-		Assert.Same(m_ui.ResultsScreen, m_ui.Transitioner.CurrentScreen);
-		Assert.Equal(coins + 40, Profile.PlayerProfile.SoftCurrency.Current);
+		return played;
 	}
 
 	void StartRun()
