@@ -104,6 +104,7 @@ public static class SceneBuilder
 		foreach (FieldInfo f in typeof(UIController).GetFields(Fields))
 			if (typeof(UIScreen).IsAssignableFrom(f.FieldType))
 				f.SetValue(ui, Add(Child(root, f.FieldType.Name, false), f.FieldType));
+		Add<InboxPopulator>(s_main[typeof(InboxScreen)].gameObject).DefaultUITemplate = Add<UIInboxEntry>(Child(s_main[typeof(InboxScreen)].gameObject, "Message", false)).gameObject;  // nothing fetches them
 		UISplashScreen splash = Add<UISplashScreen>(Child(root, "SplashScreen"));
 		Set(transitioner, "m_currentScreen", splash);
 
