@@ -105,6 +105,7 @@ public static class SceneBuilder
 			if (typeof(UIScreen).IsAssignableFrom(f.FieldType))
 				f.SetValue(ui, Add(Child(root, f.FieldType.Name, false), f.FieldType));
 		Add<InboxPopulator>(s_main[typeof(InboxScreen)].gameObject).DefaultUITemplate = Add<UIInboxEntry>(Child(s_main[typeof(InboxScreen)].gameObject, "Message", false)).gameObject;  // nothing fetches them
+		Add<LeaderboardPopulator>(s_main[typeof(LeaderboardScreen)].gameObject);  // here before the managers, who have its scene values
 		UISplashScreen splash = Add<UISplashScreen>(Child(root, "SplashScreen"));
 		Set(transitioner, "m_currentScreen", splash);
 
