@@ -115,6 +115,14 @@ public static class SceneBuilder
 		foreach (Type t in typeof(UIPopup).Assembly.GetTypes())
 			if (typeof(UIPopup).IsAssignableFrom(t) && !t.IsAbstract && t != typeof(UIPopup))
 				Add(Child(popups, t.Name, false), t);
+		Component store = s_main[typeof(StorePopup)];  // the store's product tiles, by catalogue ID; the three it refers to by field
+		foreach (KeyValuePair<string, string> p in new Dictionary<string, string> { { "m_doubler", "coin_doubler" }, { "m_firstTimeOffer", "first_time_offer" }, { "m_bestDeal", "shards_large" }, { "ShardsSmall", "shards_small" }, { "ShardsMedium", "shards_medium" }, { "CoinsLarge", "coins_large" } })
+		{
+			Component product = Add(Child(store.gameObject, p.Key.Replace("m_", "")), typeof(UIStoreProduct), false);
+			Set(product, "m_productID", p.Value);
+			if (p.Key.StartsWith("m_"))
+				Set(store, p.Key, product);
+		}
 		return ui;
 	}
 
