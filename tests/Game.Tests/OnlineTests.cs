@@ -190,4 +190,17 @@ public class OnlineTests : IDisposable
 		Frames(3);
 		Assert.Equal("Nova", OwnScore().Alias);
 	}
+
+	[Fact]
+	public void TheServersSaleSwitchesItsProductsToTheirSalePurchasing()
+	{
+		StartGame();
+		FRStoreProduct crate, pouch;
+		Assert.True(Store.Instance.TryGetProduct("shards_medium", out crate));
+		Assert.True(crate.IsOnSale);
+		Assert.Equal("shards_medium_sale", crate.Product.PurchaseInformation.GooglePlay);
+		Assert.True(Store.Instance.TryGetProduct("shards_small", out pouch));
+		Assert.False(pouch.IsOnSale);
+		Assert.Equal("shards_small", pouch.Product.PurchaseInformation.GooglePlay);
+	}
 }
