@@ -28,6 +28,19 @@ namespace TapjoyUnity
 		static Tapjoy()
 		{
 			PlayerLoop.Resetting += Reset;
+			PlayerLoop.FrameEnded += AutoConnect;
+		}
+
+		// On a phone the SDK connects by itself once the game is going (its auto-connect setting); offline it fails.
+		private static void AutoConnect()
+		{
+			PlayerLoop.FrameEnded -= AutoConnect;
+			if (!Application.isMobilePlatform)
+				return;
+			if (MelriLor.Core.NetworkState.CurrentState == MelriLor.Core.NetworkState.Status.Online)
+				Connect();
+			else if (OnConnectFailure != null)
+				OnConnectFailure();
 		}
 
 		internal static bool IsConnected
@@ -81,6 +94,8 @@ namespace TapjoyUnity
 		{
 			s_connected = false;
 			s_balance = 0;
+			PlayerLoop.FrameEnded -= AutoConnect;
+			PlayerLoop.FrameEnded += AutoConnect;
 			OnConnectSuccess = null;
 			OnConnectFailure = null;
 			OnViewWillOpen = null;
