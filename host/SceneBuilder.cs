@@ -106,6 +106,7 @@ public static class SceneBuilder
 				f.SetValue(ui, Add(Child(root, f.FieldType.Name, false), f.FieldType));
 		Add<InboxPopulator>(s_main[typeof(InboxScreen)].gameObject).DefaultUITemplate = Add<UIInboxEntry>(Child(s_main[typeof(InboxScreen)].gameObject, "Message", false)).gameObject;  // nothing fetches them
 		Add<LeaderboardPopulator>(s_main[typeof(LeaderboardScreen)].gameObject);  // here before the managers, who have its scene values
+		Add<UINativeAdPopulator>(s_main[typeof(GarageScreen)].gameObject);
 		UISplashScreen splash = Add<UISplashScreen>(Child(root, "SplashScreen"));
 		Set(transitioner, "m_currentScreen", splash);
 
