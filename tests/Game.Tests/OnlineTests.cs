@@ -203,4 +203,28 @@ public class OnlineTests : IDisposable
 		Assert.False(pouch.IsOnSale);
 		Assert.Equal("shards_small", pouch.Product.PurchaseInformation.GooglePlay);
 	}
+
+	[Fact]
+	public void TheAliasFieldIgnoresAnEmptyNameAndSendsASanitisedOne()
+	{
+		StartGame();
+		GameObject go = new GameObject("Alias");
+		go.SetActive(false);
+		go.AddComponent<UnityEngine.UI.InputField>().textComponent = new GameObject("Text").AddComponent<UnityEngine.UI.Text>();
+		InputToAlias input = go.AddComponent<InputToAlias>();
+		go.SetActive(true);
+
+		go.GetComponent<UnityEngine.UI.InputField>().text = "";
+		input.EndInput();
+		Frames(2);
+		Assert.False(input.IsNameValid);
+		Assert.Equal(string.Empty, PlayerProfile.PCubed.Alias);
+
+		go.GetComponent<UnityEngine.UI.InputField>().text = "Nova!";
+		input.OnInputChanged();
+		input.EndInput();
+		Frames(2);
+		Assert.Equal("Nova", PlayerProfile.PCubed.Alias);
+		Assert.False(PlayerProfile.PCubed.AliasDirty);
+	}
 }
