@@ -77,6 +77,14 @@ public static class SceneBuilder
 		UIController ui = BuildUI();
 		Managers(managers);
 		Finish();
+		// The power-ups screen is the skins screen's second tab, shown while its toggle is on.
+		ui.PowerUpsScreen.transform.SetParent(ui.SkinsScreen.transform, false);
+		ui.SkinsScreen.transform.Find("OnPowerupsTabPressed").GetComponent<Toggle>().onValueChanged.AddListener(ui.PowerUpsScreen.gameObject.SetActive);
+		// The populators' containers, laid out in the scene: one for each item.
+		Containers(ui.PowerUpsScreen.GetComponentInChildren<UIPowerUpPopulator>(true), "m_itemContainers", 8);
+		Containers(ui.PerksScreen.GetComponentInChildren<UIPerkItemPopulator>(true), "m_perkItemContainers", 12);
+		Containers(ui.PerksScreen.GetComponentInChildren<UIPerkSlotPopulator>(true), "m_perkSlotContainers", PerkManager.MaxPerkSlots);
+		ui.PerksScreen.GetComponentInChildren<UIPerkSlot>(true).gameObject.AddComponent<RectTransform>();
 
 		managers.SetActive(true);
 		Profile.PlayerProfile.Load();
@@ -126,6 +134,14 @@ public static class SceneBuilder
 			if (!type.IsAbstract && !type.IsGenericType && typeof(Component).IsAssignableFrom(type) && !s_main.ContainsKey(type) && UnityEngine.Object.FindObjectOfType(type) == null
 				&& (names.Contains(type.Name) || IsSingleton(type)))
 				Add(Child(managers, type.Name), type);
+	}
+
+	static void Containers(Component populator, string field, int count)
+	{
+		List<Transform> containers = new List<Transform>();
+		for (int i = 0; i < count; i++)
+			containers.Add(Child(populator.gameObject, "Container" + i).transform);
+		Set(populator, field, containers);
 	}
 
 	static bool IsSingleton(Type type)
