@@ -56,6 +56,11 @@ namespace Profile
             HardCurrency.Load();
             Tokens.Load();
             PowerUpProgress.Load();
+            // The perks the levels reached unlock are not kept: they are unlocked again from the level.
+            for (int level = 1; level <= Experience.CurrentLevel; level++)
+                foreach (GameReward reward in LevelUpManager.Instance.GetRewardsFromLevel(level))
+                    if (reward.Type == RewardType.Perk)
+                        PerkManager.Instance.AwardPerk(reward.DataString, 0);
             PerkProgress.Load();
             General.Load();
             Ship.Load();

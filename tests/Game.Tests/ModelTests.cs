@@ -80,6 +80,7 @@ public class ModelTests : IDisposable
 		Assert.Equal(7, PlayerProfile.Experience.Experience);
 		Assert.True(PlayerProfile.GameSettings.MusicDisabled);
 		Assert.Equal(3, PerkDatabase.Instance.GetPerkByEnum(PerkType.FastMoney).Quantity);
+		Assert.True(PerkDatabase.Instance.GetPerkByEnum(PerkType.FastMoney).IsUnlocked);
 		Assert.True(PerkManager.Instance.IsPerkSlotUnlocked(2));
 		Assert.Equal(2, PowerUpDatabase.Instance.GetPowerUpByEnum(PowerUpType.Magnet).CurrentLevel);
 		Assert.True(ShipManager.Instance.CurrentShip.GetSkinByEnum(ShipSkinType.QO2).Unlocked);
