@@ -121,7 +121,7 @@ public class UIDailyMission : MonoBehaviour
     #region Private Methods
     private void AnimateOut()
     {
- 
+        SetCollectedState();
     }
 
     private void HookUpButton()
