@@ -285,6 +285,7 @@ public class RunStatTracker : MonoBehaviour
         PlayerProfile.GameStatistics.PreviousDistance = DistanceTravelled;
         PlayerProfile.GameStatistics.GameCount++;
         PlayerProfile.GameStatistics.TotalPlayTime += m_totalPlayTime;
+        AchievementsManager.Instance.OnGameEnd();
         PlayerProfile.Save();
 
         // Push play time to daily missions
