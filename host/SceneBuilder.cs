@@ -112,6 +112,11 @@ public static class SceneBuilder
 		foreach (FieldInfo f in typeof(UIController).GetFields(Fields))
 			if (typeof(UIScreen).IsAssignableFrom(f.FieldType))
 				f.SetValue(ui, Add(Child(root, f.FieldType.Name, false), f.FieldType));
+		// The settings' resolution list, laid out in the scene with its twelve items.
+		SettingsScreen settings = ui.SettingsScreen;
+		settings.resoOpts = Child(settings.gameObject, "resoOpts").AddComponent<CanvasGroup>();
+		for (int i = 0; i < 12; i++)
+			Add(Child(settings.resoOpts.gameObject, "Resolution" + i), typeof(UIResolutionItem), false);
 		UISplashScreen splash = Add<UISplashScreen>(Child(root, "SplashScreen"));
 		Set(transitioner, "m_currentScreen", splash);
 
