@@ -161,6 +161,20 @@ public class RunTests : IDisposable
 	// ---- the jobs ----
 
 	[Fact]
+	public void AnAchievementCompletedInARunIsStoredOnSteamWhenTheShipCrashes()
+	{
+		BuildScene();
+		BeginRun();
+		Profile.PlayerProfile.GameStatistics.AddCoins(1000);
+
+		m_game.SetState(Game.GameState.Crash);
+		PlayerLoop.Run(0.5f);
+
+		bool achieved;
+		Assert.True(Steamworks.SteamUserStats.GetAchievement("coins_1", out achieved) && achieved);
+	}
+
+	[Fact]
 	public void AShipSlowerThanThePursuersBaseGearIsCaughtWhileOneThatBoostsStaysAheadLonger()
 	{
 		StartRun();
