@@ -282,4 +282,52 @@ public class RunTests : IDisposable
 		Assert.StartsWith("Start,", first);
 		Assert.EndsWith(",End then Canyon", first);
 	}
+
+	[Fact]
+	public void TheBestRunComesBackAsAGhostAlongItsPathInTheNextRun()
+	{
+		StartRun();
+		RunUntilCrash(120f);
+		PlayerLoop.Run(4f);
+		Assert.True(File.Exists(Path.Combine(m_dataPath, "ghost_best.txt")));
+
+		BeginRun();
+		PlayerLoop.Run(3f);
+		Ghost ghost = Array.Find(UnityEngine.Object.FindObjectsOfType<Ghost>(), g => g.enabled);
+
+		Assert.NotNull(ghost);
+		Assert.NotSame(m_game.Ship.gameObject, ghost.gameObject);
+		Assert.InRange(ghost.transform.position.z, m_game.Ship.BodyTransform.position.z - 200f, m_game.Ship.BodyTransform.position.z + 200f);
+		Assert.True(ghost.transform.position.z > 100f);
+	}
+
+	[Fact]
+	public void APowerUpTheLevelPlacesOnTheShipsPathIsPickedUpAndActivated()
+	{
+		BuildScene();
+		var activated = new List<PowerUpType>();
+		GameEventManager.Instance.PowerUpActivated += p => activated.Add(p.Type);
+		BeginRun();
+		RunUntilCrash(120f);
+
+		Assert.Equal(new[] { PowerUpType.Magnet }, activated);
+		Assert.Equal(1, m_game.RunStatTracker.PowerUpsPickedUpCount);
+	}
+
+	[Fact]
+	public void TheShipSteersToTheSideTheStickIsHeld()
+	{
+		StartRun();
+		Rewired.Player player = Rewired.ReInput.players.GetPlayer(0);
+		float x = m_game.Ship.BodyTransform.position.x;
+		player.SetAxis("Move Horizontal", 1f);
+		PlayerLoop.Run(1f);
+		float right = m_game.Ship.BodyTransform.position.x;
+		player.SetAxis("Move Horizontal", -1f);
+		PlayerLoop.Run(2f);
+		player.SetAxis("Move Horizontal", 0f);
+
+		Assert.True(right > x + 10f);
+		Assert.True(m_game.Ship.BodyTransform.position.x < right - 10f);
+	}
 }
