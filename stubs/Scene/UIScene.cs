@@ -170,6 +170,10 @@ public static class UIScene
             {
                 Set(behaviour, "m_currencyIconSpritesPrefab", currencyIcons);
             }
+            if (behaviour is CurrencyIconModel)
+            {
+                Set(behaviour, "m_currencyIconSpritesPrefab", Resources.Load<GameObject>("Prefabs/UI/CurrencyIconModels"));
+            }
             WireHandlers(behaviour);
         }
         return ui;
