@@ -15,7 +15,7 @@ using Object = UnityEngine.Object;
 
 public static class Program
 {
-	const string Usage = "commands: tap <Component>.<Method> [arg] | press <action> | hold <action> <seconds> | axis <axis> <value> | key <KeyCode> | wait <seconds> | screen | quit";
+	const string Usage = "commands: tap <Component>.<Method> [arg] | press <action> | hold <action> <seconds> | axis <axis> <value> | key <KeyCode> | type <Component> [text] | wait <seconds> | screen | quit";
 
 	public static int Main(string[] args)
 	{
@@ -71,6 +71,11 @@ public static class Program
 			case "tap 1":
 			case "tap 2+":
 				Tap(w[1], w.Length > 2 ? string.Join(" ", w, 2, w.Length - 2) : null);
+				PlayerLoop.Step();
+				break;
+			case "type 1":
+			case "type 2+":
+				TypeInto(w[1], w.Length > 2 ? string.Join(" ", w, 2, w.Length - 2) : "");
 				PlayerLoop.Step();
 				break;
 			case "press 1":
@@ -151,6 +156,23 @@ public static class Program
 		if (takesArg)
 			chosen.GetComponent<SceneBuilder.PersistentCall>().Argument = arg;
 		ExecuteEvents.Execute<IPointerClickHandler>(chosen.gameObject, new PointerEventData(EventSystem.current), (h, d) => h.OnPointerClick((PointerEventData)d));
+	}
+
+	// ---- type: the text of the active input field under a component, typed in as a whole and the edit ended ----
+
+	static void TypeInto(string type, string text)
+	{
+		foreach (InputField field in Object.FindObjectsOfType<InputField>())
+			for (Transform t = field.transform; t != null; t = t.parent)
+				foreach (MonoBehaviour b in t.GetComponents<MonoBehaviour>())
+					if (IsA(b.GetType(), type) && field.IsInteractable())
+					{
+						field.ActivateInputField();
+						field.text = text;
+						field.DeactivateInputField();
+						return;
+					}
+		Console.WriteLine("Error: no active input field under " + type);
 	}
 
 	// What an interactable button's listeners call; a listener written as a lambda calls the game's methods in its body.

@@ -153,6 +153,9 @@ public static class SceneBuilder
 
 	static bool IsWired(Component c, MethodInfo m)
 	{
+		InputField field = c.GetComponent<InputField>();
+		if (field != null && field.onEndEdit.GetPersistentEventCount() > 0)  // its handlers hang on the field's edits
+			return true;
 		foreach (Selectable s in c.GetComponentsInChildren<Selectable>(true))
 		{
 			UnityEngine.Events.UnityEventBase e = s is Button ? ((Button)s).onClick : s is Toggle ? (UnityEngine.Events.UnityEventBase)((Toggle)s).onValueChanged : null;

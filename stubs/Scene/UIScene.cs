@@ -55,6 +55,11 @@ public static class UIScene
         garage.NextTierInfo = NextTierInfo(garage.gameObject);
         garage.LoadingWheel = Animator(Child(garage.gameObject, "LoadingWheel"), null, AnimatorUpdateMode.Normal).gameObject;
         garage.ReplayKitButton = Child(garage.gameObject, "ReplayKitButton").AddComponent<Toggle>().gameObject;
+        InputField nameField = Child(garage.gameObject, "NameEntry").AddComponent<InputField>();  // the NUF's name entry, beside the player's entry
+        nameField.textComponent = Child(nameField.gameObject, "Text").AddComponent<Text>();
+        InputToAlias nameEntry = nameField.gameObject.AddComponent<InputToAlias>();
+        nameField.onValueChange.AddListener(text => nameEntry.OnInputChanged());
+        nameField.onEndEdit.AddListener(text => nameEntry.EndInput());
 
         MissionScreen missions = Screen<MissionScreen>(ui, "m_missionScreen");
         UIDailyMissionGroup group = Child(missions.gameObject, "DailyMissions").AddComponent<UIDailyMissionGroup>();
