@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 // The first pre-run screen: today's daily missions (and the loyalty ladder).
 public class MissionScreen : UIScreen
@@ -16,9 +17,25 @@ public class MissionScreen : UIScreen
     {
         base.OnEnable();
 
+        DailyMissionManager manager = DailyMissionManager.Instance;
+        if (manager.HasCompletedDailyMissions && !manager.HasCollectedDailyReward && manager.IsAllMissionsCollected)
+        {
+            List<GameReward> rewards = manager.Rewards.PopulateRewards(manager.Rewards.GetLoyaltyGameReward(manager.RewardIndex));
+            manager.Rewards.CollectRewards(null, rewards, true);
+            PopupManager.Instance.OpenPopup<UIDailyMissionRewardPopUp>(false);
+            ((UIDailyMissionRewardPopUp)PopupManager.Instance.TopPopUp).Populate(null, rewards, true);
+            manager.HasCollectedDailyReward = true;
+        }
+
+        bool newDay = manager.IsResetQueued;
+        if (newDay)
+        {
+            manager.RolloverToNextDay();
+        }
+
         if (m_missionGroup != null)
         {
-            m_missionGroup.Initialise();
+            m_missionGroup.Initialise(newDay);
         }
     }
 

@@ -221,6 +221,8 @@ public static class UIScene
             reward.Icons[i] = Child(reward.gameObject, "Icon" + i).AddComponent<UIRewardIcon>();
         }
         reward.CurrencyParent = Child(reward.gameObject, "Currency").AddComponent<CurrencyIconModel>().gameObject;
+        reward.SkinRewardIcon = Child(reward.gameObject, "Skin").AddComponent<UISkinReward>();
+        reward.CollectButton = Child(reward.gameObject, "Collect").AddComponent<Button>();
     }
 
     static T Screen<T>(UIController ui, string field) where T : UIScreen
