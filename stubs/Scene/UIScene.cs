@@ -51,6 +51,7 @@ public static class UIScene
 
         GarageScreen garage = Screen<GarageScreen>(ui, "m_garageScreen");
         garage.gameObject.AddComponent<Animator>();
+        garage.gameObject.AddComponent<UINativeAdPopulator>();  // the garage's native ad
         garage.PlayerEntry = Child(garage.gameObject, "PlayerEntry").AddComponent<UILeaderBoardEntry>().gameObject;
         garage.NextTierInfo = NextTierInfo(garage.gameObject);
         garage.LoadingWheel = Animator(Child(garage.gameObject, "LoadingWheel"), null, AnimatorUpdateMode.Normal).gameObject;
