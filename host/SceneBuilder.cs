@@ -73,6 +73,7 @@ public static class SceneBuilder
 		GameObject pcubed = Child(managers, "PCubed");  // they find the PCubedManager (and OnlineState the FRPCubedManager) beside them
 		foreach (Type type in new[] { typeof(MelriLor.PCubed.PCubedManager), typeof(FRPCubedManager), typeof(MelriLor.Store.ProductCatalogueConfig), typeof(MelriLor.Store.StoreMessaging), typeof(OnlineState) })
 			Add(pcubed, type);
+		Add(pcubed, typeof(MelriLor.PCubed.AppIntegration.AuthServiceManager)).GetType().GetField("m_authServiceHandlers", Fields).SetValue(pcubed.GetComponent<MelriLor.PCubed.AppIntegration.AuthServiceManager>(), new MelriLor.PCubed.AppIntegration.AuthServiceHandler[] { pcubed.AddComponent<FacebookAuthHandler>() });
 		List<string> values = new List<string>();
 		foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources", "Scene"), "*.json"))
 			values.Add(Path.GetFileNameWithoutExtension(file));
