@@ -116,6 +116,30 @@ public class UITests : IDisposable
 	}
 
 	[Fact]
+	public void WhenEveryMissionOfTheDayIsCollectedTheLoyaltyRewardIsPaidOnceAndTheNextDayBegins()
+	{
+		BuildScene();
+		m_ui.GarageScreen._TransitionToNext();
+		PlayerLoop.Run(1f);
+		DailyMissionManager manager = DailyMissionManager.Instance;
+		foreach (DailyMission mission in manager.MissionSet.Missions)
+			mission.IsCollected = true;
+		manager.HasCompletedDailyMissions = true;
+		manager.QueueReset();
+		int coins = Profile.PlayerProfile.SoftCurrency.Current;
+		int index = manager.RewardIndex;
+
+		m_ui.MissionScreen.gameObject.SetActive(false);
+		m_ui.MissionScreen.gameObject.SetActive(true);
+		PlayerLoop.Run(0.5f);
+
+		Assert.True(Profile.PlayerProfile.SoftCurrency.Current + Profile.PlayerProfile.HardCurrency.Current > coins);
+		Assert.IsType<UIDailyMissionRewardPopUp>(PopupManager.Instance.TopPopUp);
+		Assert.Equal(index + 1, manager.RewardIndex);
+		Assert.False(manager.IsAllMissionsCollected);
+	}
+
+	[Fact]
 	public void AForwardTransitionMakesTheTargetCurrentAndCallsItsHooks()
 	{
 		BuildScene();
