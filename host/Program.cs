@@ -230,6 +230,11 @@ public static class Program
 		Game game = Object.FindObjectOfType<Game>();
 		UIController ui = UIController.Instance;
 		Console.WriteLine("Game: " + (game != null ? game.State.ToString() : "(none)"));
+		List<string> sounds = new List<string>();
+		foreach (AudioSource source in Object.FindObjectsOfType<AudioSource>())
+			if (source.isPlaying && source.loop)
+				sounds.Add((source.GetComponent<BeatSynchronizer>() != null ? "music " : "") + source.clip.name + (source.mute ? " (muted)" : ""));
+		Console.WriteLine("Playing: " + (sounds.Count > 0 ? string.Join(", ", sounds) : "(nothing)"));
 		if (ui == null)
 			return;
 		Console.WriteLine("UI flow: " + States(ui.Animator));

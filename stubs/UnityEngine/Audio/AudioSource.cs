@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.AudioSource: keeps its settings and plays silently for the clip's length
-// (scaled by pitch, in unscaled time), or until stopped when looping.
+// (scaled by pitch, in unscaled time), or until stopped when looping. As a device that shows what it plays, it prints
+// the clip it starts (its asset path, and "muted" when muted) at the end of that frame, with the settings the frame left.
 using UnityEngine.Audio;
 
 namespace UnityEngine
@@ -56,6 +57,15 @@ namespace UnityEngine
 		{
 			m_startedAt = Time.unscaledTime + delay;
 			m_pausedAt = -1;
+			PlayerLoop.FrameEnded -= PrintPlaying;
+			PlayerLoop.FrameEnded += PrintPlaying;
+		}
+
+		void PrintPlaying()
+		{
+			PlayerLoop.FrameEnded -= PrintPlaying;
+			if (!m_destroyed && clip != null)
+				Debug.Log("Plays " + (clip.m_resourcePath ?? clip.name) + (mute ? " (muted)" : ""));
 		}
 
 		public void Stop() { m_startedAt = m_pausedAt = -1; }
