@@ -10,6 +10,7 @@ public class SkinEventManager : Singleton<SkinEventManager>
 
     private GameMessage m_eventMessage;
     private Skin m_specialSkin;
+    private string m_kitTakenOffEvent; // the event whose kit StopEvent took off the player, put back if that event comes back
 
     public bool IsSkinEventActive { get; private set; }
     public Skin SpecialSkin { get { return m_specialSkin; } }
@@ -46,6 +47,11 @@ public class SkinEventManager : Singleton<SkinEventManager>
         m_eventMessage = message;
         m_specialSkin = skin;
         IsSkinEventActive = true;
+        if (message.GUID == m_kitTakenOffEvent)
+        {
+            ShipManager.Instance.EquipSkin(skin);
+        }
+        m_kitTakenOffEvent = null;
         Log.Debug("SkinEventManager: skin event started for " + skin.Type);
     }
 
@@ -57,15 +63,16 @@ public class SkinEventManager : Singleton<SkinEventManager>
         }
 
         IsSkinEventActive = false;
-        m_eventMessage = null;
 
         // A special skin worn without owning it goes back to an owned one.
         ShipManager shipManager = ShipManager.Instance;
         ShipModel ship = shipManager.CurrentShip;
         if (m_specialSkin != null && !m_specialSkin.Unlocked && ship != null && ship.CurrentSkin == m_specialSkin)
         {
+            m_kitTakenOffEvent = m_eventMessage.GUID;
             shipManager.EquipDefaultShipSkin(ship);
         }
+        m_eventMessage = null;
 
         if (SkinEventEnded != null)
         {

@@ -227,4 +227,19 @@ public class OnlineTests : IDisposable
 		Assert.Equal("Nova", PlayerProfile.PCubed.Alias);
 		Assert.False(PlayerProfile.PCubed.AliasDirty);
 	}
+
+	[Fact]
+	public void TheServersKitEventKitStaysOnThroughAnInboxRefreshAndItsMapSeedAndTournamentKitReachTheGame()
+	{
+		StartGame();
+		Assert.Equal(1729, PlayerProfile.GameStatistics.LastMapSeed);
+		Assert.True(SkinRewardUtilities.IsTournamentReward(ShipManager.Instance.CurrentShip.GetSkinByEnum(ShipSkinType.QO6)));
+		Skin kit = SkinEventManager.Instance.SpecialSkin;
+		Assert.True(ShipManager.Instance.EquipSkin(kit));
+
+		PCubedMessageReceiver.Instance.RefreshMessages(true);
+		Frames(2);
+		Assert.True(SkinEventManager.Instance.IsSkinEventActive);
+		Assert.Same(kit, ShipManager.Instance.CurrentShip.CurrentSkin);
+	}
 }
