@@ -99,7 +99,7 @@ public class UISkinPopulator : MonoBehaviour
 
         ExpandSkinsList(ship.Skins.Count);
 
-        Skin specialSkin = SkinEventManager.Instance.SpecialSkin;
+        Skin specialSkin = SkinEventManager.Instance.IsSkinEventActive ? SkinEventManager.Instance.SpecialSkin : null;
 
         List<Skin> skins, unlockedSkins, missionSkins, tournamentSkins, specialSkins;
 

@@ -315,4 +315,20 @@ public class UITests : IDisposable
 		Assert.False(Playing("HarddriveLoop"));
 		Assert.False(Playing("IndustrialMachineLoop"));
 	}
+
+	[Fact]
+	public void AKitEventThatEndsLeavesTheSpecialKitsOfTheOpenSkinsScreen()
+	{
+		BuildScene();
+		m_ui.GarageScreen._TransitionToSkins();
+		PlayerLoop.Run(1f);
+		List<UISkinItem> items = m_ui.SkinsScreen.SkinsTab.ListPopulator.UISkinItems;
+		Skin kit = SkinEventManager.Instance.SpecialSkin;
+		Assert.Same(kit, items[0].Skin);  // the event's kit heads the special kits
+
+		SkinEventManager.Instance.StopEvent();
+
+		Assert.Equal(SkinPool.Special, items[0].Skin.Pool);  // only the store's kits are left under the special kits
+		Assert.Contains(items, item => item.Skin == kit && item.gameObject.activeSelf);
+	}
 }
