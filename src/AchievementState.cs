@@ -78,6 +78,7 @@ public class AchievementState
 	
 	public void PushToSocial()
 	{	
+		Social.ReportProgress(achievement_data.gpg_id, IsComplete() ? 100.0 : completion_fraction * 100.0, success => { });
 	}
 	
 	public bool IsComplete()

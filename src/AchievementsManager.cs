@@ -73,11 +73,13 @@ public class AchievementsManager : MelriLor.Core.Singleton<AchievementsManager>
 	
 	public void SocialAuthenticate()
 	{
+		Social.localUser.Authenticate(success => MelriLor.Core.Log.Debug("Social: signed in " + success));
 	}
     
     
     public void ShowAchievementsUI()
     {
+		Social.ShowAchievementsUI();
     }
 
 	public void Load()
@@ -179,6 +181,12 @@ public class AchievementsManager : MelriLor.Core.Singleton<AchievementsManager>
 		if(steam_achievements != null)
 		{
 			steam_achievements.OnGameEnd ();	
+		}
+		
+		foreach(AchievementState achievement_state in achievement_states)
+		{
+			if(achievement_state.IsUnlocked() || achievement_state.IsComplete())
+				achievement_state.PushToSocial();
 		}
 		
 	}

@@ -173,4 +173,31 @@ public class ServicesTests : IDisposable
 		PlayerLoop.Run(0.5f);
 		Assert.True(FRPCubedManager.Instance.LoggedIn);
 	}
+
+	// The achievements as the game starts them: the run scene the run achievements read, the model with the profile.
+	private static AchievementsManager StartAchievements()
+	{
+		GameObject ui = new GameObject("UIRoot");
+		ui.SetActive(false);
+		RunScene.Build(ui.AddComponent<UIController>(), ui.AddComponent<RetryScreen>());
+		ModelScene.Build();
+		AchievementsManager achievements = Singleton<AchievementsManager>.Instance;
+		achievements.Initialise();
+		return achievements;
+	}
+
+	[Fact]
+	public void TheAchievementsButtonShowsTheProgressReportedAtTheEndOfARun()
+	{
+		AchievementsManager achievements = StartAchievements();
+		PlayerProfile.GameStatistics.AddCoins(250);
+		achievements.OnGameEnd();
+
+		StringWriter shown = new StringWriter();
+		TextWriter output = Console.Out;
+		Console.SetOut(shown);
+		achievements.ShowAchievementsUI();
+		Console.SetOut(output);
+		Assert.Contains("coins_1: 25%", shown.ToString());
+	}
 }
