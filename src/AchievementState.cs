@@ -243,7 +243,7 @@ public class AchievementState
 	public bool UpdateHighestTier(int new_value)
 	{
 		completion_int = new_value;
-		completion_fraction = (float)completion_int / (float)achievement_data.integer_data;
+		completion_fraction = (float)achievement_data.integer_data / (float)completion_int;
 		
 		if(completion_int <= achievement_data.integer_data)
 		{
