@@ -84,6 +84,7 @@ namespace Profile
             General.Save();
             Ship.Save();
             DailyMissionProgress.Save();
+            AchievementsManager.Instance.Save();
 
             KeyValueStorage.Flush();
         }

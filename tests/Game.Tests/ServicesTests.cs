@@ -200,4 +200,17 @@ public class ServicesTests : IDisposable
 		Console.SetOut(output);
 		Assert.Contains("coins_1: 25%", shown.ToString());
 	}
+
+	[Fact]
+	public void ACompletedAchievementStaysCompleteAtTheNextStartWithoutBeingCompletedAgain()
+	{
+		AchievementsManager achievements = StartAchievements();
+		PlayerProfile.GameStatistics.AddCoins(1000);
+		achievements.OnGameEnd();
+		PlayerProfile.Save();
+		PlayerLoop.Reset();
+
+		Assert.True(StartAchievements().GetAchievementState("coins_1").IsComplete());
+		Assert.Equal(0, Game.Instance.RunStatTracker.AchievementsCompleted);
+	}
 }
