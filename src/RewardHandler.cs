@@ -81,6 +81,7 @@ public class RewardHandler : Singleton<RewardHandler>
         RecordDataFromMsg(m_currentRewardMessage.Data, GameMessageConstants.RewardTier, out m_lastTier);
 
         PlayerProfile.Experience.AddLeaderboardResult(m_lastPartition, m_lastRank, m_lastTier);
+        PlayerProfile.GameStatistics.SetTierReached(m_lastTier);
 
         UIController.Instance.HUD.GarageCurrencyDisplay.DelayUpdateUntilAnimationStarts = true;
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Data;
 using MelriLor.Core;
@@ -161,7 +162,7 @@ public class ServicesTests : IDisposable
 	}
 
 	// The model and the PCubed managers with their scene values; the player logs in.
-	private static void StartOnline()
+	private static void StartOnline(params Type[] more)
 	{
 		ModelScene.Build();
 		GameObject online = new GameObject("Online");
@@ -169,6 +170,8 @@ public class ServicesTests : IDisposable
 		JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>("Scene/RemoteConfigManager").text, online.AddComponent<RemoteConfigManager>());
 		online.AddComponent<MelriLor.PCubed.PCubedManager>();
 		online.AddComponent<FRPCubedManager>();
+		foreach (Type type in more)
+			online.AddComponent(type);
 		online.SetActive(true);
 		PlayerLoop.Run(0.5f);
 		Assert.True(FRPCubedManager.Instance.LoggedIn);
@@ -212,5 +215,31 @@ public class ServicesTests : IDisposable
 
 		Assert.True(StartAchievements().GetAchievementState("coins_1").IsComplete());
 		Assert.Equal(0, Game.Instance.RunStatTracker.AchievementsCompleted);
+	}
+
+	[Fact]
+	public void ATournamentPrizeAtTierTwoProgressesThePrizeTierAchievements()
+	{
+		// The player comes second in this week's tournament, and a week later it is over.
+		Type[] inbox = { typeof(OnlineState), typeof(PCubedMessageReceiver), typeof(InboxManager), typeof(LeaderboardManager) };
+		StartOnline(inbox);
+		LeaderboardManager.Instance.PostScore(4000, "0,12,4400");
+		PlayerLoop.Run(0.2f);
+		PlayerLoop.Reset();
+		string server = Path.Combine(m_dataPath, "PCubedServer.json");
+		IDictionary<string, object> state = (IDictionary<string, object>)JSON.Deserialise(File.ReadAllText(server));
+		foreach (IDictionary<string, object> board in ((IDictionary<string, object>)state["Boards"]).Values)
+			board["Expiry"] = 0L;
+		File.WriteAllText(server, JSON.Serialise(state));
+
+		// At the next start the prize is claimed from the inbox.
+		UIController ui = UIScene.Build();
+		RunScene.Build(ui, ui.GetComponentInChildren<RetryScreen>(true));
+		StartOnline(inbox);
+		Singleton<AchievementsManager>.Instance.Initialise();
+		InboxManager.Instance.ApplyMessageEffect(InboxManager.Instance.CurrentGameMessages.Find(message => message.Type == Inbox.GameMessageType.LeaderboardReward));
+		PlayerLoop.Run(0.2f);
+		Singleton<AchievementsManager>.Instance.OnGameEnd();
+		Assert.True(Singleton<AchievementsManager>.Instance.GetAchievementState("prize_tier_2").IsComplete());
 	}
 }
