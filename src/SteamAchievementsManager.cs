@@ -65,7 +65,8 @@ public class SteamAchievementsManager : MonoBehaviour
 			
 			foreach(AchievementState achievement_state in achievement_states)
 			{
-				Steamworks.SteamUserStats.SetStat(achievement_state.achievement_data.type.ToString(), achievement_state.CompletionCount);
+				if(achievement_state.IsUnlocked() || achievement_state.IsComplete())
+					Steamworks.SteamUserStats.SetStat(achievement_state.achievement_data.type.ToString(), achievement_state.CompletionCount);
 
 				if(achievement_state.IsComplete())
 				{

@@ -218,6 +218,18 @@ public class ServicesTests : IDisposable
 	}
 
 	[Fact]
+	public void SteamKeepsTheCountOfTheTierInProgressNotTheNoneOfALockedOne()
+	{
+		AchievementsManager achievements = StartAchievements();
+		PlayerLoop.Run(0.2f);
+		PlayerProfile.GameStatistics.AddCoins(159);
+		achievements.OnGameEnd();
+		PlayerLoop.Run(0.2f);
+
+		Assert.Contains("stat\tCollectCoins\t159", File.ReadAllLines(Path.Combine(m_dataPath, "Steam", "UserStats.txt")));
+	}
+
+	[Fact]
 	public void ATournamentPrizeAtTierTwoProgressesThePrizeTierAchievements()
 	{
 		// The player comes second in this week's tournament, and a week later it is over.
