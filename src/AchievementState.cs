@@ -78,6 +78,7 @@ public class AchievementState
 	
 	public void PushToSocial()
 	{	
+		Social.ReportProgress(achievement_data.gpg_id, IsComplete() ? 100.0 : completion_fraction * 100.0, success => { });
 	}
 	
 	public bool IsComplete()
@@ -242,7 +243,7 @@ public class AchievementState
 	public bool UpdateHighestTier(int new_value)
 	{
 		completion_int = new_value;
-		completion_fraction = (float)completion_int / (float)achievement_data.integer_data;
+		completion_fraction = (float)achievement_data.integer_data / (float)completion_int;
 		
 		if(completion_int <= achievement_data.integer_data)
 		{
