@@ -15,7 +15,7 @@ public class ErrorPopup : UIPopup
     public void SetErrorInfo(string code, string message)
     {
         CodeText.text = code;
-        MessageText.text = message;
+        MessageText.text = UILocalise.GetLocalizedString(message);
     }
 
     public void _Close()
