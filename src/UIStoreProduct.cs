@@ -32,7 +32,8 @@ public class UIStoreProduct : MonoBehaviour
         }
 
         m_name.text = m_product.Name;
-        m_amount.text = Utilities.FormatCurrency(m_product.Coins > 0 ? m_product.Coins : m_product.Shards + m_product.BonusShards);
+        int amount = m_product.Coins > 0 ? m_product.Coins : m_product.Shards + (m_product.IsBonusGiftSale ? m_product.BonusShards : 0);
+        m_amount.text = amount > 0 ? Utilities.FormatCurrency(amount) : string.Empty;
         m_price.text = m_product.Price;
     }
 
