@@ -106,7 +106,7 @@ namespace MelriLor.Core.Storage
         // Hands the journal, compacted, to the Steam cloud when Steam runs on this platform.
         public static void SaveToSteamCloud()
         {
-            if (!FeatureManager.IsFeatureEnabled(FeatureManager.Feature.Steamworks))
+            if (!FeatureManager.IsFeatureEnabled(FeatureManager.Feature.Steamworks) || Singleton<CloudSaveManager>.Instance.HasConflict)
             {
                 return;
             }
