@@ -57,9 +57,10 @@ public class NUFManager : Singleton<NUFManager>
 		{
 			State = NUFState.Nuw_TransitionToWorld;
 		}
-		else if (State == NUFState.Nuw_TransitionToWorld)
+		else if (State == NUFState.Nuw_TransitionToWorld && Profile.PlayerProfile.GameStatistics.GameCount > 0)
 		{
-			State = NUFState.NameEntry;
+			// A name typed before this step completes the flow.
+			State = string.IsNullOrEmpty(Profile.PlayerProfile.PCubed.Alias) ? NUFState.NameEntry : NUFState.Complete;
 		}
 	}
 
