@@ -27,7 +27,8 @@ public class MissionScreen : UIScreen
             manager.HasCollectedDailyReward = true;
         }
 
-        bool newDay = manager.IsResetQueued;
+        // With bonus missions off (stages) the next stage starts once the ladder reward is collected.
+        bool newDay = manager.IsResetQueued || (!FeatureManager.Instance.BonusMissionsEnabled && manager.IsDoingBonusMissions);
         if (newDay)
         {
             manager.RolloverToNextDay();
