@@ -12,7 +12,16 @@ public class PausePopUp : UIPopup
     public void _Resume()
     {
         Singleton<PopupManager>.Instance.ClosePopup();
-        UIController.Instance.RunScreen.StartCountdown();
+    }
+
+    // Closed by _Resume or by a second Pause press (ShipInput): the run goes on after the countdown (_EndRun unpauses).
+    public override void OnTransitionOutFinished()
+    {
+        base.OnTransitionOutFinished();
+        if (PauseManager.IsPaused)
+        {
+            UIController.Instance.RunScreen.StartCountdown();
+        }
     }
 
     public void _EndRun()
