@@ -109,7 +109,7 @@ public class PopupManager : Singleton<PopupManager>
             return;
         }
 
-        T popup = GetPopup<T>();
+        T popup = m_stack.Find(open => open is T) as T;
         if (popup != null && m_stack.Remove(popup))
         {
             popup.OnTransitionOutFinished();

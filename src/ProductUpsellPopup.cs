@@ -13,6 +13,26 @@ public abstract class ProductUpsellPopup : UIPopup
         InitialiseButtonSFX();
     }
 
+    protected override void OnEnable()
+    {
+        base.OnEnable();
+        Store.PurchaseSucceededEvent += OnPurchaseSucceeded;
+    }
+
+    private void OnDisable()
+    {
+        Store.PurchaseSucceededEvent -= OnPurchaseSucceeded;
+    }
+
+    // Bought from here: the offer closes (under the thank-you popup the purchase opens).
+    private void OnPurchaseSucceeded(MelriLor.Store.Transaction transaction)
+    {
+        if (transaction.Product.Identifier == Product.ProductID)
+        {
+            Singleton<PopupManager>.Instance.ClosePopup<ProductUpsellPopup>();
+        }
+    }
+
     public bool Populate()
     {
         Product.Refresh();
