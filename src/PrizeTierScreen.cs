@@ -63,6 +63,10 @@ public class PrizeTierScreen : UIScreen
             Text entry = Instantiate(m_tierTemplate, m_tierTemplate.transform.parent, false);
             entry.gameObject.SetActive(true);
             entry.text = tier.GetRanksString();
+            foreach (GameReward reward in tier.GameRewards)
+            {
+                entry.text += "   " + UILocalise.GetLocalizedString("ID_REWARD_" + reward.Type.ToString().ToUpperInvariant(), Utilities.FormatCurrency(reward.DataInt));
+            }
             m_entries.Add(entry);
 
             if (tier.IsLastTier)
