@@ -3,6 +3,9 @@ using UnityEngine.UI;
 
 public class CreditsScreen : UIScreen
 {
+    [SerializeField]
+    private Text m_creditsText;
+
     protected override void Awake()
     {
         base.Awake();
@@ -12,6 +15,13 @@ public class CreditsScreen : UIScreen
     protected override void OnEnable()
     {
         base.OnEnable();
+
+        Data.CreditsData credits = Data.Database.Instance.GetData<Data.CreditsData>();
+        m_creditsText.text = string.Empty;
+        for (int i = 0; i < credits.Count; ++i)
+        {
+            m_creditsText.text += credits[i].Text + "\n";
+        }
     }
 
     public void _TransitionBack()
