@@ -114,6 +114,7 @@ public class ServicesTests : IDisposable
 		CloudSaveManager cloudSave = Singleton<CloudSaveManager>.Instance;
 		cloudSave.Initialise();
 		Assert.True(cloudSave.HasConflict);
+		KeyValueStorage.SaveToSteamCloud(); // the garage, entered before the player chooses, uploads nothing
 
 		cloudSave.ResolveConflictWith(CloudSaveDataSource.Cloud);
 		Assert.False(cloudSave.HasConflict);

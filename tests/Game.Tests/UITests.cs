@@ -315,4 +315,108 @@ public class UITests : IDisposable
 		Assert.False(Playing("HarddriveLoop"));
 		Assert.False(Playing("IndustrialMachineLoop"));
 	}
+
+	// The texts shown on and under a component, one string.
+	static string Texts(Component component)
+	{
+		return string.Join("|", Array.ConvertAll(component.GetComponentsInChildren<UnityEngine.UI.Text>(), text => text.text));
+	}
+
+	[Fact]
+	public void TheScreensShowTheGamesTextsPricesPrizesCreditsAndUnlocks()
+	{
+		BuildScene();
+		PopupManager popups = PopupManager.Instance;
+		OnlineState.Instance.ShowOfflineErrorMessage();
+		PlayerLoop.Run(0.5f);
+		Assert.Contains("You need to be online to do this.", Texts(popups.TopPopUp));
+		popups.ClosePopup();
+
+		// No bonus-gift sale: the shards packs show what they grant; the doubler grants no amount.
+		StorePopup store = popups.OpenPopup<StorePopup>();
+		PlayerLoop.Run(1f);
+		Assert.Equal("Crate of Shards|550|", Texts(store.transform.Find("ShardsMedium")));
+		Assert.Equal("Coin Doubler||", Texts(store.transform.Find("Doubler")));
+		popups.ClosePopup();
+
+		m_ui.GarageScreen._TransitionToLeaderboardTiers();
+		PlayerLoop.Run(1f);
+		Assert.Contains("#2 - #3   2,500 coins   50 shards", Texts(m_ui.PrizeTierScreen));
+
+		m_ui.CreditsScreen.gameObject.SetActive(true);
+		Assert.Contains("Programming\nThe Ship Runner engineering team\n", Texts(m_ui.CreditsScreen));
+
+		ResultsNextUnlockPhase nextUnlock = m_ui.ResultsScreen.GetComponentInChildren<ResultsNextUnlockPhase>(true);
+		nextUnlock.Initialise(LevelUpManager.Instance.GetRewardsFromLevel(6), 6);
+		Assert.Equal("UNLOCKS", nextUnlock.UnlockText.text);
+	}
+
+	[Fact]
+	public void ANewPlayerNamedEarlyIsDoneAfterTheFirstRunAndNotOnAnEarlierReturnToTheHangar()
+	{
+		BuildScene(false);
+		UserAlias.Instance.ChangeAlias("Pilot");
+		m_ui.GarageScreen._TransitionToSettings();
+		PlayerLoop.Run(1f);
+		m_ui.SettingsScreen._OnButtonClick_TransitionBack();
+		PlayerLoop.Run(1f);
+		Assert.Equal(NUFManager.NUFState.Nuw_TransitionToWorld, NUFManager.Instance.State);
+
+		RunAndCrash();
+		m_ui.ResultsScreen._Continue();
+		PlayerLoop.Run(1f);
+		Assert.Equal(NUFManager.NUFState.Complete, NUFManager.Instance.State);
+	}
+
+	[Fact]
+	public void WithBonusMissionsOffTheNextStageBeginsOnceTheLadderRewardIsCollected()
+	{
+		BuildScene();
+		m_ui.GarageScreen._TransitionToNext();
+		PlayerLoop.Run(1f);
+		DailyMissionManager manager = DailyMissionManager.Instance;
+		foreach (DailyMission mission in manager.MissionSet.Missions)
+			mission.IsCollected = true;
+		manager.HasCompletedDailyMissions = true;
+
+		m_ui.MissionScreen.gameObject.SetActive(false);
+		m_ui.MissionScreen.gameObject.SetActive(true);
+
+		Assert.Equal(1, manager.RewardIndex);
+		Assert.False(manager.IsDoingBonusMissions);
+		Assert.False(manager.IsAllMissionsCollected);
+	}
+
+	[Fact]
+	public void ASecondPausePressClosesThePauseAndTheRunGoesOnAfterTheCountdown()
+	{
+		BuildScene();
+		StartRun();
+		Rewired.ReInput.players.GetPlayer(0).PressButton("Pause");
+		PlayerLoop.Run(1f);
+		Rewired.ReInput.players.GetPlayer(0).PressButton("Pause");
+		PlayerLoop.Run(4f);
+
+		Assert.False(PauseManager.IsPaused);
+		Assert.Null(PopupManager.Instance.TopPopUp);
+	}
+
+	[Fact]
+	public void AnUpsellWhoseProductIsBoughtClosesUnderTheThankYou()
+	{
+		Application.platform = RuntimePlatform.Android;
+		BuildScene();
+		PlayerLoop.Run(1f);
+		AcceleratorPackUpsellPopup upsell = PopupManager.Instance.OpenPopup<AcceleratorPackUpsellPopup>();
+		Assert.True(upsell.Populate());
+		PlayerLoop.Run(0.5f);
+
+		upsell.Product._Purchase();
+		PlayerLoop.Run(1f);
+		Assert.IsType<UIThankYouPopUp>(PopupManager.Instance.TopPopUp);
+		PopupManager.Instance.GetPopup<UIThankYouPopUp>()._Close();
+		PlayerLoop.Run(1f);
+
+		Assert.Null(PopupManager.Instance.TopPopUp);
+	}
 }
