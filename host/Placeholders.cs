@@ -37,13 +37,6 @@ public static class Placeholders
 		return s_uses[type] = uses;
 	}
 
-	// Whether any of the game's code calls the method (or takes it as a delegate).
-	public static bool IsCalled(MethodInfo method)
-	{
-		Called();
-		return s_called.Contains(method.GetBaseDefinition());
-	}
-
 	// Whether the game's code adds the component itself (AddComponent<T>).
 	public static bool IsAdded(Type type)
 	{

@@ -129,7 +129,7 @@ public static class Program
 	{
 		public Component Target;
 		public string Method;
-		public SceneBuilder.PersistentCall Call;
+		public UIScene.PersistentCall Call;
 		public bool Public;
 	}
 
@@ -153,8 +153,13 @@ public static class Program
 			Console.WriteLine("Error: no active button calls " + handler + (found.Count > 1 ? " (" + found.Count + " do: say which, by index or by a text it shows)" : ""));
 			return;
 		}
+		if (takesArg && arg == null)
+		{
+			Console.WriteLine("Error: " + handler + " takes an argument: tap " + handler + " <" + chosen.GetComponent<UIScene.PersistentCall>().Method.GetParameters()[0].Name + ">");
+			return;
+		}
 		if (takesArg)
-			chosen.GetComponent<SceneBuilder.PersistentCall>().Argument = arg;
+			chosen.GetComponent<UIScene.PersistentCall>().Argument = arg;
 		ExecuteEvents.Execute<IPointerClickHandler>(chosen.gameObject, new PointerEventData(EventSystem.current), (h, d) => h.OnPointerClick((PointerEventData)d));
 	}
 
@@ -184,7 +189,7 @@ public static class Program
 		{
 			Component target = e.GetPersistentTarget(i) as Component;
 			string name = e.GetPersistentMethodName(i);
-			SceneBuilder.PersistentCall call = target as SceneBuilder.PersistentCall;
+			UIScene.PersistentCall call = target as UIScene.PersistentCall;
 			if (call != null)
 				handlers.Add(new Handler { Target = call.Target, Method = call.Method.Name, Call = call, Public = true });
 			else if (target != null && name.StartsWith("<"))
@@ -195,7 +200,7 @@ public static class Program
 					if (!Placeholders.IsEngine(called.DeclaringType) && !called.IsSpecialName)
 						handlers.Add(new Handler { Target = target, Method = called.Name, Public = called.IsPublic });
 			}
-			else if (target != null)
+			else if (target != null && name != "PlayButtonSFX")  // the screens' click sound on every button is no handler
 				handlers.Add(new Handler { Target = target, Method = name, Public = target.GetType().GetMethod(name) != null });
 		}
 		return handlers;
@@ -255,9 +260,12 @@ public static class Program
 				Console.WriteLine("  " + text);
 			List<string> taps = new List<string>();
 			foreach (Selectable s in go.GetComponentsInChildren<Selectable>())
-				foreach (Handler h in Handlers(s))
-					if (h.Public && !taps.Contains(h.Target.GetType().Name + "." + h.Method))
+			{
+				List<Handler> handlers = Handlers(s);  // a private listener too, when the button calls no public one
+				foreach (Handler h in handlers)
+					if ((h.Public || !handlers.Exists(o => o.Public)) && !taps.Contains(h.Target.GetType().Name + "." + h.Method))
 						taps.Add(h.Target.GetType().Name + "." + h.Method);
+			}
 			if (taps.Count > 0)
 				Console.WriteLine("  [" + go.name + " buttons] " + string.Join(" ", taps));
 		}

@@ -15,16 +15,62 @@ public static class UIScene
 
     static GameObject s_prefabs;
 
-    // Handlers the inspector wired that are not named "_Handler".
-    static readonly Dictionary<Type, string[]> s_handlers = new Dictionary<Type, string[]>
+    // Handlers the inspector wired besides the public "_Name" methods, and the fields of the buttons the inspector hooked
+    // handlers to where they are not named like them ("Type.Method": the fields, or null).
+    static readonly Dictionary<string, string> s_handlers = new Dictionary<string, string>
     {
-        { typeof(SkinsScreen), new[] { "TransitionBack", "TransitionForward" } },
-        { typeof(UISkinSelector), new[] { "OnEquipClick", "OnPurchaseClicked", "OnFastUnlockClick" } },
-        { typeof(LeaderboardScreen), new[] { "TransitionBack", "TransitionToLeaderboardTiers" } },
-        { typeof(SettingsScreen), new[] { "OnRestorePurchases", "VRPressed", "OnResolutionsOptionsClicked", "OnQualitySettingsClicked" } },
-        { typeof(AudioToggles), new[] { "ToggleMusic", "ToggleSound" } },
-        { typeof(UIInboxEntry), new[] { "OnButtonPress" } },
+        { "SkinsScreen.TransitionBack", null }, { "SkinsScreen.TransitionForward", null }, { "SkinsScreen.OnShipSwitched", null },
+        { "UISkinSelector.OnEquipClick", null }, { "UISkinSelector.OnPurchaseClicked", "IAPButton" }, { "UISkinSelector.OnFastUnlockClick", null },
+        { "UISkinSelector.OnEquipSpecialClick", "EquipLimitedButton" }, { "UISkinItem.OnButtonPressed", "SelectButton" },
+        { "LeaderboardScreen.TransitionBack", null }, { "LeaderboardScreen.TransitionToLeaderboardTiers", null },
+        { "SettingsScreen.OnRestorePurchases", null }, { "SettingsScreen.VRPressed", null }, { "UIResolutionItem.OnClicked", null },
+        { "SettingsScreen.OnResolutionsOptionsClicked", null }, { "SettingsScreen.OnQualitySettingsClicked", null },
+        { "AudioToggles.ToggleMusic", "MusicOnButton MusicOffButton" }, { "AudioToggles.ToggleSound", "SoundOnButton SoundOffButton" },
+        { "UIInboxEntry.OnButtonPress", "m_collectButton" }, { "UIStoreProduct._Purchase", "m_button" }, { "UINativeAd._OnClick", "m_button" },
+        { "GarageScreen._OnToggle_ToggleReplayRecordingEnabled", "ReplayKitButton" },
     };
+
+    // A button's (or toggle's) persistent call, as the inspector keeps it: it goes with the button when the button is
+    // copied (Instantiate), and hooks itself onto the button when it wakes. A call with an argument gets it from `tap`.
+    public class PersistentCall : MonoBehaviour
+    {
+        [SerializeField] Component m_target;
+        [SerializeField] string m_method;
+        public string Argument;
+
+        public Component Target { get { return m_target; } }
+        public MethodInfo Method { get { return m_target.GetType().GetMethod(m_method); } }
+
+        public static void Wire(GameObject button, Component target, string method)
+        {
+            PersistentCall call = button.AddComponent<PersistentCall>();
+            call.m_target = target;
+            call.m_method = method;
+        }
+
+        void Awake()
+        {
+            if (GetComponent<Button>() != null)
+            {
+                GetComponent<Button>().onClick.AddListener(Invoke);
+            }
+            if (GetComponent<Toggle>() != null)
+            {
+                GetComponent<Toggle>().onValueChanged.AddListener(Invoke);
+            }
+        }
+
+        public void Invoke()
+        {
+            ParameterInfo[] ps = Method.GetParameters();
+            Method.Invoke(m_target, ps.Length == 0 ? null : new[] { Argument == null ? ps[0].DefaultValue : Convert.ChangeType(Argument, ps[0].ParameterType) });
+        }
+
+        void Invoke(bool on)
+        {
+            Method.Invoke(m_target, new object[] { on });
+        }
+    }
 
     /// <summary>
     /// Builds the interface, inactive: RunScene.Build wants it (and its RetryScreen, one of the popups) before the Game
@@ -135,6 +181,10 @@ public static class UIScene
         {
             Child(settings.resoOpts.gameObject, "Resolution" + i).AddComponent<UIResolutionItem>();
         }
+        settings.KiipButton = Child(settings.gameObject, "KiipButton");  // the toggles in the rows the screen shows and hides
+        settings.KiipToggle = Child(settings.KiipButton, "KiipToggle").AddComponent<KiipToggle>();
+        settings.ForceTouchButton = Child(settings.gameObject, "ForceTouchButton");
+        settings.ForceTouchToggle = Child(settings.ForceTouchButton, "ForceTouchToggle").AddComponent<ForceTouchToggle>();
 
         Screen<CreditsScreen>(ui, "m_creditsScreen");
 
@@ -306,39 +356,82 @@ public static class UIScene
     {
         Toggle toggle = Child(screen.gameObject, handler).AddComponent<Toggle>();
         toggle.onValueChanged.AddListener(panel.SetActive);
-        toggle.onValueChanged.AddListener((UnityEngine.Events.UnityAction<bool>)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction<bool>), screen, handler));
+        PersistentCall.Wire(toggle.gameObject, screen, handler);
     }
 
-    static void Handler(GameObject parent, Component target, string handler)
+    static Button Handler(GameObject parent, Component target, string handler)
     {
-        Child(parent, handler).AddComponent<Button>().onClick.AddListener(
-            (UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), target, handler));
+        Button button = Child(parent, handler).AddComponent<Button>();
+        PersistentCall.Wire(button.gameObject, target, handler);
+        return button;
     }
 
-    // A button (a toggle for a bool) for each of the component's inspector handlers not wired yet.
+    // A persistent call for each of the component's inspector handlers not wired yet, on the button (a toggle for a bool)
+    // the inspector hooked it to: the component's own, else a new one.
     static void WireHandlers(MonoBehaviour c)
     {
-        string[] named;
-        s_handlers.TryGetValue(c.GetType(), out named);
         foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public))
         {
             ParameterInfo[] ps = m.GetParameters();
-            bool handler = m.Name.StartsWith("_") || named != null && Array.IndexOf(named, m.Name) >= 0;
-            if (!handler || m.ReturnType != typeof(void) || ps.Length > 1 || ps.Length == 1 && ps[0].ParameterType != typeof(bool)
-                || c.transform.Find(m.Name) != null || c is UIScreen && c.transform.Find("Summary/" + m.Name) != null)
+            Type arg = ps.Length == 1 ? ps[0].ParameterType : null;
+            string fields;
+            bool listed = s_handlers.TryGetValue(m.DeclaringType.Name + "." + m.Name, out fields);
+            if (!(m.Name.StartsWith("_") || listed) || m.ReturnType != typeof(void) || ps.Length > 1
+                || arg != null && arg != typeof(bool) && arg != typeof(string) && arg != typeof(int) || IsWired(c, m))
             {
                 continue;
             }
-            GameObject go = Child(c.gameObject, m.Name);
-            if (ps.Length == 0)
+            foreach (GameObject go in ButtonsFor(c, m, fields))
             {
-                go.AddComponent<Button>().onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), c, m));
-            }
-            else
-            {
-                go.AddComponent<Toggle>().onValueChanged.AddListener((UnityEngine.Events.UnityAction<bool>)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction<bool>), c, m));
+                if (arg == typeof(bool) && go.GetComponent<Toggle>() == null)
+                {
+                    go.AddComponent<Toggle>();
+                }
+                else if (arg != typeof(bool) && go.GetComponent<Button>() == null)
+                {
+                    go.AddComponent<Button>();
+                }
+                PersistentCall.Wire(go, c, m.Name);
             }
         }
+    }
+
+    static bool IsWired(Component c, MethodInfo m)
+    {
+        foreach (PersistentCall call in c.GetComponentsInChildren<PersistentCall>(true))
+        {
+            if (call.Target == c && call.Method == m)
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    // The objects of the handler's buttons: the fields listed for it, else the component's button, toggle or object named
+    // like it (not hooked to another handler yet), else a new child named like the handler.
+    static List<GameObject> ButtonsFor(Component c, MethodInfo m, string fields)
+    {
+        List<GameObject> found = new List<GameObject>();
+        for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+        {
+            foreach (FieldInfo f in t.GetFields(Fields))
+            {
+                object value = f.GetValue(c);
+                GameObject go = value is Selectable ? ((Selectable)value).gameObject : value as GameObject;
+                string name = f.Name.Replace("m_", "").Replace("Button", "").Replace("button", "");
+                if (go != null && (fields != null ? Array.IndexOf(fields.Split(' '), f.Name) >= 0 : found.Count == 0 && name.Length > 2
+                    && m.Name.IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0 && go.GetComponent<PersistentCall>() == null))
+                {
+                    found.Add(go);
+                }
+            }
+        }
+        if (found.Count == 0)
+        {
+            found.Add(Child(c.gameObject, m.Name));
+        }
+        return found;
     }
 
     // The component's scene values, if there are any.

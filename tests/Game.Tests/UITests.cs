@@ -293,6 +293,29 @@ public class UITests : IDisposable
 		Assert.Same(m_ui.RunScreen, m_ui.Transitioner.CurrentScreen);
 	}
 
+	// A tap, as the start gives it: the button acts only while it is shown and interactable.
+	static void Tap(UnityEngine.UI.Button button)
+	{
+		button.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+		PlayerLoop.Run(1f);
+	}
+
+	[Fact]
+	public void TheRunsOwnPauseButtonPausesTheRunAndIsGoneOnceItEnds()
+	{
+		BuildScene();
+		StartRun();
+		PausePopUp pause = PopupManager.Instance.GetPopup<PausePopUp>();
+
+		Tap(m_ui.RunScreen.m_pauseButton);
+		Assert.Same(pause, PopupManager.Instance.TopPopUp);
+
+		pause._EndRun();
+		PlayerLoop.Run(1f);
+		Tap(m_ui.RunScreen.m_pauseButton);
+		Assert.NotSame(pause, PopupManager.Instance.TopPopUp);
+	}
+
 	static bool Playing(string clip)
 	{
 		return Array.Exists(AudioManager.Instance.GetComponentsInChildren<AudioSource>(), s => s.isPlaying && s.clip != null && s.clip.name == clip);
