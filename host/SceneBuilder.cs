@@ -33,6 +33,7 @@ public static class SceneBuilder
 		List<string> values = new List<string>();
 		foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources", "Scene"), "*.json"))
 			values.Add(Path.GetFileNameWithoutExtension(file));
+		Add(Child(managers, "DailyResetTimer"), typeof(DailyResetTimer));  // started before DailyMissionPushManager, which reads it
 		foreach (Type type in typeof(Game).Assembly.GetTypes())
 			if (!type.IsAbstract && !type.IsGenericType && typeof(MonoBehaviour).IsAssignableFrom(type) && (IsSingleton(type) || values.Contains(type.Name))
 				&& !s_scene.ContainsKey(type) && UnityEngine.Object.FindObjectOfType(type) == null && !Placeholders.IsAdded(type))

@@ -98,6 +98,8 @@ public static class UIScene
         GarageScreen garage = Screen<GarageScreen>(ui, "m_garageScreen");
         garage.gameObject.AddComponent<Animator>();
         garage.gameObject.AddComponent<UINativeAdPopulator>();  // the garage's native ad
+        UIKadingtonAd kadington = Child(garage.gameObject, "KadingtonAd").AddComponent<UIKadingtonAd>();  // its button (in its children) calls the garage's handler
+        kadington.ButtonLabel = Child(Handler(kadington.gameObject, garage, "_OnAdPressed").gameObject, "ButtonLabel").AddComponent<Text>();
         garage.PlayerEntry = Child(garage.gameObject, "PlayerEntry").AddComponent<UILeaderBoardEntry>().gameObject;
         garage.NextTierInfo = NextTierInfo(garage.gameObject);
         garage.LoadingWheel = Animator(Child(garage.gameObject, "LoadingWheel"), null, AnimatorUpdateMode.Normal).gameObject;
@@ -191,7 +193,9 @@ public static class UIScene
         InboxScreen inbox = Screen<InboxScreen>(ui, "m_inboxScreen");
         InboxPopulator inboxList = Child(inbox.gameObject, "Messages").AddComponent<InboxPopulator>();
         inboxList.LoadingWheel = Animator(Child(inboxList.gameObject, "LoadingWheel"), null, AnimatorUpdateMode.Normal).gameObject;
-        inboxList.DefaultUITemplate = Prefab<UIInboxEntry>("Message").gameObject;
+        UIInboxEntry message = Prefab<UIInboxEntry>("Message");
+        Set(message, "m_expiryTimer", Child(Child(message.gameObject, "Expiry"), "expiryTimer").AddComponent<Text>());
+        inboxList.DefaultUITemplate = message.gameObject;
 
         LeaderboardScreen leaderboard = Screen<LeaderboardScreen>(ui, "m_leaderboardScreen");
         LeaderboardPopulator scores = leaderboard.gameObject.AddComponent<LeaderboardPopulator>();
@@ -203,6 +207,7 @@ public static class UIScene
         Screen<PrizeTierScreen>(ui, "m_prizeTierScreen");
 
         Set(ui, "m_hud", Child(root, "GarageHud", false).AddComponent<GarageHud>());
+        Child(ui.HUD.gameObject, "CurrencyConvert").AddComponent<UICurrencyConvertButton>();
 
         CanvasOverlay overlay = Child(root, "Overlay").AddComponent<CanvasOverlay>();
         overlay.Canvas = overlay.gameObject.AddComponent<Canvas>();
@@ -256,8 +261,10 @@ public static class UIScene
         Product(store.gameObject, "ShardsSmall", "shards_small");
         Product(store.gameObject, "ShardsMedium", "shards_medium");
         Product(store.gameObject, "CoinsLarge", "coins_large");
-        popups.GetComponentInChildren<OneTimeOfferUpsellPopup>(true).Product = Product(popups, "OneTimeOffer", "first_time_offer");
-        popups.GetComponentInChildren<AcceleratorPackUpsellPopup>(true).Product = Product(popups, "Accelerator", "coin_doubler");
+        OneTimeOfferUpsellPopup oneTimeOffer = popups.GetComponentInChildren<OneTimeOfferUpsellPopup>(true);
+        oneTimeOffer.Product = Product(oneTimeOffer.gameObject, "OneTimeOffer", "first_time_offer");
+        AcceleratorPackUpsellPopup accelerator = popups.GetComponentInChildren<AcceleratorPackUpsellPopup>(true);
+        accelerator.Product = Product(accelerator.gameObject, "Accelerator", "coin_doubler");
 
         UICloudConflictPopup conflict = popups.GetComponentInChildren<UICloudConflictPopup>(true);
         foreach (string info in new[] { "LocalInfo", "PCubedInfo", "CloudInfo", "ConfirmationInfo" })

@@ -39,7 +39,7 @@ public class UITests : IDisposable
 		{
 			string name = Path.GetFileNameWithoutExtension(file);
 			Type type = Array.Find(typeof(Game).Assembly.GetTypes(), t => t.Name == name && typeof(Component).IsAssignableFrom(t));
-			if (type != null && !typeof(UIScreen).IsAssignableFrom(type) && !m_managers.Exists(c => type.IsInstanceOfType(c)))
+			if (type != null && type.BaseType.IsGenericType && !m_managers.Exists(c => type.IsInstanceOfType(c)))  // the singletons: the interface's parts are UIScene's
 				Manager(type, null);
 		}
 		AudioScene.Build();
@@ -314,6 +314,20 @@ public class UITests : IDisposable
 		PlayerLoop.Run(1f);
 		Tap(m_ui.RunScreen.m_pauseButton);
 		Assert.NotSame(pause, PopupManager.Instance.TopPopUp);
+	}
+
+	[Fact]
+	public void EveryInboxMessageIsListedAndItsButtonOpensIt()
+	{
+		BuildScene();
+		m_ui.GarageScreen._TransitionToInbox();
+		PlayerLoop.Run(3f);
+		List<UIInboxEntry> entries = m_ui.GetComponentInChildren<InboxPopulator>().Entries;
+
+		Assert.Equal(3, entries.Count);  // the server's welcome gift, the offline welcome coins and shards, the skin gift
+		Assert.True(entries.TrueForAll(e => e.gameObject.activeInHierarchy));
+		Tap(entries[0].CollectButton);
+		Assert.Equal(50, Profile.PlayerProfile.HardCurrency.Current);
 	}
 
 	static bool Playing(string clip)
