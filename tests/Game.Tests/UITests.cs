@@ -39,7 +39,7 @@ public class UITests : IDisposable
 		{
 			string name = Path.GetFileNameWithoutExtension(file);
 			Type type = Array.Find(typeof(Game).Assembly.GetTypes(), t => t.Name == name && typeof(Component).IsAssignableFrom(t));
-			if (type != null && !typeof(UIScreen).IsAssignableFrom(type) && !m_managers.Exists(c => type.IsInstanceOfType(c)))
+			if (type != null && type.BaseType.IsGenericType && !m_managers.Exists(c => type.IsInstanceOfType(c)))  // the singletons: the interface's parts are UIScene's
 				Manager(type, null);
 		}
 		AudioScene.Build();
@@ -291,6 +291,43 @@ public class UITests : IDisposable
 		Assert.True(m_game.RunStatTracker.IsRetry);
 		Assert.Equal(2, Profile.PlayerProfile.HardCurrency.Current);
 		Assert.Same(m_ui.RunScreen, m_ui.Transitioner.CurrentScreen);
+	}
+
+	// A tap, as the start gives it: the button acts only while it is shown and interactable.
+	static void Tap(UnityEngine.UI.Button button)
+	{
+		button.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+		PlayerLoop.Run(1f);
+	}
+
+	[Fact]
+	public void TheRunsOwnPauseButtonPausesTheRunAndIsGoneOnceItEnds()
+	{
+		BuildScene();
+		StartRun();
+		PausePopUp pause = PopupManager.Instance.GetPopup<PausePopUp>();
+
+		Tap(m_ui.RunScreen.m_pauseButton);
+		Assert.Same(pause, PopupManager.Instance.TopPopUp);
+
+		pause._EndRun();
+		PlayerLoop.Run(1f);
+		Tap(m_ui.RunScreen.m_pauseButton);
+		Assert.NotSame(pause, PopupManager.Instance.TopPopUp);
+	}
+
+	[Fact]
+	public void EveryInboxMessageIsListedAndItsButtonOpensIt()
+	{
+		BuildScene();
+		m_ui.GarageScreen._TransitionToInbox();
+		PlayerLoop.Run(3f);
+		List<UIInboxEntry> entries = m_ui.GetComponentInChildren<InboxPopulator>().Entries;
+
+		Assert.Equal(3, entries.Count);  // the server's welcome gift, the offline welcome coins and shards, the skin gift
+		Assert.True(entries.TrueForAll(e => e.gameObject.activeInHierarchy));
+		Tap(entries[0].CollectButton);
+		Assert.Equal(50, Profile.PlayerProfile.HardCurrency.Current);
 	}
 
 	static bool Playing(string clip)
