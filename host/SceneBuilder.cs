@@ -146,7 +146,7 @@ public static class SceneBuilder
 			if (m.ReturnType != typeof(void) || m.IsSpecialName || ps.Length > 1 || Placeholders.IsEngine(m.DeclaringType) || m.DeclaringType == typeof(object)
 				|| arg != null && arg != typeof(bool) && arg != typeof(string) && arg != typeof(int)
 				|| !m.Name.StartsWith("_") && (Placeholders.IsCalled(m) || Array.IndexOf(s_messages, m.Name) >= 0 || Placeholders.IsEngine(m.GetBaseDefinition().DeclaringType) || IsInterface(m))
-				|| IsWired(c, m))
+				|| IsWired(c, m) || IsAnimationEvent(c, m))
 				continue;
 			PersistentCall.Wire(arg == typeof(bool) ? Child(c.gameObject, m.Name).AddComponent<Toggle>() : (Selectable)ButtonFor(c, m), c, m);
 		}
@@ -165,6 +165,14 @@ public static class SceneBuilder
 					return true;
 		}
 		return false;
+	}
+
+	// Whether an animation event of the component's Animator calls the method: its animation fires it, no button does.
+	static bool IsAnimationEvent(Component c, MethodInfo m)
+	{
+		Animator animator = c.GetComponent<Animator>();
+		return animator != null && animator.runtimeAnimatorController != null
+			&& Array.Exists(animator.runtimeAnimatorController.animationClips, clip => Array.Exists(clip.events, e => e.functionName == m.Name));
 	}
 
 	static bool IsInterface(MethodInfo m)

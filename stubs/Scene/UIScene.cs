@@ -100,6 +100,7 @@ public static class UIScene
         Set(perks, "m_slotPopulator", perkSlots);
 
         RunScreen run = Screen<RunScreen>(ui, "m_runScreen");
+        Animator(run.gameObject, "RunScreen", AnimatorUpdateMode.Normal);
         Set(run, "m_pursuerHUD", PursuerHUD(run.gameObject));
         GameObject shelf = Child(run.gameObject, "PerkShelf");
         shelf.AddComponent<Canvas>();

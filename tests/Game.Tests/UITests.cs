@@ -315,4 +315,22 @@ public class UITests : IDisposable
 		Assert.False(Playing("HarddriveLoop"));
 		Assert.False(Playing("IndustrialMachineLoop"));
 	}
+
+	// The run screen's intro animation keeps the letterbox on for its length, then its event FadeInHUD lifts it.
+	[Fact]
+	public void AChargedBoostFiresOnceTheRunScreensIntroHasPlayed()
+	{
+		BuildScene();
+		StartRun();
+		m_game.Ship.Booster.Energy = 100f;
+		Rewired.ReInput.players.GetPlayer(0).SetButton("Boost", true);
+		PlayerLoop.Run(0.5f);
+		bool inIntro = m_game.Ship.Booster.IsBoosting;
+		PlayerLoop.Run(2f);
+		bool afterIntro = m_game.Ship.Booster.IsBoosting;
+		Rewired.ReInput.players.GetPlayer(0).SetButton("Boost", false);
+
+		Assert.False(inIntro);
+		Assert.True(afterIntro);
+	}
 }

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Animator: a plain state machine run from its controller's data (see RuntimeAnimatorController),
-// calling the states' StateMachineBehaviours. Without a controller it keeps the parameters it is given and does nothing else.
+// calling the states' StateMachineBehaviours and sending their animation events. Without a controller it keeps the
+// parameters it is given and does nothing else.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -194,7 +195,8 @@ namespace UnityEngine
 			return new AnimatorStateInfo(ls.Data.name, s.name, s.tag, ls.Time / Mathf.Max(s.length, 0.0001f), s.length, s.speed, s.loop);
 		}
 
-		// One update of every layer: enter the first state, advance time, take at most one transition, else OnStateUpdate.
+		// One update of every layer: enter the first state, advance time (sending the events passed), take at most one
+		// transition, else OnStateUpdate.
 		internal void Tick() { Update(m_UpdateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime); }
 
 		public void Update(float deltaTime)
@@ -221,7 +223,11 @@ namespace UnityEngine
 					Enter(ls, i, ls.Current, 0f);
 					continue;
 				}
+				float before = ls.Time;
 				ls.Time += dt * ls.Current.speed;
+				SendEvents(ls.Current, before, ls.Time);
+				if (!m_activeEnabled)
+					return;
 				Controller.Transition transition = FindTransition(ls);
 				if (transition != null)
 				{
@@ -245,6 +251,29 @@ namespace UnityEngine
 			ls.Time = time;
 			ls.Entered = true;
 			Call(ls, layer, Phase.Enter);
+			if (time == 0f)
+				SendEvents(state, -1f, 0f);
+		}
+
+		// The state's animation events from `from` (not included) to `to` seconds into it, each sent to the scripts of the
+		// animator's object as Unity does; a looping state's come round again each cycle.
+		void SendEvents(Controller.State state, float from, float to)
+		{
+			float cycle = state.loop ? state.length : 0f;
+			foreach (AnimationEvent e in state.events)
+				for (float t = cycle > 0f ? e.time + Mathf.Max(0f, Mathf.Floor((from - e.time) / cycle)) * cycle : e.time; t <= to; t += cycle)
+				{
+					if (t > from)
+					{
+						bool received = false;
+						foreach (MonoBehaviour b in GetComponents<MonoBehaviour>())
+							received |= Messages.Send(b, e.functionName);
+						if (!received)
+							Debug.LogError("'" + name + "' AnimationEvent '" + e.functionName + "' has no receiver! Are you missing a component?");
+					}
+					if (cycle <= 0f)
+						break;
+				}
 		}
 
 		Controller.Transition FindTransition(LayerState ls)

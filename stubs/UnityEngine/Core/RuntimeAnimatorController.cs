@@ -5,13 +5,15 @@
 //                  {"name":"Speed","type":"Float","default":0},{"name":"Phase","type":"Int","default":0}],
 //    "layers":[{"name":"Base Layer","defaultState":"Splash",
 //      "states":[{"name":"Splash","tag":"","length":1.0,"speed":1.0,"loop":false,
-//                 "behaviours":[{"m_Script":"TransitionStateBehaviour", <its serialised fields>}]}],
+//                 "behaviours":[{"m_Script":"TransitionStateBehaviour", <its serialised fields>}],
+//                 "events":[{"time":0.5,"functionName":"FadeInHUD"}]}],
 //      "transitions":[{"from":"Splash" (or "Any"),"to":"Garage","conditions":[{"parameter":"Garage","mode":"If"}],
 //                      "hasExitTime":false,"exitTime":1.0}]}]}
 // Condition modes: If, IfNot, Greater, Less, Equals, NotEqual (with "threshold"). A transition is instant; one fires
 // per layer per update; a trigger is consumed by the transition that uses it; an exit-time transition fires once
 // normalizedTime >= exitTime; an "Any" transition does not re-enter the current state unless "canTransitionToSelf".
-// An Animator refers to its controller by path in its serialised field "m_Controller" ("Animators/<Name>").
+// A state's events are its animation's: at their time (seconds into the state) the function is called on the animator's
+// object. An Animator refers to its controller by path in its serialised field "m_Controller" ("Animators/<Name>").
 using System;
 using System.Collections.Generic;
 
@@ -39,6 +41,7 @@ namespace UnityEngine
 			public float speed = 1f;
 			public bool loop;
 			public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
+			public List<AnimationEvent> events = new List<AnimationEvent>();
 		}
 
 		[Serializable]
@@ -73,5 +76,18 @@ namespace UnityEngine
 
 		[SerializeField] internal List<Parameter> parameters = new List<Parameter>();
 		[SerializeField] internal List<Layer> layers = new List<Layer>();
+
+		// The states' animations: one clip a state, named after it, with its length and events.
+		public AnimationClip[] animationClips
+		{
+			get
+			{
+				List<AnimationClip> clips = new List<AnimationClip>();
+				foreach (Layer layer in layers)
+					foreach (State state in layer.states)
+						clips.Add(new AnimationClip { name = state.name, length = state.length, events = state.events.ToArray() });
+				return clips.ToArray();
+			}
+		}
 	}
 }
