@@ -330,4 +330,41 @@ public class RunTests : IDisposable
 		Assert.True(right > x + 10f);
 		Assert.True(m_game.Ship.BodyTransform.position.x < right - 10f);
 	}
+
+
+	// Holds the stick to one side for a while, then lets go.
+	static void Steer(float axis, float seconds)
+	{
+		Rewired.Player player = Rewired.ReInput.players.GetPlayer(0);
+		player.SetAxis("Move Horizontal", axis);
+		PlayerLoop.Run(seconds);
+		player.SetAxis("Move Horizontal", 0f);
+	}
+
+	// The first section's canyon walls stand at x -160..-140 and 140..160 from z 2000 to 6000.
+	[Fact]
+	public void BesideACanyonWallTheBoostChargesAShipSteeredIntoItScrapesAndOneMeetingItsEndHeadOnCrashes()
+	{
+		StartRun();
+		m_game.Pursuer.DisableFollowing();
+		Steer(-1f, 0.47f);
+		PlayerLoop.Run(4f);
+		Assert.InRange(m_game.Ship.BodyTransform.position.x, -137f, -115f);
+		Assert.True(m_game.Ship.Booster.IsCharging);
+
+		Steer(-1f, 0.2f);
+		PlayerLoop.Run(0.5f);
+		Assert.Equal(Game.GameState.Run, m_game.State);
+		Assert.Equal(1, m_game.RunStatTracker.ObstaclesHitInSection);
+		Assert.False(m_game.Ship.Booster.IsCharging);
+
+		PlayerLoop.Reset();
+		StartRun();
+		Steer(-1f, 0.6f);
+		RunUntilCrash(10f);
+		Assert.Equal(Game.GameState.Crash, m_game.State);
+		Assert.False(m_game.RunStatTracker.DeathByPursuer);
+		Assert.InRange(m_game.Ship.BodyTransform.position.z, 1900f, 2000f);
+	}
+
 }

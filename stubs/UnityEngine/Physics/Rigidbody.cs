@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Rigidbody: integrates velocity, forces and gravity once per fixed step, then checks triggers.
+// Stand-in for UnityEngine.Rigidbody: integrates velocity, forces and gravity once per fixed step, then checks triggers
+// and collisions.
 namespace UnityEngine
 {
 	public class Rigidbody : Component
@@ -12,7 +13,9 @@ namespace UnityEngine
 			{
 				foreach (Rigidbody body in FindObjectsOfType<Rigidbody>())
 					body.Step(Time.fixedDeltaTime);
-				Physics.SendTriggerEnters();
+				Collider[] colliders = FindObjectsOfType<Collider>();
+				Physics.SendTriggerEnters(colliders);
+				Physics.SendCollisions(colliders);
 			};
 		}
 
