@@ -37,6 +37,7 @@ public class GemData : PowerUpData
   public override void Apply()
   {
     int gemQuantity = GetQuantity();
+    Game.Instance.RunStatTracker.UpdateShardCollectedCount(gemQuantity);
     GameEventManager.Instance.GemPickedUp(gemQuantity);
 
     if (AtMaxLevel)

@@ -367,4 +367,13 @@ public class RunTests : IDisposable
 		Assert.InRange(m_game.Ship.BodyTransform.position.z, 1900f, 2000f);
 	}
 
+	[Fact]
+	public void TheGemsPowerUpsShardsCountInTheRunsShards()
+	{
+		StartRun();
+		PowerUpManager.Instance.AwardPowerUp(PowerUpType.Gems, 2);
+		PowerUpManager.Instance.ApplyPowerup(PowerUpType.Gems);
+
+		Assert.Equal(2, (int)m_game.RunStatTracker.HardCurrencyAccumulated);
+	}
 }
