@@ -108,7 +108,10 @@ public class ResultsScreen : UIScreen
         m_coinsPhase.ShowSummary();
         m_coinsPhase.Group.alpha = 1f;
         m_shardsPhase.Stop();
-        m_shardsPhase.ShowSummary();
+        if (m_shardsPhase.EarnedMoreThanZero)
+        {
+            m_shardsPhase.ShowSummary();  // none earned: the player's total PayOutRun showed stays, as the phase leaves it
+        }
         m_shardsPhase.Group.alpha = 1f;
         m_experienceBar.Play(false);
         m_nextUnlockPhase.Play();
