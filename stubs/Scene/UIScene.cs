@@ -157,6 +157,7 @@ public static class UIScene
 
         CanvasOverlay overlay = Child(root, "Overlay").AddComponent<CanvasOverlay>();
         overlay.Canvas = overlay.gameObject.AddComponent<Canvas>();
+        overlay.Canvas.enabled = false;  // as the game leaves it between runs (HideAllOverlay); the run shows it
         overlay.BetweenZoneDisplay = Child(overlay.gameObject, "BetweenZones", false).AddComponent<UIBetweenZoneDisplay>();
         Set(ui, "m_overlay", overlay);
 
