@@ -148,6 +148,7 @@ public static class UIScene
         Set(perks, "m_slotPopulator", perkSlots);
 
         RunScreen run = Screen<RunScreen>(ui, "m_runScreen");
+        Animator(run.gameObject, "RunScreen", AnimatorUpdateMode.Normal);
         Set(run, "m_pursuerHUD", PursuerHUD(run.gameObject));
         GameObject shelf = Child(run.gameObject, "PerkShelf");
         shelf.AddComponent<Canvas>();
@@ -211,6 +212,7 @@ public static class UIScene
 
         CanvasOverlay overlay = Child(root, "Overlay").AddComponent<CanvasOverlay>();
         overlay.Canvas = overlay.gameObject.AddComponent<Canvas>();
+        overlay.Canvas.enabled = false;  // as the game leaves it between runs (HideAllOverlay); the run shows it
         overlay.BetweenZoneDisplay = Child(overlay.gameObject, "BetweenZones", false).AddComponent<UIBetweenZoneDisplay>();
         Set(ui, "m_overlay", overlay);
 
