@@ -31,7 +31,7 @@ public class GarageCurrencyDisplay : MonoBehaviour
         }
     }
 
-    public void ActivateRewards(List<GameReward> rewards)
+    public void ActivateRewards(IList<GameReward> rewards)
     {
         DelayUpdateUntilAnimationStarts = false;
         Refresh();

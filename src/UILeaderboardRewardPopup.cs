@@ -30,6 +30,7 @@ public class UILeaderboardRewardPopup : UIPopup
         }
 
         RewardGroup.Initialise(rewards ?? new List<GameReward>());
+        UIController.Instance.HUD.GarageCurrencyDisplay.ActivateRewards(rewards);  // the HUD held the old amounts until the prize is shown
         PerkPackGroup.gameObject.SetActive(perkPackRewards != null && perkPackRewards.Count > 0);
         if (perkPackRewards != null)
         {

@@ -134,8 +134,10 @@ public static class UIScene
         Set(powerUpList, "m_itemTemplate", powerUpTemplate);
         Set(powerUpList, "m_itemContainers", Containers(powerUpList.gameObject, "Slot", 8));
         Set(powerUps, "m_populator", powerUpList);
-        TabToggle(skins, "OnSkinsTabPressed", skins.SkinsTab.gameObject);
-        TabToggle(skins, "OnPowerupsTabPressed", powerUps.gameObject);
+        Toggle skinsTab = TabToggle(skins, "OnSkinsTabPressed", skins.SkinsTab.gameObject);
+        Toggle powerUpsTab = TabToggle(skins, "OnPowerupsTabPressed", powerUps.gameObject);
+        skinsTab.onValueChanged.AddListener(on => powerUpsTab.isOn = !on);  // one tab at a time, as their toggle group has it
+        powerUpsTab.onValueChanged.AddListener(on => skinsTab.isOn = !on);
 
         PerksScreen perks = Screen<PerksScreen>(ui, "m_perksScreen");
         UIPerkItemPopulator perkList = Child(perks.gameObject, "PerkList").AddComponent<UIPerkItemPopulator>();
@@ -361,11 +363,13 @@ public static class UIScene
     }
 
     // A tab's toggle: shows its panel and calls the screen's handler, as the inspector wired it.
-    static void TabToggle(Component screen, string handler, GameObject panel)
+    static Toggle TabToggle(Component screen, string handler, GameObject panel)
     {
         Toggle toggle = Child(screen.gameObject, handler).AddComponent<Toggle>();
+        toggle.isOn = panel.activeSelf;
         toggle.onValueChanged.AddListener(panel.SetActive);
         PersistentCall.Wire(toggle.gameObject, screen, handler);
+        return toggle;
     }
 
     static Button Handler(GameObject parent, Component target, string handler)

@@ -252,6 +252,7 @@ public class ServicesTests : IDisposable
 		Singleton<AchievementsManager>.Instance.Initialise();
 		InboxManager.Instance.ApplyMessageEffect(InboxManager.Instance.CurrentGameMessages.Find(message => message.Type == Inbox.GameMessageType.LeaderboardReward));
 		PlayerLoop.Run(0.2f);
+		Assert.Equal("2,500", Array.Find(ui.HUD.GetComponentsInChildren<UnityEngine.UI.Text>(true), text => text.name == "coinText").text);  // shown with the prize
 		Singleton<AchievementsManager>.Instance.OnGameEnd();
 		Assert.True(Singleton<AchievementsManager>.Instance.GetAchievementState("prize_tier_2").IsComplete());
 	}
