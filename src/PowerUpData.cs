@@ -183,14 +183,15 @@ public abstract class PowerUpData : ScriptableObject
 	/// <param name="level">Level.</param>
 	public void SetToLevel( int level, bool isLoading = false )
 	{
-		if ( !isLoading && !Unlocked && level > LockedLevel )
-		{
-			Unlock();
-		}
+		bool unlocking = !isLoading && !Unlocked && level > LockedLevel;
 		CurrentLevel = Mathf.Clamp( level, LockedLevel, MaxPowerUpUpgrades );
 
 		//sanity check - if we want to be unlocked make sure we're clamped to a minimum level of 1
 		CurrentLevel = CurrentLevel == 0 ? 1 : CurrentLevel;
+		if ( unlocking )
+		{
+			Unlock();
+		}
 	}
 
 	/// <summary>

@@ -122,6 +122,7 @@ public class ModelTests : IDisposable
 
 		Assert.Equal(2, levelRewards.Count);
 		Assert.True(PowerUpDatabase.Instance.GetPowerUpByEnum(PowerUpType.Magnet).Unlocked);
+		Assert.Contains(PowerUpDatabase.Instance.ShuffledPowerUps, p => p.PowerUpData.Type == PowerUpType.Magnet);  // the run's spawns draw it
 		Assert.True(PerkDatabase.Instance.GetPerkByEnum(PerkType.FastMoney).IsUnlocked);
 	}
 
