@@ -16,6 +16,8 @@ public class RunTests : IDisposable
 	public RunTests()
 	{
 		PlayerLoop.Reset();
+		PowerUpDatabase.Instance.Reset();  // a power-up another test awarded stays in the loaded database and its spawn bag
+		PowerUpDatabase.Instance.InitialiseShuffleBag();
 		m_dataPath = Path.Combine(Path.GetTempPath(), "RunTests-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(m_dataPath);
 		Application.persistentDataPath = m_dataPath;
