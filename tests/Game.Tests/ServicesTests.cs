@@ -54,12 +54,7 @@ public class ServicesTests : IDisposable
 	[Fact]
 	public void AnAchievementIsCompletedByItsStatisticAndUnlocksTheNextTier()
 	{
-		GameObject ui = new GameObject("UIRoot");
-		ui.SetActive(false);
-		RunScene.Build(ui.AddComponent<UIController>(), ui.AddComponent<RetryScreen>());
-		ModelScene.Build();
-		AchievementsManager achievements = Singleton<AchievementsManager>.Instance;
-		achievements.Initialise();
+		AchievementsManager achievements = StartAchievements();
 		AchievementState coins = achievements.GetAchievementState("coins_1");
 		AchievementState moreCoins = achievements.GetAchievementState("coins_2");
 		Assert.True(coins.IsUnlocked());

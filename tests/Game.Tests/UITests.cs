@@ -115,8 +115,8 @@ public class UITests : IDisposable
 		Assert.Equal(NUFManager.NUFState.Complete, NUFManager.Instance.State);
 	}
 
-	[Fact]
-	public void WhenEveryMissionOfTheDayIsCollectedTheLoyaltyRewardIsPaidOnceAndTheNextDayBegins()
+	// On the mission screen, every mission of the day collected.
+	DailyMissionManager CollectTheDaysMissions()
 	{
 		BuildScene();
 		m_ui.GarageScreen._TransitionToNext();
@@ -125,6 +125,13 @@ public class UITests : IDisposable
 		foreach (DailyMission mission in manager.MissionSet.Missions)
 			mission.IsCollected = true;
 		manager.HasCompletedDailyMissions = true;
+		return manager;
+	}
+
+	[Fact]
+	public void WhenEveryMissionOfTheDayIsCollectedTheLoyaltyRewardIsPaidOnceAndTheNextDayBegins()
+	{
+		DailyMissionManager manager = CollectTheDaysMissions();
 		manager.QueueReset();
 		int coins = Profile.PlayerProfile.SoftCurrency.Current;
 		int index = manager.RewardIndex;
@@ -424,13 +431,7 @@ public class UITests : IDisposable
 	[Fact]
 	public void WithBonusMissionsOffTheNextStageBeginsOnceTheLadderRewardIsCollected()
 	{
-		BuildScene();
-		m_ui.GarageScreen._TransitionToNext();
-		PlayerLoop.Run(1f);
-		DailyMissionManager manager = DailyMissionManager.Instance;
-		foreach (DailyMission mission in manager.MissionSet.Missions)
-			mission.IsCollected = true;
-		manager.HasCompletedDailyMissions = true;
+		DailyMissionManager manager = CollectTheDaysMissions();
 
 		m_ui.MissionScreen.gameObject.SetActive(false);
 		m_ui.MissionScreen.gameObject.SetActive(true);
