@@ -76,18 +76,5 @@ namespace UnityEngine
 
 		[SerializeField] internal List<Parameter> parameters = new List<Parameter>();
 		[SerializeField] internal List<Layer> layers = new List<Layer>();
-
-		// The states' animations: one clip a state, named after it, with its length and events.
-		public AnimationClip[] animationClips
-		{
-			get
-			{
-				List<AnimationClip> clips = new List<AnimationClip>();
-				foreach (Layer layer in layers)
-					foreach (State state in layer.states)
-						clips.Add(new AnimationClip { name = state.name, length = state.length, events = state.events.ToArray() });
-				return clips.ToArray();
-			}
-		}
 	}
 }
