@@ -4,6 +4,7 @@
 // and plain engine objects, and a button for each handler the inspector wired. The console start and the tests both call it.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -28,6 +29,18 @@ public static class UIScene
         { "AudioToggles.ToggleMusic", "MusicOnButton MusicOffButton" }, { "AudioToggles.ToggleSound", "SoundOnButton SoundOffButton" },
         { "UIInboxEntry.OnButtonPress", "m_collectButton" }, { "UIStoreProduct._Purchase", "m_button" }, { "UINativeAd._OnClick", "m_button" },
         { "GarageScreen._OnToggle_ToggleReplayRecordingEnabled", "ReplayKitButton" },
+    };
+
+    // Fields whose object, and handlers whose button, the scene built under another field's object, the one the code
+    // shows and hides ("Type.member": that field).
+    static readonly Dictionary<string, string> s_parents = new Dictionary<string, string>
+    {
+        { "ResultsNextUnlockPhase.NextUnlockLevelText", "UnlockLevelParent" }, { "ResultsNextUnlockPhase.UnlockText", "UnlockRewardParent" },
+        { "ResultsNextUnlockPhase.RewardGroup", "UnlockRewardParent" }, { "ResultsNextUnlockPhase.CurrencyText", "CurrencyRewardParent" },
+        { "UIPerkSlot.m_unlockPrice", "m_lockedParent" }, { "UIPowerUpItem.m_stageText", "m_stagesParent" },
+        { "UISkinSelector.FreePerkPanelText", "FreePerkPanel" }, { "UISkinSelector.FastUnlockPrice", "FastUnlockButton" },
+        { "UICloudConflictPopup._OnButtonClick_UseLocal", "LocalInfo" }, { "UICloudConflictPopup._OnButtonClick_UseServer", "PCubedInfo" },
+        { "UICloudConflictPopup._OnButtonClick_UseCloud", "CloudInfo" },
     };
 
     // A button's (or toggle's) persistent call, as the inspector keeps it: it goes with the button when the button is
@@ -442,7 +455,7 @@ public static class UIScene
         }
         if (found.Count == 0)
         {
-            found.Add(Child(c.gameObject, m.Name));
+            found.Add(Child(Under(c, m.Name, c.gameObject), m.Name));
         }
         return found;
     }
@@ -463,7 +476,7 @@ public static class UIScene
     {
         for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
         {
-            foreach (FieldInfo f in t.GetFields(Fields))
+            foreach (FieldInfo f in t.GetFields(Fields).OrderBy(g => s_parents.ContainsKey(target.GetType().Name + "." + g.Name)))  // parents first
             {
                 bool serialised = !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false));
                 object value = serialised ? f.GetValue(target) : null;
@@ -474,20 +487,21 @@ public static class UIScene
 
                 Type type = f.FieldType;
                 string name = f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name;
+                GameObject under = Under(target, f.Name, host);
                 if (type == typeof(GameObject))
                 {
-                    f.SetValue(target, Child(host, name));
+                    f.SetValue(target, Child(under, name));
                 }
                 else if (type == typeof(Transform) || type == typeof(RectTransform))
                 {
-                    f.SetValue(target, Child(host, name).transform);
+                    f.SetValue(target, Child(under, name).transform);
                 }
                 else if (typeof(Component).IsAssignableFrom(type) && depth < 4)
                 {
                     Type concrete = type == typeof(Graphic) || type == typeof(MaskableGraphic) ? typeof(Image) : type == typeof(Selectable) ? typeof(Button) : type;
                     if (!concrete.IsAbstract)
                     {
-                        Component made = Child(host, name).AddComponent(concrete);
+                        Component made = Child(under, name).AddComponent(concrete);
                         if (made is MonoBehaviour)
                         {
                             Values(made);
@@ -502,6 +516,13 @@ public static class UIScene
                 }
             }
         }
+    }
+
+    // The object a field's object or a handler's button is built under: the object of the field listed for it, else the host.
+    static GameObject Under(object target, string member, GameObject host)
+    {
+        string parent;
+        return s_parents.TryGetValue(target.GetType().Name + "." + member, out parent) ? (GameObject)target.GetType().GetField(parent, Fields).GetValue(target) : host;
     }
 
     // Everything under the canvas is laid out by a RectTransform.
