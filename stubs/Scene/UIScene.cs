@@ -278,6 +278,10 @@ public static class UIScene
         Product(store.gameObject, "ShardsSmall", "shards_small");
         Product(store.gameObject, "ShardsMedium", "shards_medium");
         Product(store.gameObject, "CoinsLarge", "coins_large");
+        Button watchVideo = Handler(store.gameObject, store, "_OnButtonClick_WatchVideo");
+        Set(store, "m_watchVideoButtons", new[] { watchVideo });
+        Set(store, "m_videoCurrencyIcons", new[] { Child(watchVideo.gameObject, "VideoReward").AddComponent<CurrencyIcon>() });
+        Set(store, "m_offerwallButtons", new[] { Handler(store.gameObject, store, "_OnButtonClick_ShowOfferwall") });
         OneTimeOfferUpsellPopup oneTimeOffer = popups.GetComponentInChildren<OneTimeOfferUpsellPopup>(true);
         oneTimeOffer.Product = Product(oneTimeOffer.gameObject, "OneTimeOffer", "first_time_offer");
         AcceleratorPackUpsellPopup accelerator = popups.GetComponentInChildren<AcceleratorPackUpsellPopup>(true);
