@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
@@ -82,6 +83,22 @@ public static class UIScene
         void Invoke(bool on)
         {
             Method.Invoke(m_target, new object[] { on });
+        }
+    }
+
+    // A tab's toggle in a group with no switch-off: tapping the tab shown leaves it on, and says so to its listeners.
+    class Tab : Toggle
+    {
+        public override void OnPointerClick(PointerEventData eventData)
+        {
+            if (isOn && IsActive() && IsInteractable())
+            {
+                onValueChanged.Invoke(true);
+            }
+            else
+            {
+                base.OnPointerClick(eventData);
+            }
         }
     }
 
@@ -382,7 +399,7 @@ public static class UIScene
     // A tab's toggle: shows its panel and calls the screen's handler, as the inspector wired it.
     static Toggle TabToggle(Component screen, string handler, GameObject panel)
     {
-        Toggle toggle = Child(screen.gameObject, handler).AddComponent<Toggle>();
+        Toggle toggle = Child(screen.gameObject, handler).AddComponent<Tab>();
         toggle.isOn = panel.activeSelf;
         toggle.onValueChanged.AddListener(panel.SetActive);
         PersistentCall.Wire(toggle.gameObject, screen, handler);
