@@ -408,6 +408,8 @@ public class UISkinSelector : MonoBehaviour
         CurrentSelection = null;
 
         ListPopulator.SetNextToSelect(m_previewingSkinItem.Skin.Data);
+
+        Refresh();
     }
 
     void OnPurchaseCancelled()

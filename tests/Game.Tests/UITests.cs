@@ -376,6 +376,22 @@ public class UITests : IDisposable
 		Assert.Contains(items, item => item.Skin == kit && item.gameObject.activeSelf);
 	}
 
+	[Fact]
+	public void AKitBoughtThroughTheStoreIsListedAsOwnedWithoutItsPurchaseButton()
+	{
+		Application.platform = RuntimePlatform.Android;
+		Manager<Store>(null);
+		BuildScene();
+		m_ui.GarageScreen._TransitionToSkins();
+		PlayerLoop.Run(1f);
+		UISkinSelector selector = m_ui.SkinsScreen.SkinsTab;
+		Tap(selector.ListPopulator.UISkinItems.Find(item => item.Skin.Type == ShipSkinType.QO8).SelectButton);
+
+		Tap(selector.IAPButton.GetComponent<UnityEngine.UI.Button>());
+
+		Assert.False(selector.IAPButton.activeInHierarchy);
+	}
+
 	// The texts shown on and under a component, one string.
 	static string Texts(Component component)
 	{
