@@ -156,6 +156,8 @@ public class UIDailyMission : MonoBehaviour
                 rewardIcon.SetCurrencyIconState(reward.Type, reward.DataInt);
                 break;
             case RewardType.PerkPack:
+            case RewardType.PerkPackLarge:
+                rewardIcon.SetPerksIconState(reward.DataInt);
                 break;
             default:
                 Debug.LogWarning("Unhandled reward type: " + reward.Type);

@@ -228,6 +228,10 @@ public static class UIScene
             Values(behaviour);
             Fill(behaviour, behaviour.gameObject, 0);
         }
+        foreach (UIDailyMissionRewardIcon icon in root.GetComponentsInChildren<UIDailyMissionRewardIcon>(true))  // the amount is under the parent a perk pack hides
+        {
+            icon.CurrencyIcon.transform.SetParent(icon.CurrencyIconParent.transform, false);
+        }
         GameObject currencyIcons = Resources.Load<GameObject>("Prefabs/UI/CurrencyIcons");
         foreach (MonoBehaviour behaviour in root.GetComponentsInChildren<MonoBehaviour>(true))
         {

@@ -458,6 +458,24 @@ public class UITests : IDisposable
 	}
 
 	[Fact]
+	public void TheBonusMissionsShowAnAmountOnlyForACurrencyReward()
+	{
+		Application.platform = RuntimePlatform.Android;
+		DailyMissionManager manager = CollectTheDaysMissions();
+
+		m_ui.MissionScreen.gameObject.SetActive(false);
+		m_ui.MissionScreen.gameObject.SetActive(true);
+
+		Assert.True(manager.IsDoingBonusMissions);
+		UIDailyMission[] entries = m_ui.MissionScreen.GetComponentsInChildren<UIDailyMission>();
+		for (int i = 0; i < entries.Length; i++)
+		{
+			RewardType type = manager.Rewards.GetGameReward(manager.MissionSet.Missions[i]).Type;
+			Assert.Equal(type != RewardType.PerkPack && type != RewardType.PerkPackLarge, entries[i].RewardIcon.CurrencyIconParent.activeSelf);
+		}
+	}
+
+	[Fact]
 	public void ASecondPausePressClosesThePauseAndTheRunGoesOnAfterTheCountdown()
 	{
 		BuildScene();
