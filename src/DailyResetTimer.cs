@@ -28,6 +28,7 @@ public class DailyResetTimer : Singleton<DailyResetTimer>
 		m_timeService = CoreObjectManager.ServiceManager.GetService<TimeService>();
 
 		LoadDay();
+		UpdateTimeRemaining();
 
 		Initialised = true;
 	}

@@ -157,6 +157,29 @@ public class ServicesTests : IDisposable
 		Assert.False(adverts.ShouldShowKiipReward());
 	}
 
+	[Fact]
+	public void TheNewMissionReminderIsSetForTenMinutesAfterTheNextDailyReset()
+	{
+		Application.platform = RuntimePlatform.Android;
+		ModelScene.Build();
+		DailyMissionManager.Instance.HasCompletedDailyMissions = true;
+		GameObject timers = new GameObject("Timers");
+		timers.SetActive(false);
+		timers.AddComponent<DailyResetTimer>();
+		timers.AddComponent<DailyMissionPushManager>();
+
+		StringWriter shown = new StringWriter();
+		TextWriter output = Console.Out;
+		Console.SetOut(shown);
+		timers.SetActive(true);
+		PlayerLoop.Step();
+		Console.SetOut(output);
+
+		DateTime expected = DateTime.Now + (DateTime.UtcNow.Date.AddDays(1) - DateTime.UtcNow) + TimeSpan.FromMinutes(10);
+		string at = System.Text.RegularExpressions.Regex.Match(shown.ToString(), "NewDailyMission at (.*?Z)").Groups[1].Value;
+		Assert.InRange(DateTime.ParseExact(at, "u", System.Globalization.CultureInfo.InvariantCulture), expected.AddSeconds(-5), expected.AddSeconds(5));
+	}
+
 	// The model and the PCubed managers with their scene values; the player logs in.
 	private static void StartOnline(params Type[] more)
 	{
