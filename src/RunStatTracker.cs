@@ -284,6 +284,7 @@ public class RunStatTracker : MonoBehaviour
         // increment game stats
         PlayerProfile.GameStatistics.PreviousDistance = DistanceTravelled;
         PlayerProfile.GameStatistics.GameCount++;
+        PlayerProfile.GameStatistics.UpdateDaysPlayed();
         PlayerProfile.GameStatistics.TotalPlayTime += m_totalPlayTime;
         AchievementsManager.Instance.OnGameEnd();
         PlayerProfile.Save();

@@ -177,6 +177,24 @@ public class RunTests : IDisposable
 	}
 
 	[Fact]
+	public void ARunOnTheThirdDayInARowCompletesTheThreeDaysAchievement()
+	{
+		// The player's last run was yesterday, the second day in a row.
+		DateTime yesterday = DateTime.Now.AddDays(-1);
+		MelriLor.Core.Storage.KeyValueStorage.SetValue("s:last_measured_year", yesterday.Year);
+		MelriLor.Core.Storage.KeyValueStorage.SetValue("s:last_measured_day", yesterday.DayOfYear);
+		MelriLor.Core.Storage.KeyValueStorage.SetValue("s:consecutive_days_played", 2);
+		Profile.PlayerProfile.GameStatistics.Load();
+		StartRun();
+
+		m_game.SetState(Game.GameState.Crash);
+		PlayerLoop.Run(0.5f);
+
+		bool achieved;
+		Assert.True(Steamworks.SteamUserStats.GetAchievement("days_3", out achieved) && achieved);
+	}
+
+	[Fact]
 	public void AShipSlowerThanThePursuersBaseGearIsCaughtWhileOneThatBoostsStaysAheadLonger()
 	{
 		StartRun();
