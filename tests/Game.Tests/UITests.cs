@@ -376,6 +376,22 @@ public class UITests : IDisposable
 		Assert.Contains(items, item => item.Skin == kit && item.gameObject.activeSelf);
 	}
 
+	[Fact]
+	public void AKitBoughtThroughTheStoreIsListedAsOwnedWithoutItsPurchaseButton()
+	{
+		Application.platform = RuntimePlatform.Android;
+		Manager<Store>(null);
+		BuildScene();
+		m_ui.GarageScreen._TransitionToSkins();
+		PlayerLoop.Run(1f);
+		UISkinSelector selector = m_ui.SkinsScreen.SkinsTab;
+		Tap(selector.ListPopulator.UISkinItems.Find(item => item.Skin.Type == ShipSkinType.QO8).SelectButton);
+
+		Tap(selector.IAPButton.GetComponent<UnityEngine.UI.Button>());
+
+		Assert.False(selector.IAPButton.activeInHierarchy);
+	}
+
 	// The texts shown on and under a component, one string.
 	static string Texts(Component component)
 	{
@@ -439,6 +455,24 @@ public class UITests : IDisposable
 		Assert.Equal(1, manager.RewardIndex);
 		Assert.False(manager.IsDoingBonusMissions);
 		Assert.False(manager.IsAllMissionsCollected);
+	}
+
+	[Fact]
+	public void TheBonusMissionsShowAnAmountOnlyForACurrencyReward()
+	{
+		Application.platform = RuntimePlatform.Android;
+		DailyMissionManager manager = CollectTheDaysMissions();
+
+		m_ui.MissionScreen.gameObject.SetActive(false);
+		m_ui.MissionScreen.gameObject.SetActive(true);
+
+		Assert.True(manager.IsDoingBonusMissions);
+		UIDailyMission[] entries = m_ui.MissionScreen.GetComponentsInChildren<UIDailyMission>();
+		for (int i = 0; i < entries.Length; i++)
+		{
+			RewardType type = manager.Rewards.GetGameReward(manager.MissionSet.Missions[i]).Type;
+			Assert.Equal(type != RewardType.PerkPack && type != RewardType.PerkPackLarge, entries[i].RewardIcon.CurrencyIconParent.activeSelf);
+		}
 	}
 
 	[Fact]
