@@ -42,6 +42,7 @@ public static class UIScene
         { "UISkinSelector.FreePerkPanelText", "FreePerkPanel" }, { "UISkinSelector.FastUnlockPrice", "FastUnlockButton" },
         { "UICloudConflictPopup._OnButtonClick_UseLocal", "LocalInfo" }, { "UICloudConflictPopup._OnButtonClick_UseServer", "PCubedInfo" },
         { "UICloudConflictPopup._OnButtonClick_UseCloud", "CloudInfo" },
+        { "UIDailyMissionRewardIcon.CurrencyIcon", "CurrencyIconParent" },
     };
 
     // A button's (or toggle's) persistent call, as the inspector keeps it: it goes with the button when the button is
@@ -257,10 +258,6 @@ public static class UIScene
         {
             Values(behaviour);
             Fill(behaviour, behaviour.gameObject, 0);
-        }
-        foreach (UIDailyMissionRewardIcon icon in root.GetComponentsInChildren<UIDailyMissionRewardIcon>(true))  // the amount is under the parent a perk pack hides
-        {
-            icon.CurrencyIcon.transform.SetParent(icon.CurrencyIconParent.transform, false);
         }
         GameObject currencyIcons = Resources.Load<GameObject>("Prefabs/UI/CurrencyIcons");
         foreach (MonoBehaviour behaviour in root.GetComponentsInChildren<MonoBehaviour>(true))
