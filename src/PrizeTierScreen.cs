@@ -65,7 +65,8 @@ public class PrizeTierScreen : UIScreen
             entry.text = tier.GetRanksString();
             foreach (GameReward reward in tier.GameRewards)
             {
-                entry.text += "   " + UILocalise.GetLocalizedString("ID_REWARD_" + reward.Type.ToString().ToUpperInvariant(), Utilities.FormatCurrency(reward.DataInt));
+                Skin kit = SkinRewardUtilities.GetSkinReward(reward);
+                entry.text += "   " + UILocalise.GetLocalizedString("ID_REWARD_" + reward.Type.ToString().ToUpperInvariant(), kit != null ? kit.LocalisedName : Utilities.FormatCurrency(reward.DataInt));
             }
             m_entries.Add(entry);
 

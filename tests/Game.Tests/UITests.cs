@@ -401,7 +401,7 @@ public class UITests : IDisposable
 
 		m_ui.GarageScreen._TransitionToLeaderboardTiers();
 		PlayerLoop.Run(1f);
-		Assert.Contains("#2 - #3   2,500 coins   50 shards", Texts(m_ui.PrizeTierScreen));
+		Assert.Contains("#1   5,000 coins   100 shards   Ember kit", Texts(m_ui.PrizeTierScreen));
 
 		m_ui.CreditsScreen.gameObject.SetActive(true);
 		Assert.Contains("Programming\nThe Ship Runner engineering team\n", Texts(m_ui.CreditsScreen));
