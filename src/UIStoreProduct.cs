@@ -32,8 +32,13 @@ public class UIStoreProduct : MonoBehaviour
         }
 
         m_name.text = m_product.Name;
-        int amount = m_product.Coins > 0 ? m_product.Coins : m_product.Shards + (m_product.IsBonusGiftSale ? m_product.BonusShards : 0);
+        int shards = m_product.Shards + (m_product.IsBonusGiftSale ? m_product.BonusShards : 0);
+        int amount = m_product.Coins > 0 ? m_product.Coins : shards;
         m_amount.text = amount > 0 ? Utilities.FormatCurrency(amount) : string.Empty;
+        if (m_product.Coins > 0 && shards > 0)
+        {
+            m_amount.text = UILocalise.GetLocalizedString("ID_REWARD_SOFTCURRENCY", m_amount.text) + "   " + UILocalise.GetLocalizedString("ID_REWARD_HARDCURRENCY", Utilities.FormatCurrency(shards));
+        }
         m_price.text = m_product.Price;
     }
 

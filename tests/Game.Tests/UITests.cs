@@ -392,11 +392,15 @@ public class UITests : IDisposable
 		Assert.Contains("You need to be online to do this.", Texts(popups.TopPopUp));
 		popups.ClosePopup();
 
-		// No bonus-gift sale: the shards packs show what they grant; the doubler grants no amount.
+		// No bonus-gift sale: the packs show what they grant (the Starter Pack both); the doubler grants no amount.
 		StorePopup store = popups.OpenPopup<StorePopup>();
 		PlayerLoop.Run(1f);
 		Assert.Equal("Crate of Shards|550|", Texts(store.transform.Find("ShardsMedium")));
 		Assert.Equal("Coin Doubler||", Texts(store.transform.Find("Doubler")));
+		popups.ClosePopup();
+		OneTimeOfferUpsellPopup offer = popups.OpenPopup<OneTimeOfferUpsellPopup>();
+		offer.Populate();
+		Assert.Equal("Starter Pack|20,000 coins   200 shards|", Texts(offer.Product));
 		popups.ClosePopup();
 
 		m_ui.GarageScreen._TransitionToLeaderboardTiers();
