@@ -20,7 +20,7 @@ public class CreditsScreen : UIScreen
         m_creditsText.text = string.Empty;
         for (int i = 0; i < credits.Count; ++i)
         {
-            m_creditsText.text += credits[i].Text + "\n";
+            m_creditsText.text += credits[i].Text + (credits[i].Type == Data.CreditsEntry.EntryType.Version ? " " + Application.version : string.Empty) + "\n";
         }
     }
 

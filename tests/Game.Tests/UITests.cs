@@ -408,7 +408,7 @@ public class UITests : IDisposable
 		Assert.Contains("#1   5,000 coins   100 shards   Ember kit", Texts(m_ui.PrizeTierScreen));
 
 		m_ui.CreditsScreen.gameObject.SetActive(true);
-		Assert.Contains("Programming\nThe Ship Runner engineering team\n", Texts(m_ui.CreditsScreen));
+		Assert.Contains("All rights reserved.\nVersion " + Application.version + "\n", Texts(m_ui.CreditsScreen));
 
 		ResultsNextUnlockPhase nextUnlock = m_ui.ResultsScreen.GetComponentInChildren<ResultsNextUnlockPhase>(true);
 		nextUnlock.Initialise(LevelUpManager.Instance.GetRewardsFromLevel(6), 6);
