@@ -63,11 +63,17 @@ public class ResultsScreen : UIScreen
                 break;
             case Phase.Coins:
                 m_coinsPhase.Group.alpha = 1f;
-                m_coinsPhase.Play();
+                if (m_coinsPhase.EarnedMoreThanZero)
+                {
+                    m_coinsPhase.Play();
+                }
                 break;
             case Phase.Shards:
                 m_shardsPhase.Group.alpha = 1f;
-                m_shardsPhase.Play();
+                if (m_shardsPhase.EarnedMoreThanZero)
+                {
+                    m_shardsPhase.Play();
+                }
                 break;
             case Phase.Experience:
                 m_experienceBar.Play();
@@ -104,12 +110,15 @@ public class ResultsScreen : UIScreen
         m_distancePhase.Stop();
         m_distancePhase.ShowSummary();
         m_distancePhase.Group.alpha = 1f;
-        m_coinsPhase.Stop();
-        m_coinsPhase.ShowSummary();
+        if (m_coinsPhase.EarnedMoreThanZero)
+        {
+            m_coinsPhase.Stop();
+            m_coinsPhase.ShowSummary();
+        }
         m_coinsPhase.Group.alpha = 1f;
-        m_shardsPhase.Stop();
         if (m_shardsPhase.EarnedMoreThanZero)
         {
+            m_shardsPhase.Stop();
             m_shardsPhase.ShowSummary();  // none earned: the player's total PayOutRun showed stays, as the phase leaves it
         }
         m_shardsPhase.Group.alpha = 1f;

@@ -210,19 +210,22 @@ public class UITests : IDisposable
 		BuildScene();
 		int coins = Profile.PlayerProfile.SoftCurrency.Current;
 
-		Assert.Equal(new[] { "Distance", "Coins", "Shards", "Experience", "NextUnlock", "Summary" }, RunAndCrash());
+		Assert.Equal(new[] { "Distance", "Coins", "Shards", "Experience", "NextUnlock", "Summary" }, RunAndCrash(2));
 		Assert.Same(m_ui.ResultsScreen, m_ui.Transitioner.CurrentScreen);
 		Assert.Equal(coins + 40, Profile.PlayerProfile.SoftCurrency.Current);
 
 		m_ui.ResultsScreen._Continue();
 		for (int i = 0; i < 300 && m_ui.Transitioner.CurrentScreen != m_ui.GarageScreen; i++)
 			PlayerLoop.Step();
+		Profile.PlayerProfile.HardCurrency.Increase(1, Profile.ProfileCurrency.ChangeType.Awarded);  // a reward between the runs (too few for a retry)
 		Assert.Equal(new[] { "Distance", "Coins", "Shards", "Experience", "NextUnlock", "Summary" }, RunAndCrash());
 		Assert.Equal(coins + 80, Profile.PlayerProfile.SoftCurrency.Current);
+		// No shards this run: the player's total stays shown, not the last run's count.
+		Assert.Equal(Profile.PlayerProfile.HardCurrency.Current.ToString(), m_ui.ResultsScreen.GetComponentInChildren<ResultsCurrencyShardPhase>().ShardHUD.text);
 	}
 
-	// Launches a run from the garage, collects 40 coins, crashes, and lists the results phases as they play.
-	List<string> RunAndCrash()
+	// Launches a run from the garage, collects 40 coins (and the shards given), crashes, and lists the results phases as they play.
+	List<string> RunAndCrash(int shards = 0)
 	{
 		m_ui.PerksScreen._StartRun();
 		for (int i = 0; i < 300 && m_game.State != Game.GameState.Run; i++)
@@ -230,6 +233,7 @@ public class UITests : IDisposable
 		Assert.Equal(Game.GameState.Run, m_game.State);
 		Assert.Same(m_ui.RunScreen, m_ui.Transitioner.CurrentScreen);
 		m_game.RunStatTracker.UpdateCoinsCollectedCount(40);
+		m_game.RunStatTracker.UpdateShardCollectedCount(shards);
 
 		m_ui.RunScreen._CrashShip();
 
