@@ -134,7 +134,7 @@ public class UIResultsRewardGroup : MonoBehaviour
 	{
 		if (indexUsed < m_rewardIconPool.Count)
 		{
-			for (int index = (m_rewardIconPool.Count - 1); index > indexUsed; --index)
+			for (int index = (m_rewardIconPool.Count - 1); index >= indexUsed; --index)
 			{
 				GameObject.Destroy(m_rewardIconPool[index].gameObject);
 				m_rewardIconPool.RemoveAt(index);

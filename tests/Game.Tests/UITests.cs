@@ -417,6 +417,11 @@ public class UITests : IDisposable
 		ResultsNextUnlockPhase nextUnlock = m_ui.ResultsScreen.GetComponentInChildren<ResultsNextUnlockPhase>(true);
 		nextUnlock.Initialise(LevelUpManager.Instance.GetRewardsFromLevel(6), 6);
 		Assert.Equal("UNLOCKS", nextUnlock.UnlockText.text);
+		nextUnlock.Initialise(LevelUpManager.Instance.GetRewardsFromLevel(10), 10);
+		Assert.Equal("REWARDS", nextUnlock.UnlockText.text);  // level 10's shards, in its last column
+		nextUnlock.Initialise(LevelUpManager.Instance.GetRewardsFromLevel(5), 5);
+		PlayerLoop.Step();
+		Assert.DoesNotContain(nextUnlock.RewardGroup.GetComponentsInChildren<UIRewardIcon>(true), icon => icon.Description.text == "10");  // a perk slot isn't drawn: level 10's icon is gone
 	}
 
 	[Fact]
