@@ -210,19 +210,22 @@ public class UITests : IDisposable
 		BuildScene();
 		int coins = Profile.PlayerProfile.SoftCurrency.Current;
 
-		Assert.Equal(new[] { "Distance", "Coins", "Shards", "Experience", "NextUnlock", "Summary" }, RunAndCrash());
+		Assert.Equal(new[] { "Distance", "Coins", "Shards", "Experience", "NextUnlock", "Summary" }, RunAndCrash(2));
 		Assert.Same(m_ui.ResultsScreen, m_ui.Transitioner.CurrentScreen);
 		Assert.Equal(coins + 40, Profile.PlayerProfile.SoftCurrency.Current);
 
 		m_ui.ResultsScreen._Continue();
 		for (int i = 0; i < 300 && m_ui.Transitioner.CurrentScreen != m_ui.GarageScreen; i++)
 			PlayerLoop.Step();
+		Profile.PlayerProfile.HardCurrency.Increase(1, Profile.ProfileCurrency.ChangeType.Awarded);  // a reward between the runs (too few for a retry)
 		Assert.Equal(new[] { "Distance", "Coins", "Shards", "Experience", "NextUnlock", "Summary" }, RunAndCrash());
 		Assert.Equal(coins + 80, Profile.PlayerProfile.SoftCurrency.Current);
+		// No shards this run: the player's total stays shown, not the last run's count.
+		Assert.Equal(Profile.PlayerProfile.HardCurrency.Current.ToString(), m_ui.ResultsScreen.GetComponentInChildren<ResultsCurrencyShardPhase>().ShardHUD.text);
 	}
 
-	// Launches a run from the garage, collects 40 coins, crashes, and lists the results phases as they play.
-	List<string> RunAndCrash()
+	// Launches a run from the garage, collects 40 coins (and the shards given), crashes, and lists the results phases as they play.
+	List<string> RunAndCrash(int shards = 0)
 	{
 		m_ui.PerksScreen._StartRun();
 		for (int i = 0; i < 300 && m_game.State != Game.GameState.Run; i++)
@@ -230,6 +233,7 @@ public class UITests : IDisposable
 		Assert.Equal(Game.GameState.Run, m_game.State);
 		Assert.Same(m_ui.RunScreen, m_ui.Transitioner.CurrentScreen);
 		m_game.RunStatTracker.UpdateCoinsCollectedCount(40);
+		m_game.RunStatTracker.UpdateShardCollectedCount(shards);
 
 		m_ui.RunScreen._CrashShip();
 
@@ -408,23 +412,32 @@ public class UITests : IDisposable
 		Assert.Contains("You need to be online to do this.", Texts(popups.TopPopUp));
 		popups.ClosePopup();
 
-		// No bonus-gift sale: the shards packs show what they grant; the doubler grants no amount.
+		// No bonus-gift sale: the packs show what they grant (the Starter Pack both); the doubler grants no amount.
 		StorePopup store = popups.OpenPopup<StorePopup>();
 		PlayerLoop.Run(1f);
 		Assert.Equal("Crate of Shards|550|", Texts(store.transform.Find("ShardsMedium")));
 		Assert.Equal("Coin Doubler||", Texts(store.transform.Find("Doubler")));
 		popups.ClosePopup();
+		OneTimeOfferUpsellPopup offer = popups.OpenPopup<OneTimeOfferUpsellPopup>();
+		offer.Populate();
+		Assert.Equal("Starter Pack|20,000 coins   200 shards|", Texts(offer.Product));
+		popups.ClosePopup();
 
 		m_ui.GarageScreen._TransitionToLeaderboardTiers();
 		PlayerLoop.Run(1f);
-		Assert.Contains("#2 - #3   2,500 coins   50 shards", Texts(m_ui.PrizeTierScreen));
+		Assert.Contains("#1   5,000 coins   100 shards   Ember kit", Texts(m_ui.PrizeTierScreen));
 
 		m_ui.CreditsScreen.gameObject.SetActive(true);
-		Assert.Contains("Programming\nThe Ship Runner engineering team\n", Texts(m_ui.CreditsScreen));
+		Assert.Contains("All rights reserved.\nVersion " + Application.version + "\n", Texts(m_ui.CreditsScreen));
 
 		ResultsNextUnlockPhase nextUnlock = m_ui.ResultsScreen.GetComponentInChildren<ResultsNextUnlockPhase>(true);
 		nextUnlock.Initialise(LevelUpManager.Instance.GetRewardsFromLevel(6), 6);
 		Assert.Equal("UNLOCKS", nextUnlock.UnlockText.text);
+		nextUnlock.Initialise(LevelUpManager.Instance.GetRewardsFromLevel(10), 10);
+		Assert.Equal("REWARDS", nextUnlock.UnlockText.text);  // level 10's shards, in its last column
+		nextUnlock.Initialise(LevelUpManager.Instance.GetRewardsFromLevel(5), 5);
+		PlayerLoop.Step();
+		Assert.DoesNotContain(nextUnlock.RewardGroup.GetComponentsInChildren<UIRewardIcon>(true), icon => icon.Description.text == "10");  // a perk slot isn't drawn: level 10's icon is gone
 	}
 
 	[Fact]
