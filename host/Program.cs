@@ -235,6 +235,11 @@ public static class Program
 		Game game = Object.FindObjectOfType<Game>();
 		UIController ui = UIController.Instance;
 		Console.WriteLine("Game: " + (game != null ? game.State.ToString() : "(none)"));
+		if (game != null && game.State == Game.GameState.Run)
+		{
+			Ghost ghost = Array.Find(Object.FindObjectsOfType<Ghost>(), g => g.enabled && g.gameObject != game.Ship.gameObject);
+			Console.WriteLine("Ship: at " + game.Ship.BodyTransform.position + ", velocity " + game.Ship.Velocity + (ghost != null ? "; ghost at " + ghost.transform.position : ""));
+		}
 		List<string> sounds = new List<string>();
 		foreach (AudioSource source in Object.FindObjectsOfType<AudioSource>())
 			if (source.isPlaying && source.loop)
