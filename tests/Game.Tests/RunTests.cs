@@ -369,6 +369,28 @@ public class RunTests : IDisposable
 		Assert.InRange(m_game.Ship.BodyTransform.position.z, 1900f, 2000f);
 	}
 
+	// Held into the wall the ship stays outside it, scraping along its side and slowing, the boost cooling down; steered
+	// off it, the boost fires again after the cool-down.
+	[Fact]
+	public void AShipHeldIntoACanyonWallScrapesAlongItsSideAndBoostsAgainOnceSteeredOff()
+	{
+		StartRun();
+		m_game.Pursuer.DisableFollowing();
+		Steer(-1f, 0.47f);
+		PlayerLoop.Run(4f);
+		Steer(-1f, 1.5f);
+		Assert.InRange(m_game.Ship.BodyTransform.position.x, -137.1f, -136.9f);
+		Assert.InRange(m_game.Ship.Velocity.z, 50f, 300f);
+		Assert.True(m_game.Ship.Booster.IsCoolingDownAfterImpact);
+
+		Steer(1f, 0.2f);
+		PlayerLoop.Run(1.2f);
+		m_game.Ship.Booster.Energy = 100f;
+		HoldBoost();
+		PlayerLoop.Run(0.5f);
+		Assert.True(m_game.Ship.Booster.IsBoosting);
+	}
+
 	[Fact]
 	public void TheGemsPowerUpsShardsCountInTheRunsShards()
 	{

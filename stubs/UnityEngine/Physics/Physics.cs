@@ -3,7 +3,8 @@
 // step one overlap check sends OnTriggerEnter to both sides when a trigger's bounds start to meet those of a rigidbody's
 // collider, and OnCollisionEnter/Stay/Exit to both sides (to a collider's rigidbody object, if it has one) while a
 // non-kinematic rigidbody's collider meets another non-trigger collider's bounds: one contact on the face of the other's
-// box that the first crossed last (judged by their relative velocity), its normal pointing out of that box.
+// box that the first crossed last (judged by their relative velocity), its normal pointing out of that box; the body is
+// moved back out of the box along that normal and loses its velocity into that face, as a physics engine does.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -151,6 +152,11 @@ namespace UnityEngine
 					if (!s_colliding.TryGetValue(pair, out touch))
 						touch = new Touch { Body = c, Other = other, Normal = Face(bounds, other.bounds, body.velocity - Velocity(other)) };
 					colliding[pair] = touch;
+					// Moved back out of the box along the normal by the overlap, its velocity into that face taken away.
+					Bounds box = other.bounds, now = c.bounds;
+					float depth = Vector3.Dot(touch.Normal, box.center - now.center) + Mathf.Abs(Vector3.Dot(touch.Normal, box.extents + now.extents));
+					body.transform.position += touch.Normal * Mathf.Max(depth, 0f);
+					body.velocity -= touch.Normal * Mathf.Min(Vector3.Dot(body.velocity, touch.Normal), 0f);
 				}
 			}
 			List<KeyValuePair<Touch, string>> messages = new List<KeyValuePair<Touch, string>>();
