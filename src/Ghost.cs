@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Moves its object along a recorded run: the best run's ghost beside the player, or the player's own ship when a
-/// replay is reviewed.
+/// replay is reviewed; placed relative to this run's origin moves.
 /// </summary>
 public class Ghost : MonoBehaviour
 {
@@ -42,7 +42,7 @@ public class Ghost : MonoBehaviour
     {
         if (HasEntries() && m_time < EndTime())
         {
-            transform.position = m_replay.GetPositionAtTime(m_time);
+            transform.position = m_replay.GetPositionAtTime(m_time) - Game.Instance.GhostManager.OriginShift;
         }
     }
 

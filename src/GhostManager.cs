@@ -31,6 +31,14 @@ public class GhostManager : MonoBehaviour
     private bool m_recordingRun;
     private float m_runTime;
     private float m_sampleTimer;
+    private Vector3 m_originShift;
+
+    // How far this run's origin moves (LevelGenerator, at each section) have moved everything back: a recorded position
+    // adds it, so runs compare by the real distance; the ghost takes it off again.
+    public Vector3 OriginShift
+    {
+        get { return m_originShift; }
+    }
 
     public bool DebugGhostReviewMode
     {
@@ -47,6 +55,7 @@ public class GhostManager : MonoBehaviour
         m_recordingRun = false;
         m_recording = null;
         m_runTime = 0f;
+        m_originShift = Vector3.zero;
         if (m_ghost != null)
         {
             Destroy(m_ghost.gameObject);
@@ -140,6 +149,21 @@ public class GhostManager : MonoBehaviour
         }
     }
 
+    private void Awake()
+    {
+        GameEventManager.Instance.LevelOriginMoved += OnOriginMoved;
+    }
+
+    private void OnDestroy()
+    {
+        GameEventManager.Instance.LevelOriginMoved -= OnOriginMoved;
+    }
+
+    private void OnOriginMoved(Vector3 offset)
+    {
+        m_originShift += offset;
+    }
+
     private void Update()
     {
         if (!m_recordingRun)
@@ -159,7 +183,7 @@ public class GhostManager : MonoBehaviour
     {
         m_sampleTimer = m_samplePeriod;
         GhostReplay.ReplayEntry entry = new GhostReplay.ReplayEntry();
-        entry.position = Ship.Instance.BodyTransform.position;
+        entry.position = Ship.Instance.BodyTransform.position + m_originShift;
         entry.timeStamp = m_runTime;
         m_recording.AddEntry(entry);
     }

@@ -303,6 +303,36 @@ public class RunTests : IDisposable
 		Assert.True(ghost.transform.position.z > 100f);
 	}
 
+	// The level moves everything back a section length as the ship enters a section: a faster best run's ghost stays
+	// ahead of a cruising run while only the ghost has entered the next section, and after the ship enters it too.
+	[Fact]
+	public void TheGhostOfAFasterBestRunStaysAheadByTheSameDistanceThroughSectionChanges()
+	{
+		StartRun();
+		m_game.Pursuer.DisableFollowing();
+		float sectionLength = m_game.LevelGenerator.m_tiles.Length;
+		m_game.Ship.Booster.Energy = 100f;
+		HoldBoost();
+		while (m_game.RunStatTracker.DistanceTravelled < sectionLength + 4000f)
+			PlayerLoop.Step();
+		Rewired.ReInput.players.GetPlayer(0).SetButton("Boost", false);
+		m_game.SetState(Game.GameState.Crash);
+		PlayerLoop.Run(4f);
+
+		BeginRun();
+		m_game.Pursuer.DisableFollowing();
+		Ghost ghost = Array.Find(UnityEngine.Object.FindObjectsOfType<Ghost>(), g => g.enabled);
+		while (m_game.RunStatTracker.DistanceTravelled < sectionLength - 100f)
+			PlayerLoop.Step();
+		float ahead = ghost.transform.position.z - m_game.Ship.BodyTransform.position.z;
+		while (m_game.RunStatTracker.DistanceTravelled < sectionLength + 100f)
+			PlayerLoop.Step();
+
+		Assert.Equal(2, m_game.LevelGenerator.CurrentSection);
+		Assert.InRange(ahead, 500f, 4000f);
+		Assert.InRange(ghost.transform.position.z - m_game.Ship.BodyTransform.position.z, ahead - 10f, ahead + 10f);
+	}
+
 	[Fact]
 	public void APowerUpTheLevelPlacesOnTheShipsPathIsPickedUpAndActivated()
 	{
