@@ -321,6 +321,36 @@ public class RunTests : IDisposable
 		Assert.True(ghost.transform.position.z > 100f);
 	}
 
+	// The level moves everything back a section length as the ship enters a section: a faster best run's ghost stays
+	// ahead of a cruising run while only the ghost has entered the next section, and after the ship enters it too.
+	[Fact]
+	public void TheGhostOfAFasterBestRunStaysAheadByTheSameDistanceThroughSectionChanges()
+	{
+		StartRun();
+		m_game.Pursuer.DisableFollowing();
+		float sectionLength = m_game.LevelGenerator.m_tiles.Length;
+		m_game.Ship.Booster.Energy = 100f;
+		HoldBoost();
+		while (m_game.RunStatTracker.DistanceTravelled < sectionLength + 4000f)
+			PlayerLoop.Step();
+		Rewired.ReInput.players.GetPlayer(0).SetButton("Boost", false);
+		m_game.SetState(Game.GameState.Crash);
+		PlayerLoop.Run(4f);
+
+		BeginRun();
+		m_game.Pursuer.DisableFollowing();
+		Ghost ghost = Array.Find(UnityEngine.Object.FindObjectsOfType<Ghost>(), g => g.enabled);
+		while (m_game.RunStatTracker.DistanceTravelled < sectionLength - 100f)
+			PlayerLoop.Step();
+		float ahead = ghost.transform.position.z - m_game.Ship.BodyTransform.position.z;
+		while (m_game.RunStatTracker.DistanceTravelled < sectionLength + 100f)
+			PlayerLoop.Step();
+
+		Assert.Equal(2, m_game.LevelGenerator.CurrentSection);
+		Assert.InRange(ahead, 500f, 4000f);
+		Assert.InRange(ghost.transform.position.z - m_game.Ship.BodyTransform.position.z, ahead - 10f, ahead + 10f);
+	}
+
 	[Fact]
 	public void APowerUpTheLevelPlacesOnTheShipsPathIsPickedUpAndActivated()
 	{
@@ -385,6 +415,28 @@ public class RunTests : IDisposable
 		Assert.Equal(Game.GameState.Crash, m_game.State);
 		Assert.False(m_game.RunStatTracker.DeathByPursuer);
 		Assert.InRange(m_game.Ship.BodyTransform.position.z, 1900f, 2000f);
+	}
+
+	// Held into the wall the ship stays outside it, scraping along its side and slowing, the boost cooling down; steered
+	// off it, the boost fires again after the cool-down.
+	[Fact]
+	public void AShipHeldIntoACanyonWallScrapesAlongItsSideAndBoostsAgainOnceSteeredOff()
+	{
+		StartRun();
+		m_game.Pursuer.DisableFollowing();
+		Steer(-1f, 0.47f);
+		PlayerLoop.Run(4f);
+		Steer(-1f, 1.5f);
+		Assert.InRange(m_game.Ship.BodyTransform.position.x, -137.1f, -136.9f);
+		Assert.InRange(m_game.Ship.Velocity.z, 50f, 300f);
+		Assert.True(m_game.Ship.Booster.IsCoolingDownAfterImpact);
+
+		Steer(1f, 0.2f);
+		PlayerLoop.Run(1.2f);
+		m_game.Ship.Booster.Energy = 100f;
+		HoldBoost();
+		PlayerLoop.Run(0.5f);
+		Assert.True(m_game.Ship.Booster.IsBoosting);
 	}
 
 	[Fact]
