@@ -393,7 +393,7 @@ public class RunTests : IDisposable
 
 	// The first section's canyon walls stand at x -160..-140 and 140..160 from z 2000 to 6000.
 	[Fact]
-	public void BesideACanyonWallTheBoostChargesAShipSteeredIntoItScrapesAndOneMeetingItsEndHeadOnCrashes()
+	public void BesideACanyonWallTheBoostChargesAShipSteeredIntoItScrapesOutsideItAndOneMeetingItsEndHeadOnCrashes()
 	{
 		StartRun();
 		m_game.Pursuer.DisableFollowing();
@@ -408,24 +408,8 @@ public class RunTests : IDisposable
 		Assert.Equal(1, m_game.RunStatTracker.ObstaclesHitInSection);
 		Assert.False(m_game.Ship.Booster.IsCharging);
 
-		PlayerLoop.Reset();
-		StartRun();
-		Steer(-1f, 0.6f);
-		RunUntilCrash(10f);
-		Assert.Equal(Game.GameState.Crash, m_game.State);
-		Assert.False(m_game.RunStatTracker.DeathByPursuer);
-		Assert.InRange(m_game.Ship.BodyTransform.position.z, 1900f, 2000f);
-	}
-
-	// Held into the wall the ship stays outside it, scraping along its side and slowing, the boost cooling down; steered
-	// off it, the boost fires again after the cool-down.
-	[Fact]
-	public void AShipHeldIntoACanyonWallScrapesAlongItsSideAndBoostsAgainOnceSteeredOff()
-	{
-		StartRun();
-		m_game.Pursuer.DisableFollowing();
-		Steer(-1f, 0.47f);
-		PlayerLoop.Run(4f);
+		// Held into the wall it stays outside, scraping along its side and slowing, the boost cooling down; steered off
+		// it, the boost fires again after the cool-down.
 		Steer(-1f, 1.5f);
 		Assert.InRange(m_game.Ship.BodyTransform.position.x, -137.1f, -136.9f);
 		Assert.InRange(m_game.Ship.Velocity.z, 50f, 300f);
@@ -437,6 +421,14 @@ public class RunTests : IDisposable
 		HoldBoost();
 		PlayerLoop.Run(0.5f);
 		Assert.True(m_game.Ship.Booster.IsBoosting);
+
+		PlayerLoop.Reset();
+		StartRun();
+		Steer(-1f, 0.6f);
+		RunUntilCrash(10f);
+		Assert.Equal(Game.GameState.Crash, m_game.State);
+		Assert.False(m_game.RunStatTracker.DeathByPursuer);
+		Assert.InRange(m_game.Ship.BodyTransform.position.z, 1900f, 2000f);
 	}
 
 	[Fact]

@@ -168,16 +168,22 @@ public class ServicesTests : IDisposable
 		timers.AddComponent<DailyResetTimer>();
 		timers.AddComponent<DailyMissionPushManager>();
 
+		string shown = Printed(() => { timers.SetActive(true); PlayerLoop.Step(); });
+
+		DateTime expected = DateTime.Now + (DateTime.UtcNow.Date.AddDays(1) - DateTime.UtcNow) + TimeSpan.FromMinutes(10);
+		string at = System.Text.RegularExpressions.Regex.Match(shown, "NewDailyMission at (.*?Z)").Groups[1].Value;
+		Assert.InRange(DateTime.ParseExact(at, "u", System.Globalization.CultureInfo.InvariantCulture), expected.AddSeconds(-5), expected.AddSeconds(5));
+	}
+
+	// What the game prints while it does something.
+	private static string Printed(Action action)
+	{
 		StringWriter shown = new StringWriter();
 		TextWriter output = Console.Out;
 		Console.SetOut(shown);
-		timers.SetActive(true);
-		PlayerLoop.Step();
+		action();
 		Console.SetOut(output);
-
-		DateTime expected = DateTime.Now + (DateTime.UtcNow.Date.AddDays(1) - DateTime.UtcNow) + TimeSpan.FromMinutes(10);
-		string at = System.Text.RegularExpressions.Regex.Match(shown.ToString(), "NewDailyMission at (.*?Z)").Groups[1].Value;
-		Assert.InRange(DateTime.ParseExact(at, "u", System.Globalization.CultureInfo.InvariantCulture), expected.AddSeconds(-5), expected.AddSeconds(5));
+		return shown.ToString();
 	}
 
 	// The model and the PCubed managers with their scene values; the player logs in.
@@ -215,12 +221,7 @@ public class ServicesTests : IDisposable
 		PlayerProfile.GameStatistics.AddCoins(250);
 		achievements.OnGameEnd();
 
-		StringWriter shown = new StringWriter();
-		TextWriter output = Console.Out;
-		Console.SetOut(shown);
-		achievements.ShowAchievementsUI();
-		Console.SetOut(output);
-		Assert.Contains("coins_1: 25%", shown.ToString());
+		Assert.Contains("coins_1: 25%", Printed(achievements.ShowAchievementsUI));
 	}
 
 	[Fact]
