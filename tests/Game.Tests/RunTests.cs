@@ -422,6 +422,21 @@ public class RunTests : IDisposable
 		PlayerLoop.Run(0.5f);
 		Assert.True(m_game.Ship.Booster.IsBoosting);
 
+		// Boosting at full speed beside it, nudged into it, it scrapes along its side too (not its start, head-on).
+		PlayerLoop.Reset();
+		StartRun();
+		m_game.Pursuer.DisableFollowing();
+		Steer(-1f, 0.53f);
+		PlayerLoop.Run(4f);
+		HoldBoost();
+		PlayerLoop.Run(1.6f);
+		Assert.True(m_game.Ship.Velocity.z > 950f);
+		float z = m_game.Ship.BodyTransform.position.z;
+		Steer(-1f, 0.3f);
+		Assert.Equal(Game.GameState.Run, m_game.State);
+		Assert.InRange(m_game.Ship.BodyTransform.position.x, -137.1f, -136.9f);
+		Assert.True(m_game.Ship.BodyTransform.position.z > z);
+
 		PlayerLoop.Reset();
 		StartRun();
 		Steer(-1f, 0.6f);

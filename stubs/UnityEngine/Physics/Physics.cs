@@ -191,13 +191,23 @@ namespace UnityEngine
 			return body != null ? body.velocity : Vector3.zero;
 		}
 
-		// The face of `other` that `mover` crossed last: on the axis where their overlap is the shortest time of their
-		// relative velocity, against that velocity (or, with none, away from other's centre). Its outward normal.
+		// The face of `other` that `mover` crossed last: on the one axis where, a physics step back, it did not yet
+		// overlap the box; failing a single one, where their overlap is the shortest time of their relative velocity.
+		// Against that velocity (or, with none, away from other's centre). Its outward normal.
 		static Vector3 Face(Bounds mover, Bounds other, Vector3 velocity)
 		{
-			int axis = 0;
-			float soonest = float.PositiveInfinity;
+			int axis = 0, crossed = 0;
 			for (int i = 0; i < 3; i++)
+			{
+				float back = velocity[i] * Time.fixedDeltaTime;
+				if (mover.max[i] - back <= other.min[i] || mover.min[i] - back >= other.max[i])
+				{
+					crossed++;
+					axis = i;
+				}
+			}
+			float soonest = float.PositiveInfinity;
+			for (int i = 0; i < 3 && crossed != 1; i++)
 			{
 				float overlap = Mathf.Min(mover.max[i], other.max[i]) - Mathf.Max(mover.min[i], other.min[i]);
 				float time = overlap / Mathf.Max(Mathf.Abs(velocity[i]), 0.0001f);
