@@ -72,6 +72,7 @@ public class AdvertisingManager : Singleton<AdvertisingManager>
 			Kiip.MomentSaveFailed  += OnMomentSaveFailed;
 			Kiip.ContentReceived   += OnKiipRewardReceived;
 		}
+		MelriLor.Advertising.Advertising.VideoReady += OnVideoReady;
 	}
 
 	public void OnStartLevel()

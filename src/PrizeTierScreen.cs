@@ -37,6 +37,13 @@ public class PrizeTierScreen : UIScreen
         UIController.Transitioner.Transition(UITransitioner.TransitionType.Backward, this, back);
     }
 
+    // A prize as the tiers list it: its amount, or a kit by its name.
+    public static string PrizeText(GameReward reward)
+    {
+        Skin kit = SkinRewardUtilities.GetSkinReward(reward);
+        return UILocalise.GetLocalizedString("ID_REWARD_" + reward.Type.ToString().ToUpperInvariant(), kit != null ? kit.LocalisedName : Utilities.FormatCurrency(reward.DataInt));
+    }
+
     private void Populate()
     {
         foreach (Text entry in m_entries)
@@ -65,8 +72,7 @@ public class PrizeTierScreen : UIScreen
             entry.text = tier.GetRanksString();
             foreach (GameReward reward in tier.GameRewards)
             {
-                Skin kit = SkinRewardUtilities.GetSkinReward(reward);
-                entry.text += "   " + UILocalise.GetLocalizedString("ID_REWARD_" + reward.Type.ToString().ToUpperInvariant(), kit != null ? kit.LocalisedName : Utilities.FormatCurrency(reward.DataInt));
+                entry.text += "   " + PrizeText(reward);
             }
             m_entries.Add(entry);
 

@@ -122,6 +122,7 @@ public class ResultsScreen : UIScreen
             m_shardsPhase.ShowSummary();  // none earned: the player's total PayOutRun showed stays, as the phase leaves it
         }
         m_shardsPhase.Group.alpha = 1f;
+        Singleton<AudioManager>.Instance.StopManagedSFX(Singleton<FRAudioLibrary>.Instance.CoinCounting, false);  // the counts stopped before reaching 0
         m_experienceBar.Play(false);
         m_nextUnlockPhase.Play();
 

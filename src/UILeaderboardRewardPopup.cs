@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using MelriLor.Core;
 using UnityEngine.UI;
 
@@ -8,7 +9,7 @@ public class UILeaderboardRewardPopup : UIPopup
     public Text RankText;
     public Text ScoreText;
     public UIRankIcon RankIcon;
-    public UIResultsRewardGroup RewardGroup;
+    public Text PrizesText;
     public UIResultsRewardGroup PerkPackGroup;
 
     protected override void Awake()
@@ -29,7 +30,7 @@ public class UILeaderboardRewardPopup : UIPopup
             RankIcon.UpdateIcon(rewardTier);
         }
 
-        RewardGroup.Initialise(rewards ?? new List<GameReward>());
+        PrizesText.text = string.Join("   ", (rewards ?? new List<GameReward>()).Select(PrizeTierScreen.PrizeText).ToArray());
         UIController.Instance.HUD.GarageCurrencyDisplay.ActivateRewards(rewards);  // the HUD held the old amounts until the prize is shown
         PerkPackGroup.gameObject.SetActive(perkPackRewards != null && perkPackRewards.Count > 0);
         if (perkPackRewards != null)

@@ -1,4 +1,5 @@
-// Stand-in for the maker's ad service: caches one interstitial and one video, filled at once while online.
+// Stand-in for the maker's ad service: caches one interstitial and one video, filled at once while online; a filled video is reported a frame later.
+using System;
 using MelriLor.Core;
 
 namespace MelriLor.Advertising
@@ -10,8 +11,11 @@ namespace MelriLor.Advertising
 
 		static Advertising()
 		{
-			UnityEngine.PlayerLoop.Resetting += () => { s_interstitial = null; s_video = null; };
+			UnityEngine.PlayerLoop.Resetting += () => { s_interstitial = null; s_video = null; VideoReady = null; };
 		}
+
+		// A cached video has filled and can be shown (said a frame later).
+		public static event Action VideoReady;
 
 		public static void CacheInterstitial()
 		{
@@ -31,6 +35,10 @@ namespace MelriLor.Advertising
 			if (s_video == null || s_video.State != Video.AdState.Ready)
 			{
 				s_video = new Video(placement, NetworkState.CurrentState == NetworkState.Status.Online);
+				if (s_video.State == Video.AdState.Ready)
+				{
+					MelriLor.PCubed.NextFrame.Post(() => { if (VideoReady != null) VideoReady(); });
+				}
 			}
 		}
 

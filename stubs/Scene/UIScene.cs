@@ -30,6 +30,7 @@ public static class UIScene
         { "AudioToggles.ToggleMusic", "MusicOnButton MusicOffButton" }, { "AudioToggles.ToggleSound", "SoundOnButton SoundOffButton" },
         { "UIInboxEntry.OnButtonPress", "m_collectButton" }, { "UIStoreProduct._Purchase", "m_button" }, { "UINativeAd._OnClick", "m_button" },
         { "GarageScreen._OnToggle_ToggleReplayRecordingEnabled", "ReplayKitButton" },
+        { "UICloudConflictPopup._OnButtonClick_ConfirmedChoice", "ConfirmationButton" },
     };
 
     // Fields whose object, and handlers whose button, the scene built under another field's object, the one the code
@@ -41,7 +42,10 @@ public static class UIScene
         { "UIPerkSlot.m_unlockPrice", "m_lockedParent" }, { "UIPowerUpItem.m_stageText", "m_stagesParent" },
         { "UISkinSelector.FreePerkPanelText", "FreePerkPanel" }, { "UISkinSelector.FastUnlockPrice", "FastUnlockButton" },
         { "UICloudConflictPopup._OnButtonClick_UseLocal", "LocalInfo" }, { "UICloudConflictPopup._OnButtonClick_UseServer", "PCubedInfo" },
-        { "UICloudConflictPopup._OnButtonClick_UseCloud", "CloudInfo" },
+        { "UICloudConflictPopup._OnButtonClick_UseCloud", "CloudInfo" }, { "UICloudConflictPopup.LocalInfo", "ConflictObj" },
+        { "UICloudConflictPopup.PCubedInfo", "ConflictObj" }, { "UICloudConflictPopup.CloudInfo", "ConflictObj" },
+        { "UICloudConflictPopup.ConfirmationInfo", "ConfirmationObj" }, { "UICloudConflictPopup.ConfirmationButton", "ConfirmationObj" },
+        { "UICloudConflictPopup._OnButtonClick_GoBackToConflict", "ConfirmationObj" },
         { "UIDailyMissionRewardIcon.CurrencyIcon", "CurrencyIconParent" },
     };
 
@@ -306,9 +310,11 @@ public static class UIScene
         accelerator.Product = Product(accelerator.gameObject, "Accelerator", "coin_doubler");
 
         UICloudConflictPopup conflict = popups.GetComponentInChildren<UICloudConflictPopup>(true);
+        conflict.ConflictObj = Child(conflict.gameObject, "ConflictObj");
+        conflict.ConfirmationObj = Child(conflict.gameObject, "ConfirmationObj");
         foreach (string info in new[] { "LocalInfo", "PCubedInfo", "CloudInfo", "ConfirmationInfo" })
         {
-            typeof(UICloudConflictPopup).GetField(info).SetValue(conflict, Child(conflict.gameObject, info).AddComponent<UIConflictedCloudSave>().gameObject);
+            typeof(UICloudConflictPopup).GetField(info).SetValue(conflict, Child(Under(conflict, info, conflict.gameObject), info).AddComponent<UIConflictedCloudSave>().gameObject);
         }
 
         UIDailyMissionRewardPopUp reward = popups.GetComponentInChildren<UIDailyMissionRewardPopUp>(true);

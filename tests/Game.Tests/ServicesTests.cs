@@ -250,7 +250,7 @@ public class ServicesTests : IDisposable
 	}
 
 	[Fact]
-	public void ATournamentPrizeAtTierTwoProgressesThePrizeTierAchievements()
+	public void ATournamentPrizeAtTierTwoIsShownWholeAndProgressesThePrizeTierAchievements()
 	{
 		// The player comes second in this week's tournament, and a week later it is over.
 		Type[] inbox = { typeof(OnlineState), typeof(PCubedMessageReceiver), typeof(InboxManager), typeof(LeaderboardManager) };
@@ -272,6 +272,7 @@ public class ServicesTests : IDisposable
 		InboxManager.Instance.ApplyMessageEffect(InboxManager.Instance.CurrentGameMessages.Find(message => message.Type == Inbox.GameMessageType.LeaderboardReward));
 		PlayerLoop.Run(0.2f);
 		Assert.Equal("2,500", Array.Find(ui.HUD.GetComponentsInChildren<UnityEngine.UI.Text>(true), text => text.name == "coinText").text);  // shown with the prize
+		Assert.Equal("2,500 coins   50 shards", ui.GetComponentInChildren<UILeaderboardRewardPopup>(true).PrizesText.text);
 		Singleton<AchievementsManager>.Instance.OnGameEnd();
 		Assert.True(Singleton<AchievementsManager>.Instance.GetAchievementState("prize_tier_2").IsComplete());
 	}

@@ -249,6 +249,23 @@ public class UITests : IDisposable
 		return played;
 	}
 
+	[Fact]
+	public void SkippingTheResultsWhileTheCoinsCountStopsTheCountingSound()
+	{
+		BuildScene();
+		StartRun();
+		m_game.RunStatTracker.UpdateCoinsCollectedCount(40);
+		m_ui.RunScreen._CrashShip();
+		for (int i = 0; i < 600 && !Playing("CoinCountLoop"); i++)
+			PlayerLoop.Step();
+		Assert.True(Playing("CoinCountLoop"));
+
+		m_ui.ResultsScreen._Skip();
+		PlayerLoop.Run(1f);
+
+		Assert.False(Playing("CoinCountLoop"));
+	}
+
 	void StartRun()
 	{
 		m_ui.PerksScreen._StartRun();
@@ -394,6 +411,36 @@ public class UITests : IDisposable
 		Tap(selector.IAPButton.GetComponent<UnityEngine.UI.Button>());
 
 		Assert.False(selector.IAPButton.activeInHierarchy);
+	}
+
+	[Fact]
+	public void TheCloudConflictIsConfirmedOnlyOnceASaveIsChosen()
+	{
+		BuildScene();
+		UICloudConflictPopup conflict = PopupManager.Instance.OpenPopup<UICloudConflictPopup>();
+		conflict.UpdateInfo(null, CloudSaveHelper.GenerateClientConflictInfo());
+		PlayerLoop.Run(1f);
+		Assert.False(conflict.ConfirmationButton.activeInHierarchy);
+
+		Tap(conflict.CloudInfo.GetComponentInChildren<UnityEngine.UI.Button>());
+
+		Assert.True(conflict.ConfirmationButton.activeInHierarchy);
+		Assert.False(conflict.CloudInfo.activeInHierarchy);
+	}
+
+	[Fact]
+	public void TheStoresVideoButtonIsBackOnceTheNextVideoIsCached()
+	{
+		Application.platform = RuntimePlatform.Android;
+		BuildScene();
+		StorePopup store = PopupManager.Instance.OpenPopup<StorePopup>();
+		PlayerLoop.Run(1f);
+		UnityEngine.UI.Button video = store.transform.Find("_OnButtonClick_WatchVideo").GetComponent<UnityEngine.UI.Button>();
+
+		Tap(video);
+
+		Assert.Equal(RemoteConfigManager.Instance.Settings.VideoAdRewardValue, Profile.PlayerProfile.HardCurrency.Current);
+		Assert.True(video.interactable);
 	}
 
 	// The texts shown on and under a component, one string.
