@@ -101,9 +101,7 @@ public class UITests : IDisposable
 		Assert.Equal(NUFManager.NUFState.Nuw_TransitionToWorld, NUFManager.Instance.State);
 
 		// Back in the hangar after the first run, the player picks a name.
-		m_ui.PerksScreen._StartRun();
-		for (int i = 0; i < 300 && m_game.State != Game.GameState.Run; i++)
-			PlayerLoop.Step();
+		StartRun();
 		m_ui.RunScreen._CrashShip();
 		for (int i = 0; i < 600 && m_ui.Transitioner.CurrentScreen != m_ui.ResultsScreen; i++)
 			PlayerLoop.Step();
@@ -227,10 +225,7 @@ public class UITests : IDisposable
 	// Launches a run from the garage, collects 40 coins (and the shards given), crashes, and lists the results phases as they play.
 	List<string> RunAndCrash(int shards = 0)
 	{
-		m_ui.PerksScreen._StartRun();
-		for (int i = 0; i < 300 && m_game.State != Game.GameState.Run; i++)
-			PlayerLoop.Step();
-		Assert.Equal(Game.GameState.Run, m_game.State);
+		StartRun();
 		Assert.Same(m_ui.RunScreen, m_ui.Transitioner.CurrentScreen);
 		m_game.RunStatTracker.UpdateCoinsCollectedCount(40);
 		m_game.RunStatTracker.UpdateShardCollectedCount(shards);
