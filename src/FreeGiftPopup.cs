@@ -1,3 +1,4 @@
+using System.Linq;
 using MelriLor.Core;
 using UnityEngine.UI;
 
@@ -6,7 +7,7 @@ public class FreeGiftPopup : UIPopup
 {
     public Text Title;
     public Text Message;
-    public UIResultsRewardGroup RewardGroup;
+    public Text PrizesText;
 
     private GameMessage m_message;
 
@@ -21,7 +22,7 @@ public class FreeGiftPopup : UIPopup
         m_message = message;
         Title.text = message.Title;
         Message.text = message.Text;
-        RewardGroup.Initialise(message.Rewards);
+        PrizesText.text = string.Join("   ", message.Rewards.Select(PrizeTierScreen.PrizeText).ToArray());
     }
 
     public void _Collect()

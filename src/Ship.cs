@@ -481,6 +481,7 @@ public class Ship : MonoBehaviour
         GetComponent<ShipEngineSounds>().EngineWhine.Volume = 0f;
         GetComponent<ShipEngineSounds>().EngineBass.Volume = 0f;
 
+        Singleton<AudioManager>.Instance.StopManagedSFX(Singleton<FRAudioLibrary>.Instance.ShipScrapeSFX, true);  // as ShipCollider does for its own crash
         Singleton<AudioManager>.Instance.PlaySFX(CrashSFX);
         Singleton<AudioManager>.Instance.PlayManagedSFX(DebrisSFX, false);
         Singleton<PowerUpManager>.Instance.RemoveAnyPowerUps();

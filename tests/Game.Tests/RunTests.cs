@@ -447,6 +447,26 @@ public class RunTests : IDisposable
 	}
 
 	[Fact]
+	public void AShipThePursuerCatchesWhileItScrapesAWallLeavesNoScrapingSound()
+	{
+		StartRun();
+		Steer(-1f, 0.47f);
+		PlayerLoop.Run(4f);
+		Rewired.ReInput.players.GetPlayer(0).SetAxis("Move Horizontal", -1f);
+		PlayerLoop.Run(1f);
+		Assert.True(Scraping());
+
+		RunUntilCrash(60f);
+		Assert.True(m_game.RunStatTracker.DeathByPursuer);
+		Assert.False(Scraping());
+	}
+
+	static bool Scraping()
+	{
+		return Array.Exists(AudioManager.Instance.GetComponentsInChildren<AudioSource>(), s => s.isPlaying && s.clip != null && s.clip.name == "Scrape");
+	}
+
+	[Fact]
 	public void TheGemsPowerUpsShardsCountInTheRunsShards()
 	{
 		StartRun();

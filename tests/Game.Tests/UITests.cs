@@ -349,6 +349,8 @@ public class UITests : IDisposable
 
 		Assert.Equal(3, entries.Count);  // the server's welcome gift, the offline welcome coins and shards, the skin gift
 		Assert.True(entries.TrueForAll(e => e.gameObject.activeInHierarchy));
+		Tap(entries[1].CollectButton);  // the welcome gift's popup shows each of its rewards
+		Assert.Equal("1,000 coins   10 shards", PopupManager.Instance.GetPopup<FreeGiftPopup>().PrizesText.text);
 		Tap(entries[0].CollectButton);
 		Assert.Equal(50, Profile.PlayerProfile.HardCurrency.Current);
 	}
