@@ -1,4 +1,3 @@
-using System.Linq;
 using MelriLor.Core;
 using UnityEngine.UI;
 
@@ -22,7 +21,7 @@ public class FreeGiftPopup : UIPopup
         m_message = message;
         Title.text = message.Title;
         Message.text = message.Text;
-        PrizesText.text = string.Join("   ", message.Rewards.Select(PrizeTierScreen.PrizeText).ToArray());
+        PrizesText.text = PrizeTierScreen.PrizesText(message.Rewards);
     }
 
     public void _Collect()

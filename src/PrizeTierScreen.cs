@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using MelriLor.Core;
 using UnityEngine;
 using UnityEngine.UI;
@@ -42,6 +43,12 @@ public class PrizeTierScreen : UIScreen
     {
         Skin kit = SkinRewardUtilities.GetSkinReward(reward);
         return UILocalise.GetLocalizedString("ID_REWARD_" + reward.Type.ToString().ToUpperInvariant(), kit != null ? kit.LocalisedName : Utilities.FormatCurrency(reward.DataInt));
+    }
+
+    // Prizes side by side, each as the tiers list it.
+    public static string PrizesText(IEnumerable<GameReward> rewards)
+    {
+        return string.Join("   ", rewards.Select(PrizeText).ToArray());
     }
 
     private void Populate()

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using MelriLor.Core;
 using UnityEngine.UI;
 
@@ -30,7 +29,7 @@ public class UILeaderboardRewardPopup : UIPopup
             RankIcon.UpdateIcon(rewardTier);
         }
 
-        PrizesText.text = string.Join("   ", (rewards ?? new List<GameReward>()).Select(PrizeTierScreen.PrizeText).ToArray());
+        PrizesText.text = PrizeTierScreen.PrizesText(rewards ?? new List<GameReward>());
         UIController.Instance.HUD.GarageCurrencyDisplay.ActivateRewards(rewards);  // the HUD held the old amounts until the prize is shown
         PerkPackGroup.gameObject.SetActive(perkPackRewards != null && perkPackRewards.Count > 0);
         if (perkPackRewards != null)

@@ -454,16 +454,11 @@ public class RunTests : IDisposable
 		PlayerLoop.Run(4f);
 		Rewired.ReInput.players.GetPlayer(0).SetAxis("Move Horizontal", -1f);
 		PlayerLoop.Run(1f);
-		Assert.True(Scraping());
+		Assert.True(UITests.Playing("Scrape"));
 
 		RunUntilCrash(60f);
 		Assert.True(m_game.RunStatTracker.DeathByPursuer);
-		Assert.False(Scraping());
-	}
-
-	static bool Scraping()
-	{
-		return Array.Exists(AudioManager.Instance.GetComponentsInChildren<AudioSource>(), s => s.isPlaying && s.clip != null && s.clip.name == "Scrape");
+		Assert.False(UITests.Playing("Scrape"));
 	}
 
 	[Fact]

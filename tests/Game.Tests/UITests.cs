@@ -355,7 +355,7 @@ public class UITests : IDisposable
 		Assert.Equal(50, Profile.PlayerProfile.HardCurrency.Current);
 	}
 
-	static bool Playing(string clip)
+	internal static bool Playing(string clip)
 	{
 		return Array.Exists(AudioManager.Instance.GetComponentsInChildren<AudioSource>(), s => s.isPlaying && s.clip != null && s.clip.name == clip);
 	}
