@@ -176,6 +176,15 @@ public class ResultsScreen : UIScreen
 
         m_distancePhase.Initialise(distance, tracker.GreatestDistance, m_countUpDuration);
 
+        levels.AddExperience(experience);
+        m_levelsGained = PlayerProfile.Experience.CurrentLevel - startLevel;
+        m_experienceBar.InitialiseAnimation(startLevel, startExperience, experience, m_levelsGained, m_countUpDuration);
+
+        for (int level = startLevel + 1; level <= PlayerProfile.Experience.CurrentLevel; ++level)
+        {
+            Singleton<RewardHandler>.Instance.ActivateRewards(levels.GetRewardsFromLevel(level), false, false, false, true, "levelup");
+        }
+
         m_coinsPhase.CurrencyHUD.text = PlayerProfile.SoftCurrency.Current.ToString();
         m_coinsPhase.PremiumHUD.text = PlayerProfile.HardCurrency.Current.ToString();
         m_coinsPhase.Initialise(coins, m_countUpDuration, Singleton<PremiumManager>.Instance.CoinDoublerActive);
@@ -191,15 +200,6 @@ public class ResultsScreen : UIScreen
             PlayerProfile.GameStatistics.SetGreatestDistance(distance);
         }
         PlayerProfile.GameStatistics.HighScoreSet(newBest);
-
-        levels.AddExperience(experience);
-        m_levelsGained = PlayerProfile.Experience.CurrentLevel - startLevel;
-        m_experienceBar.InitialiseAnimation(startLevel, startExperience, experience, m_levelsGained, m_countUpDuration);
-
-        for (int level = startLevel + 1; level <= PlayerProfile.Experience.CurrentLevel; ++level)
-        {
-            Singleton<RewardHandler>.Instance.ActivateRewards(levels.GetRewardsFromLevel(level), false, false, false, true, "levelup");
-        }
 
         int nextLevel = PlayerProfile.Experience.CurrentLevel + 1;
         if (levels.PlayerAtMaxLevel)

@@ -222,6 +222,21 @@ public class UITests : IDisposable
 		Assert.Equal(Profile.PlayerProfile.HardCurrency.Current.ToString(), m_ui.ResultsScreen.GetComponentInChildren<ResultsCurrencyShardPhase>().ShardHUD.text);
 	}
 
+	[Fact]
+	public void TheResultsCountFromTotalsThatHoldTheLevelUpsShards()
+	{
+		BuildScene();
+		Profile.PlayerProfile.Experience.CurrentLevel = 3;
+		Profile.PlayerProfile.Experience.Experience = 23;  // level 4 takes 23 and pays 10 shards (Data/LevelingData)
+		int shards = Profile.PlayerProfile.HardCurrency.Current;
+
+		RunAndCrash();
+
+		Assert.Equal(4, Profile.PlayerProfile.Experience.CurrentLevel);
+		Assert.Equal((shards + 10).ToString(), m_ui.ResultsScreen.GetComponentInChildren<ResultsCurrencyShardPhase>().ShardHUD.text);
+		Assert.Equal((shards + 10).ToString(), m_ui.ResultsScreen.GetComponentInChildren<ResultsCurrencyPhase>().PremiumHUD.text);
+	}
+
 	// Launches a run from the garage, collects 40 coins (and the shards given), crashes, and lists the results phases as they play.
 	List<string> RunAndCrash(int shards = 0)
 	{
