@@ -151,7 +151,7 @@ public class ExperienceBar : MonoBehaviour
         {
             for (int i = 0; i < m_experienceEarned.Count; ++i)
             {
-                float pct = m_experienceEarned[i].Duration / totalDurationPreNormalise;
+                float pct = totalDurationPreNormalise > 0.0f ? m_experienceEarned[i].Duration / totalDurationPreNormalise : 1.0f / m_experienceEarned.Count;
                 m_experienceEarned[i].Duration = duration * pct;
             }
         }

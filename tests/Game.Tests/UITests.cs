@@ -237,6 +237,20 @@ public class UITests : IDisposable
 		Assert.Equal((shards + 10).ToString(), m_ui.ResultsScreen.GetComponentInChildren<ResultsCurrencyPhase>().PremiumHUD.text);
 	}
 
+	[Fact]
+	public void ARunThatEarnsNoExperienceLeavesTheBarWhereItWasAndDoneWithIt()
+	{
+		BuildScene();
+		RunAndCrash();  // crashed as it starts: no distance, no experience
+		PlayerLoop.Run(3f);
+		ExperienceBar bar = m_ui.ResultsScreen.GetComponentInChildren<ExperienceBar>();
+		Assert.Equal(0f, bar.SliderValue);
+
+		Profile.PlayerProfile.Experience.Experience = 1;
+		bar.Reset();  // as a finished cloud save does
+		Assert.True(bar.SliderValue > 0f);
+	}
+
 	// Launches a run from the garage, collects 40 coins (and the shards given), crashes, and lists the results phases as they play.
 	List<string> RunAndCrash(int shards = 0)
 	{
