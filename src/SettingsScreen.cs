@@ -307,6 +307,7 @@ public class SettingsScreen : UIScreen
 		while (settingsOpts.alpha > 0f)
 		{
 			yield return null;
+			if (!m_OnResolutionOptions) { yield break; } // closed while fading in: the closing fade goes on from here
 			settingsOpts.alpha -= 2.0f * Time.unscaledDeltaTime;
 
 			resoOpts.alpha = 1 - settingsOpts.alpha;
@@ -333,6 +334,7 @@ public class SettingsScreen : UIScreen
 		while (resoOpts.alpha > 0f)
 		{
 			yield return null;
+			if (m_OnResolutionOptions) { yield break; } // opened again while fading out
 			resoOpts.alpha -= 2.0f * Time.unscaledDeltaTime;
 			settingsOpts.alpha = 1 - resoOpts.alpha;
 		}

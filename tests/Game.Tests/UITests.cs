@@ -531,6 +531,24 @@ public class UITests : IDisposable
 	}
 
 	[Fact]
+	public void BackWhileTheResolutionsFadeInFadesThemOutAndTheSettingsBackIn()
+	{
+		BuildScene();
+		m_ui.GarageScreen._TransitionToSettings();
+		PlayerLoop.Run(1f);
+		SettingsScreen settings = m_ui.SettingsScreen;
+		settings.OnResolutionsOptionsClicked();
+		PlayerLoop.Step();
+
+		settings._OnButtonClick_TransitionBack();
+		PlayerLoop.Run(2f);
+
+		Assert.True(settings.settingsOpts.interactable);
+		Assert.Equal(1f, settings.settingsOpts.alpha);
+		Assert.Equal(0f, settings.resoOpts.alpha);
+	}
+
+	[Fact]
 	public void WithBonusMissionsOffTheNextStageBeginsOnceTheLadderRewardIsCollected()
 	{
 		DailyMissionManager manager = CollectTheDaysMissions();
