@@ -86,6 +86,7 @@ public class UIDailyMissionPopulator : MonoBehaviour
             entryObj.transform.SetAsLastSibling();
 
             m_missionEntries.Add(entryObj.GetComponent<UIDailyMission>());
+            missionSelectables.Add(m_missionEntries[i].CollectButton);
         }
 
         PopulatedSelectableAnimationTriggerToggler triggerProc = GetComponent<PopulatedSelectableAnimationTriggerToggler>();

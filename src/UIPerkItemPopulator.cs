@@ -56,6 +56,7 @@ public class UIPerkItemPopulator : MonoBehaviour
             perkItem.ResetState(isUpgradedPerk);
 
             m_perksItems.Add(perkItem);
+            selectables.Add(perkGo.GetComponentInChildren<Selectable>());
         }
 
         m_perkItemTemplate.gameObject.SetActive(false);
