@@ -44,7 +44,7 @@ public class CenteringScrollRect : ScrollRect
         // Work out target position
         Vector3 launchVelocity = new Vector3(velocity.x, velocity.y );
         Vector3 targetDelta = launchVelocity * 0.5f;
-        Vector3 targetPos = content.transform.localPosition + targetDelta + CenterOffset;
+        Vector3 targetPos = content.transform.localPosition + targetDelta - CenterOffset;
 
         // Find closest child to that target position
         float closestDist = float.MaxValue;
@@ -67,7 +67,8 @@ public class CenteringScrollRect : ScrollRect
         }
 
         // Spring to that
-        SetTarget(content.transform.GetChild(closestIndex));
+        if (content.transform.childCount > 0)
+            SetTarget(content.transform.GetChild(closestIndex));
     }
 
     void Update()

@@ -20,7 +20,7 @@ public class ForceTouchManager : Singleton<ForceTouchManager>
 
 	public bool DeviceHasForceTouchSupport
 	{
-		get { return Application.platform == RuntimePlatform.IPhonePlayer; }
+		get { return Application.platform == RuntimePlatform.IPhonePlayer && Input.touchPressureSupported; }
 	}
 
 	public bool ForceTouchEnabled()

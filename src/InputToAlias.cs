@@ -104,7 +104,7 @@ public class InputToAlias : MonoBehaviour
 
 		if (IsNameValid)
 		{
-			UserAlias.Instance.ChangeAlias(m_userText.text);
+			UserAlias.Instance.ChangeAlias(InputText);
 		}
 		else if (PrePopulate)
 		{

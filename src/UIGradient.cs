@@ -47,7 +47,7 @@ public class UIGradient : BaseMeshEffect
 
         float uiElementHeight = topY - bottomY;
 
-        for (int i = nCount- 1; i >= nCount - 6; i--)
+        for (int i = nCount- 1; i >= 0; i--)
         {
             UIVertex uiVertex = vertices[i];
             uiVertex.color = Color.Lerp(m_bottomColor, m_topColor, (uiVertex.position.y - bottomY) / uiElementHeight);

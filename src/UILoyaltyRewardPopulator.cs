@@ -46,11 +46,12 @@ public class UILoyaltyRewardPopulator : MonoBehaviour
         {
             if (m_qeuedHardRefresh)
             {
-                RefreshUI();
+                RefreshUI(true);
+                m_qeuedHardRefresh = false;
             }
             else
             {
-                RefreshUI(true);
+                RefreshUI();
             }
         }
 

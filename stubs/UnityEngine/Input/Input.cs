@@ -15,6 +15,7 @@ namespace UnityEngine
 		static Touch? s_touch;
 
 		public static int touchCount { get { return s_touch.HasValue ? 1 : 0; } }
+		public static bool touchPressureSupported { get { return true; } }  // the start's finger has a pressure
 
 		public static Touch GetTouch(int index)
 		{
