@@ -6,7 +6,7 @@ public class CustomTransitionButton : Button
 {
     private void Update()
     {
-        if (Singleton<IOSControllerManager>.Instance.ControllersEnabled && UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject == gameObject)
+        if (Singleton<IOSControllerManager>.Instance.ControllersEnabled && UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject == gameObject && currentSelectionState == SelectionState.Highlighted)
         {
             DoStateTransition(SelectionState.Highlighted, true);
         }

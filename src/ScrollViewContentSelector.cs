@@ -47,7 +47,7 @@ public class ScrollViewContentSelector : MonoBehaviour
             int index = newTransformToSnapTo.GetSiblingIndex();
             if (index > 0)
             {
-                index += IndexOffset;
+                index = Mathf.Min(index + IndexOffset, newTransformToSnapTo.parent.childCount - 1);
             }
             m_scrollrect.SnapToTarget(newTransformToSnapTo.parent.GetChild(index), spacing);
         }
@@ -86,7 +86,7 @@ public class ScrollViewContentSelector : MonoBehaviour
                 int index = newTransformToSnapTo.GetSiblingIndex();
                 if (index > 0)
                 {
-                    index += IndexOffset;
+                    index = Mathf.Min(index + IndexOffset, newTransformToSnapTo.parent.childCount - 1);
                 }
 
                 m_scrollrect.SnapToTarget(newTransformToSnapTo.parent.GetChild(index), spacing);
@@ -100,7 +100,7 @@ public class ScrollViewContentSelector : MonoBehaviour
                 int index = newTransformToSnapTo.GetSiblingIndex();
                 if (index > 0)
                 {
-                    index += IndexOffset;
+                    index = Mathf.Min(index + IndexOffset, newTransformToSnapTo.parent.childCount - 1);
                 }
 
                 m_scrollrect.SnapToTarget(newTransformToSnapTo.parent.GetChild(index), spacing);

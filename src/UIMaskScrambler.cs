@@ -36,7 +36,7 @@ public class UIMaskScrambler : MonoBehaviour
         for(int i = 0; i < m_numSpriteFrames; i++) 
 		{
 			Rect rect = mask_image.sprite.rect;
-			Vector2 piv = mask_image.sprite.pivot;
+			Vector2 piv = new Vector2(mask_image.sprite.pivot.x / rect.width, mask_image.sprite.pivot.y / rect.height);
             float originalWidth = mask_image.sprite.rect.xMax - mask_image.sprite.rect.xMin;
    			rect.xMin =  Random.Range(0.0f, originalWidth * m_maxSpritePixelOffsetX);
             rect.xMax =  Random.Range(originalWidth * (1.0f - m_maxSpritePixelOffsetX), rect.xMax);

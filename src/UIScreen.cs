@@ -177,7 +177,7 @@ public class UIScreen : MonoBehaviour
 		if (m_timeElapsed < SelectAfterTime)
 		{
 			m_timeElapsed += Time.deltaTime;
-			if (m_timeElapsed > SelectAfterTime)
+			if (m_timeElapsed >= SelectAfterTime)
 			{
 				EventSystem.current.SetSelectedGameObject(m_itemToSelect);
 				Animator anim = m_itemToSelect.GetComponent<Animator>();

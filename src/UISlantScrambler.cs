@@ -12,6 +12,8 @@ public class UISlantScrambler : MonoBehaviour
     [SerializeField]
     private float m_slant = 3f;
 
+    private Material m_material;
+
     public float GetSlant()
     {
         return m_slant;
@@ -25,7 +27,9 @@ public class UISlantScrambler : MonoBehaviour
             return;
         }
 
-        uiElement.material = new Material(Shader.Find("Custom/UI/UIAlphaBlendShear"));
+        if (m_material == null)
+            m_material = new Material(Shader.Find("Custom/UI/UIAlphaBlendShear"));
+        uiElement.material = m_material;
     }
 
     public void SetSlant(float new_slant, bool from_bottom)
