@@ -122,12 +122,13 @@ public static class Placeholders
 					continue;
 				object value = f.GetValue(target);
 				int count, had = value is IList ? ((IList)value).Count : 0;
-				if (uses.Indexed.TryGetValue(f, out count) && had < count && f.FieldType.IsArray)
+				if (uses.Indexed.TryGetValue(f, out count) && had < count && (f.FieldType.IsArray || f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)))
 				{
-					Array array = Array.CreateInstance(f.FieldType.GetElementType(), count);
+					Type element = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.GetGenericArguments()[0];
+					Array array = Array.CreateInstance(element, count);
 					for (int i = 0; i < count; i++)
-						array.SetValue(i < had ? ((IList)value)[i] : Make(f.FieldType.GetElementType(), f.Name + i, host, uses, depth), i);
-					f.SetValue(target, array);
+						array.SetValue(i < had ? ((IList)value)[i] : Make(element, f.Name + i, host, uses, depth), i);
+					f.SetValue(target, f.FieldType.IsArray ? array : Activator.CreateInstance(f.FieldType, array));
 				}
 				else if (value is Object ? (Object)value != null : value != null)
 				{

@@ -147,7 +147,7 @@ public static class Program
 					takesArg = h.Call != null && h.Call.Method.GetParameters().Length == 1 && !(s is Toggle);
 					break;
 				}
-		Selectable chosen = takesArg ? (found.Count > 0 ? found[0] : null) : Choose(found, arg);
+		Selectable chosen = takesArg ? found[found.Count - 1] : Choose(found, arg);  // the one found last, which takes the argument
 		if (chosen == null)
 		{
 			Console.WriteLine("Error: no active button calls " + handler + (found.Count > 1 ? " (" + found.Count + " do: say which, by index or by a text it shows)" : ""));
