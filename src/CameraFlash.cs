@@ -49,7 +49,7 @@ public class CameraFlash : MonoBehaviour
 
     void OnCameraFlash(float duration, float intensity)
     {
-        if (!this.enabled)
+        if (this.enabled)
         {
             return;
         }

@@ -86,7 +86,7 @@ public class CameraLargeObjects : MonoBehaviour
         GameEventManager.Instance.ActivatePending += OnActivatePending;
 	}
 
-    void Destroy()
+    void OnDestroy()
     {
         GameEventManager.Instance.ActivatePending -= OnActivatePending;
     }

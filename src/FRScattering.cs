@@ -189,6 +189,7 @@ public class FRScattering : MonoBehaviour {
     //Any particle effects?
     private void CalculateSunAttenuation(float fTheta, int nTurbidity=2)
     {
+        fTheta = Mathf.Min(fTheta, Mathf.PI * 0.5f);
         float m = 0.04608365822050f * nTurbidity- 0.04586025928522f;
         float tauR, tauA;
         float[] attenuation = new float[3];

@@ -104,7 +104,7 @@ public class GraphicsManager : MonoBehaviour
 		}
 	}
 
-	void Destroy()
+	void OnDestroy()
 	{
 		if(UIController.Instance != null)
 		{

@@ -3,6 +3,7 @@ using UnityEngine;
 /// <summary>
 /// One jagged bolt of the boost-charge lightning, from this object to its end point, redrawn at random while active.
 /// </summary>
+[RequireComponent(typeof(LineRenderer))]
 public class LightningLineEffect : MonoBehaviour
 {
     [SerializeField]
@@ -18,11 +19,15 @@ public class LightningLineEffect : MonoBehaviour
     private float m_redrawInterval = 0.05f;
 
     private Vector3[] m_points;
+    private LineRenderer m_line;
     private float m_redrawTimer;
 
     public void Initialise()
     {
         m_points = new Vector3[Mathf.Max(m_segments, 1) + 1];
+        m_line = GetComponent<LineRenderer>();
+        m_line.useWorldSpace = false;
+        m_line.SetVertexCount(m_points.Length);
         Redraw();
     }
 
@@ -54,5 +59,6 @@ public class LightningLineEffect : MonoBehaviour
             }
             m_points[i] = point;
         }
+        m_line.SetPositions(m_points);
     }
 }

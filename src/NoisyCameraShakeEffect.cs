@@ -42,7 +42,7 @@ public class NoisyCameraShakeEffect : CameraShakeEffect
 
     void MoveTowardTarget()
     {
-        shake_rotation = Quaternion.RotateTowards(m_initialQuaternion, m_targetRotation, m_speed * Time.deltaTime);
+        shake_rotation = Quaternion.RotateTowards(shake_rotation, m_targetRotation, m_speed * Time.deltaTime);
     }
 
     void MoveToDefaultPosition()

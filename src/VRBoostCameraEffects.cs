@@ -21,12 +21,13 @@ public class VRBoostCameraEffects : MonoBehaviour
     {
 		if(Ship.Instance == null)
         {
+            enabled = false;
             return;
         }
 
         m_shipRigidBody = Ship.Instance.Rigidbody;
 
-        VRRunCamera vrRunCamera = (VRRunCamera)Game.Instance.RunCamera;
+        VRRunCamera vrRunCamera = Game.Instance.RunCamera as VRRunCamera;
         if (vrRunCamera != null)
         {
             m_camAnchorPoint = vrRunCamera.GetCameraTargetAnchor();

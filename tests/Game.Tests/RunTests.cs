@@ -470,4 +470,101 @@ public class RunTests : IDisposable
 
 		Assert.Equal(2, (int)m_game.RunStatTracker.HardCurrencyAccumulated);
 	}
+
+	// ---- the run's cameras, lighting and effects ----
+
+	[Fact]
+	public void ACrashFlashesTheRunCameraAndTheFlashFades()
+	{
+		StartRun();
+		FRPostEffectsOverlays overlays = m_game.RunCamera.Camera.GetComponent<FRPostEffectsOverlays>();
+		m_game.SetState(Game.GameState.Crash);
+		PlayerLoop.Step();
+		Assert.InRange(overlays.m_screenOverlay.intensity, 1f, 2f);
+		Assert.Equal(FRScreenOverlaySettings.OverlayBlendMode.Additive, overlays.m_screenOverlay.blendMode);
+		PlayerLoop.Run(0.5f);
+		Assert.Equal(0f, overlays.m_screenOverlay.intensity);
+	}
+
+	[Fact]
+	public void ARunStartsWhenTheRelativeOriginHasNoSkyDome()
+	{
+		BuildScene();
+		UnityEngine.Object.Destroy(m_game.RelativeOrigin.transform.Find("Sky Dome").gameObject);
+		PlayerLoop.Step();
+		BeginRun();
+	}
+
+	[Fact]
+	public void ANoisyCameraShakeKeepsTurningTheCameraTowardItsTargets()
+	{
+		UnityEngine.Random.InitState(7);
+		Transform shake = new GameObject("Shake").AddComponent<CameraShake>().transform;
+		GameEventManager.Instance.CameraShakeNoisy(1f, 100f);
+		PlayerLoop.Run(0.1f);
+		Quaternion before = shake.localRotation;
+		PlayerLoop.Step();
+		Assert.True(Quaternion.Angle(before, shake.localRotation) > 0.1f);
+	}
+
+	[Fact]
+	public void TheVRBoostCameraEffectTurnsItselfOffWithoutAShipOrAVRRunCamera()
+	{
+		Assert.False(new GameObject("VRBoost").AddComponent<VRBoostCameraEffects>().enabled);
+		BuildScene();
+		Assert.False(new GameObject("VRBoost").AddComponent<VRBoostCameraEffects>().enabled);
+	}
+
+	[Fact]
+	public void ADestroyedGraphicsManagerStopsListeningToTheGame()
+	{
+		BuildScene();
+		GraphicsManager graphics = UnityEngine.Object.FindObjectOfType<GraphicsManager>();
+		UnityEngine.Object.Destroy(graphics.gameObject);
+		PlayerLoop.Step();
+		Assert.DoesNotContain(GameEventManager.Instance.StateChanged.GetInvocationList(), h => h.Target == (object)graphics);
+	}
+
+	[Fact]
+	public void ADestroyedLargeObjectsCameraLeavesTheNextSetsObjectsOnTheirLayers()
+	{
+		GameObject view = new GameObject("Camera");
+		view.tag = "MainCamera";
+		view.AddComponent<Camera>();
+		CameraLargeObjects large = view.AddComponent<CameraLargeObjects>();
+		PlayerLoop.Step();
+		UnityEngine.Object.Destroy(large);
+		PlayerLoop.Step();
+		GameObject rock = new GameObject("Rock");
+		rock.AddComponent<MeshRenderer>();
+		rock.AddComponent<LargeObject>();
+		GameEventManager.Instance.ActivatePending += set => { };
+		GameEventManager.Instance.ActivatePending(new TileSet(rock, null, 2));
+		Assert.Equal(0, rock.layer);
+	}
+
+	[Fact]
+	public void AtNightTheScatteringSunColourAndAttenuationAreNumbers()
+	{
+		TOD_Sky sky = new GameObject("Sky").AddComponent<TOD_Sky>();
+		sky.Cycle.Hour = 0f;
+		FRScattering scattering = new GameObject("Scattering").AddComponent<FRScattering>();
+		PlayerLoop.Step();
+		Assert.False(float.IsNaN(scattering.m_SunColour.r));
+		Assert.False(float.IsNaN(Shader.GetGlobalVector("FRAttenuation").x));
+	}
+
+	[Fact]
+	public void TheBoostChargeBoltsAreDrawnFromTheShipToTheirEndsAndRedrawnWhileShown()
+	{
+		BuildScene();
+		BoostChargeEffect charge = m_game.Ship.Effects.BoostCharges[0];
+		LineRenderer bolt = charge.GetComponentInChildren<LineRenderer>(true);
+		Assert.Equal(Vector3.zero, bolt.GetPosition(0));
+		Assert.Equal(new Vector3(0f, 0f, -10f), bolt.GetPosition(8));
+		Vector3 middle = bolt.GetPosition(4);
+		charge.Enable(false);
+		PlayerLoop.Run(0.1f);
+		Assert.NotEqual(middle, bolt.GetPosition(4));
+	}
 }
