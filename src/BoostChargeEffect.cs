@@ -45,7 +45,7 @@ public class BoostChargeEffect : MonoBehaviour
         {
             GameObject lineEffectObject = Object.Instantiate<GameObject>(m_superChargeLineEffectOriginal.gameObject);
             lineEffectObject.transform.parent = transform;
-            lineEffectObject.transform.localPosition = m_lineEffectOriginal.transform.localPosition;
+            lineEffectObject.transform.localPosition = m_superChargeLineEffectOriginal.transform.localPosition;
             LightningLineEffect lineEffect = lineEffectObject.GetComponent<LightningLineEffect>();
             m_superChargelinePool.Add(lineEffect);
         }

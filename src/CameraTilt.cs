@@ -35,8 +35,8 @@ public class CameraTilt : MonoBehaviour
 		bool moving = steerDirection != 0;
 		if (moving)
 		{
-			return m_inSpeed * Time.deltaTime;
+			return m_outSpeed * Time.deltaTime;
 		}
-		return m_outSpeed * Time.deltaTime;
+		return m_inSpeed * Time.deltaTime;
 	}
 }

@@ -264,7 +264,7 @@ public class DesktopRunCamera : RunCamera
     {
         if (Application.isEditor && !Application.isPlaying)
         {
-            if (GetComponentInParent<RunCameraModeController>().DebugCamera == RunCameraModeController.CameraModeType.Desktop)
+            if (m_anchorPoint != null && GetComponentInParent<RunCameraModeController>().DebugCamera == RunCameraModeController.CameraModeType.Desktop)
             {
                 transform.localPosition = m_anchorPoint.position;
             }

@@ -166,7 +166,7 @@ public class FRScattering : MonoBehaviour {
         m_vBetaDashRay = new Vector4((float)(betaDashRayCoefficient * invLambdaToTheFourth[0]), (float)(betaDashRayCoefficient * invLambdaToTheFourth[1]), (float)(betaDashRayCoefficient * invLambdaToTheFourth[2]), 1.0f);
 
         // convert 'turbidity' to particle concentration
-        double turbidity = 2.0;
+        double turbidity = m_Turbidity;
         double concentration = (6.544f * turbidity - 6.51f) * 1e-17f;
 
         // angular Mie scattering

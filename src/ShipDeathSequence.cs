@@ -37,7 +37,7 @@ public class ShipDeathSequence : MonoBehaviour
 				GetComponent<Animator>().SetInteger( "cam_index", i + 1 );
 
 				// Also setup the skybox rotation so it's rotated in the same direction as this camera
-				Vector3 skyDirection = cameraPos;
+				Vector3 skyDirection = cameraPos - shipOrigin;
 				skyDirection.y = 0; // We can just set this to zero and find the Y rotation already
 				Quaternion skyRot = Quaternion.FromToRotation( Vector3.back, skyDirection );
 				Game.Instance.RelativeOrigin.SetDeathSkyOffset( skyRot );

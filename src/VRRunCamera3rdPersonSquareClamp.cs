@@ -105,7 +105,7 @@ public class VRRunCamera3rdPersonSquareClamp : VRRunCamera
         {
             if (GetComponentInParent<RunCameraModeController>().DebugCamera == RunCameraModeController.CameraModeType.VR_3RD_PERSON_CLAMPED)
             {
-                m_camTransform.localPosition = m_VRCamAnchor.position;
+                m_camTransform.localPosition = m_shipTransform.localPosition + m_VRCamAnchor.localPosition;
             }
             else
             {
