@@ -369,7 +369,6 @@ public class GraphicsManager : MonoBehaviour
 			mode +=	Shader.IsKeywordEnabled("HDR_RGBA8_ON") ? "RGBA8" : "FP16";
 			if(SystemInfo.SupportsRenderTextureFormat(RenderTextureFormat.ARGBHalf)) mode += "." ;
 			mode += ")";
-			GUI.Label(new Rect(posX, posY, 200, 20), mode);
 		}
 	}
 
