@@ -138,7 +138,7 @@ public class Pursuer : MonoBehaviour
     {
         get
         {
-            return m_belowBaseTimeMultiplier.keys[m_belowBaseTimeMultiplier.keys.Length - 1].time;
+            return m_belowBaseTimeMultiplier.keys[m_belowBaseTimeMultiplier.keys.Length - 1].value;
         }
     }
 
@@ -146,7 +146,7 @@ public class Pursuer : MonoBehaviour
     {
         get
         {
-            return m_aboveBaseTimeMultiplier.keys[m_aboveBaseTimeMultiplier.keys.Length - 1].time;
+            return m_aboveBaseTimeMultiplier.keys[m_aboveBaseTimeMultiplier.keys.Length - 1].value;
         }
     }
 
@@ -320,6 +320,8 @@ public class Pursuer : MonoBehaviour
 
         if (m_boostTimeRequired > 0.0f)
         {
+            AddTime(tick);
+
             if (m_resetBoostTimerAfterRelease)
             {
                 if (Game.Instance.Ship.Booster.IsBoosting)
