@@ -215,6 +215,23 @@ public class RunTests : IDisposable
 		Assert.True(boosting > cruising + 3f, string.Format("boosting {0}s, cruising {1}s", boosting, cruising));
 	}
 
+	// The HUD tints green with how fast the Pursuer falls behind, measured against its time multiplier curves.
+	[Fact]
+	public void ThePursuerHUDIsOnlyPartlyGreenWhileTheShipPullsAwayAtHalfItsTopRate()
+	{
+		StartRun();
+		PlayerLoop.Run(4f);
+		m_game.Ship.Booster.Energy = 100f;
+		HoldBoost();
+		for (int frame = 0; frame < 300 && m_game.Pursuer.TimeMultiplier > -0.75f; ++frame)
+			PlayerLoop.Step();
+		PlayerLoop.Step();
+
+		Image fill = m_game.UIController.RunScreen.GetComponentInChildren<PursuerHUD>().GetComponentInChildren<Slider>().fillRect.GetComponent<Image>();
+		Assert.InRange(m_game.Pursuer.TimeMultiplier, -0.9f, -0.6f);
+		Assert.InRange(fill.color.r, 0.2f, 0.8f);
+	}
+
 	[Fact]
 	public void CoinsCollectedAddToTheRunsTotalAndFastMoneyAddsItsBonusWhileGoingFast()
 	{
