@@ -300,6 +300,19 @@ public class RunTests : IDisposable
 		Assert.Equal(m_game.Ship.BodyTransform.position, ((GameObject)tile.GetRoot()).transform.position + offset);
 	}
 
+	// A Tight run (RepeatControl 1) may not follow another, also when an Open run (RepeatControl 0) came before them.
+	[Fact]
+	public void TheLevelLaysNoTightRunRightAfterATightRunThatFollowedAnOpenOne()
+	{
+		StartRun();
+		SetMetaData desert = Resources.Load<SetMetaData>("Level/Sets/Desert");
+		SubsetMetaData open = desert.Subsets.Find(s => s.Name == "Open"), tight = desert.Subsets.Find(s => s.Name == "Tight");
+		var previous = new List<SubsetMetaData> { open, tight };
+
+		for (int i = 0; i < 10; ++i)
+			Assert.Same(open, desert.GetRandomWeightedValidSubset(previous));
+	}
+
 	// The level of a map seed is the same for every run (and every player) of that seed.
 	string FirstSectionOfSeed(int seed)
 	{
