@@ -403,9 +403,9 @@ public class ShipMovement : MonoBehaviour
         if (decelerating)
         {
             // Decelerating, so scale the input to cap at the minimum velocity
-            if (velocityNext < targetVelocity)
+            if (currentVelocity - proposedVelocity < targetVelocity)
             {
-                nextAcceleration = (targetVelocity - currentVelocity) / timeStep;
+                nextAcceleration = (currentVelocity - targetVelocity) / timeStep;
             }
         }
         else

@@ -411,6 +411,20 @@ public class RunTests : IDisposable
 		Assert.True(m_game.Ship.BodyTransform.position.x < right - 10f);
 	}
 
+	// Let go after steering right, the ship's drift dies down to a stop without swinging back to the left.
+	[Fact]
+	public void AShipLetGoAfterSteeringDriftsToAStopWithoutSwingingBack()
+	{
+		StartRun();
+		m_game.Pursuer.DisableFollowing();
+		Steer(1f, 0.1f);
+		for (int frame = 0; frame < 30; ++frame)
+		{
+			PlayerLoop.Step();
+			Assert.True(m_game.Ship.Velocity.x >= 0f, "velocity x " + m_game.Ship.Velocity.x + " at frame " + frame);
+		}
+	}
+
 
 	// Holds the stick to one side for a while, then lets go.
 	static void Steer(float axis, float seconds)
