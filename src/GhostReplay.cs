@@ -269,7 +269,7 @@ public class GhostReplay
     {
         Debug.Log("GhostReplay: Loading replay from file - " + filename);
 
-        TextReader storage_device = new StreamReader(filename, Encoding.UTF8);
+        TextReader storage_device = new StringReader(File.ReadAllText(filename, Encoding.UTF8));
 
         int version = 0;
 

@@ -58,4 +58,15 @@ public class GhostReplayTests : IDisposable
 
 		Assert.False(new GhostReplay().LoadFromDisk(file));
 	}
+
+	// A refused file is closed again, so the next best run can be written over it.
+	[Fact]
+	public void AReplayOfAnOlderVersionIsRefusedAndLeftClosed()
+	{
+		string file = Path.Combine(m_dataPath, "best.replay");
+		File.WriteAllLines(file, new[] { "0", "1", "2" });
+
+		Assert.False(new GhostReplay().LoadFromDisk(file));
+		using (new FileStream(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
+	}
 }
