@@ -765,6 +765,9 @@ public class ShipBooster : MonoBehaviour
 			PreChargeAmount = Mathf.Clamp( energyRatio + m_preChargeZoneBonus, 0.0f, 1.0f );
 			m_preChargeTimeElapsed = 0.0f;
 			m_preChargeFillDuration = 4f;
+
+			// The fill skips the input update: a boost held now would go on unpaid and could not be stopped
+			DisableBoost();
 		}
 	}
 

@@ -54,14 +54,14 @@ public class ShipTransmission : MonoBehaviour
             {
                 if (NextGear != null)
                 {
-                    NextGear.Enable();
+                    m_gears[value].Enable();
                 }
             }
             else
             {
                 if (PreviousGear != null)
                 {
-                    PreviousGear.Enable();
+                    m_gears[value].Enable();
                 }
             }
 

@@ -61,6 +61,11 @@ public class SpikeTrap : MonoBehaviour
                 ev.Volume = normalisedDist * 0.65f;
                 LastFrameSoundPlayed = Time.frameCount;
             }
+            else
+            {
+                ev.Volume = 0.0f; // Sound from 3000 away on is silent.
+                LastFrameSoundPlayed = Time.frameCount;
+            }
         }
 	}
 }
