@@ -392,6 +392,7 @@ public class PursuerHUD : MonoBehaviour
 			if (PursuerValueHUD > 0.94f)
 			{
 				TailAlpha = 0f;
+				HandleFillAlpha = 0f;
 			}
 			else
 			{

@@ -337,6 +337,7 @@ public class Ship : MonoBehaviour
     /// </summary>
     public void SetHangarState()
     {
+        StopAllCoroutines();  // a crash's pending death sequence
         transform.position = Vector3.zero;
         Input.enabled = false;
         if (m_useTomPhysics)
@@ -386,6 +387,7 @@ public class Ship : MonoBehaviour
     /// </summary>
     public void SetPreRunState()
     {
+        StopAllCoroutines();  // a crash's pending death sequence
         Game.Instance.RunCameraController.gameObject.SetActive(true);
         if (!m_useTomPhysics)
         {

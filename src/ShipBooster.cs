@@ -243,6 +243,7 @@ public class ShipBooster : MonoBehaviour
 		m_impactCooldownTimer	  = 0f;
 		IsUsingUnlimitedChargePowerUp = false;
 		m_preChargeTimeElapsed	  = 0f;
+		m_lastPlayedSegment		  = -1;
 
 		m_effects.DisableLightningChargeEffects();
 
@@ -474,6 +475,7 @@ public class ShipBooster : MonoBehaviour
 		{
 			if( m_preChargeTimeElapsed > m_preChargeFillDuration )
 			{
+				Energy = PreChargeAmount * MaxEnergy;
 				PreChargeAmount = 0.0f;
 				m_preChargeTimeElapsed = m_preChargeFillDuration;
 			}
@@ -586,6 +588,12 @@ public class ShipBooster : MonoBehaviour
 		else
 		{
 			UIController.Instance.RunScreen.Perks.StopPerk( PerkType.ChargeWings );
+
+			// The pipes effect turned on in the air stays only while the detectors charge
+			if( !m_isCharging )
+			{
+				Game.Instance.Ship.Effects.DisablePipesChargeEffect();
+			}
 		}
 	}
 
@@ -626,6 +634,7 @@ public class ShipBooster : MonoBehaviour
 	private void StopCharging( bool onImpact )
 	{
 		m_isCharging = false;
+		m_lastPlayedSegment = -1;
 
 		// If impact, reset the charge timer. This requires the collider to be onTrigger, so that when it collides we can detect it
 		if( onImpact )

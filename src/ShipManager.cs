@@ -34,7 +34,7 @@ public class ShipManager : Singleton<ShipManager>
 
     public int DuplicateSkinValue { get { return m_duplicateSkinValue; } }
     public List<ShipModel> Ships { get { return m_ships; } }
-    public ShipModel CurrentShip { get { return m_ships[CurrentShipIndex]; } }
+    public ShipModel CurrentShip { get { return m_ships.Count > 0 ? m_ships[CurrentShipIndex] : null; } }
     public ShipModifierManager ModManager { get { return m_modManager; } }
     public int PremiumDiscountPercent { get { return m_premiumDiscountPercent; } }
     #region Initialisation

@@ -395,7 +395,7 @@ public class ShipMovement : MonoBehaviour
     /// </summary>
     private float GetClampedAcceleration(float currentVelocity, float targetVelocity, float acceleration, float timeStep)
     {
-        float proposedVelocity = acceleration / Mass * timeStep;
+        float proposedVelocity = acceleration * timeStep;
         float velocityNext = currentVelocity + proposedVelocity;
         float nextAcceleration = acceleration;
         bool decelerating = currentVelocity > targetVelocity;
@@ -441,6 +441,8 @@ public class ShipMovement : MonoBehaviour
                 forceDirection = Vector3.up;
                 break;
             case Ship.Direction.Back:
+                forceDirection = Vector3.back;
+                break;
             default:
                 break;
         }
