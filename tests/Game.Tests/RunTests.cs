@@ -215,6 +215,23 @@ public class RunTests : IDisposable
 		Assert.True(boosting > cruising + 3f, string.Format("boosting {0}s, cruising {1}s", boosting, cruising));
 	}
 
+	// The HUD tints green with how fast the Pursuer falls behind, measured against its time multiplier curves.
+	[Fact]
+	public void ThePursuerHUDIsOnlyPartlyGreenWhileTheShipPullsAwayAtHalfItsTopRate()
+	{
+		StartRun();
+		PlayerLoop.Run(4f);
+		m_game.Ship.Booster.Energy = 100f;
+		HoldBoost();
+		for (int frame = 0; frame < 300 && m_game.Pursuer.TimeMultiplier > -0.75f; ++frame)
+			PlayerLoop.Step();
+		PlayerLoop.Step();
+
+		Image fill = m_game.UIController.RunScreen.GetComponentInChildren<PursuerHUD>().GetComponentInChildren<Slider>().fillRect.GetComponent<Image>();
+		Assert.InRange(m_game.Pursuer.TimeMultiplier, -0.9f, -0.6f);
+		Assert.InRange(fill.color.r, 0.2f, 0.8f);
+	}
+
 	[Fact]
 	public void CoinsCollectedAddToTheRunsTotalAndFastMoneyAddsItsBonusWhileGoingFast()
 	{
@@ -281,6 +298,19 @@ public class RunTests : IDisposable
 		Tile tile = level.m_tiles.GetCurrentTile(out offset);
 		Assert.Contains(tile, level.m_tiles.Tiles);
 		Assert.Equal(m_game.Ship.BodyTransform.position, ((GameObject)tile.GetRoot()).transform.position + offset);
+	}
+
+	// A Tight run (RepeatControl 1) may not follow another, also when an Open run (RepeatControl 0) came before them.
+	[Fact]
+	public void TheLevelLaysNoTightRunRightAfterATightRunThatFollowedAnOpenOne()
+	{
+		StartRun();
+		SetMetaData desert = Resources.Load<SetMetaData>("Level/Sets/Desert");
+		SubsetMetaData open = desert.Subsets.Find(s => s.Name == "Open"), tight = desert.Subsets.Find(s => s.Name == "Tight");
+		var previous = new List<SubsetMetaData> { open, tight };
+
+		for (int i = 0; i < 10; ++i)
+			Assert.Same(open, desert.GetRandomWeightedValidSubset(previous));
 	}
 
 	// The level of a map seed is the same for every run (and every player) of that seed.
@@ -379,6 +409,20 @@ public class RunTests : IDisposable
 
 		Assert.True(right > x + 10f);
 		Assert.True(m_game.Ship.BodyTransform.position.x < right - 10f);
+	}
+
+	// Let go after steering right, the ship's drift dies down to a stop without swinging back to the left.
+	[Fact]
+	public void AShipLetGoAfterSteeringDriftsToAStopWithoutSwingingBack()
+	{
+		StartRun();
+		m_game.Pursuer.DisableFollowing();
+		Steer(1f, 0.1f);
+		for (int frame = 0; frame < 30; ++frame)
+		{
+			PlayerLoop.Step();
+			Assert.True(m_game.Ship.Velocity.x >= 0f, "velocity x " + m_game.Ship.Velocity.x + " at frame " + frame);
+		}
 	}
 
 
