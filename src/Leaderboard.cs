@@ -194,6 +194,7 @@ public class Leaderboard
         if (readResult.Error.PCubedError != Error.NoError)
         {
             Log.Error(readResult.Error.PCubedError + " Leaderboard::OnTopScoresReturned - PCubed Error. No leaderboard populated");
+            CurrentState = LeaderboardState.Idle;
             return;
         }
 
@@ -214,6 +215,7 @@ public class Leaderboard
         if (readResult.Error.PCubedError != Error.NoError)
         {
             Log.Error(readResult.Error.PCubedError + " Leaderboard::OnAllScoresReturned - PCubed Error. No leaderboard populated");
+            CurrentState = LeaderboardState.Idle;
             return;
         }
 
@@ -245,6 +247,7 @@ public class Leaderboard
         if (postResult.Error != null && postResult.Error.PCubedError != Error.NoError)
         {
             Log.Error(postResult.Error.PCubedError + " LeaderboardsScreen::OnScorePosted - PCubed Error.");
+            CurrentState = LeaderboardState.Idle;
             return;
         }
 

@@ -90,7 +90,7 @@ public class LeaderboardManager : Singleton<LeaderboardManager>
 
     public void RefreshLeaderboard(bool force = false)
     {
-        force = m_currentLeaderboard.HasExpired ? true : force;
+        force = HasLeaderboardExpired ? true : force;
 
         if ( HasValidLeaderboard )
         {

@@ -106,6 +106,45 @@ public class OnlineTests : IDisposable
 	}
 
 	[Fact]
+	public void AScoreRequestThatFailedLeavesTheLeaderboardOpenToTheNextPost()
+	{
+		StartGame();
+		NetworkState.SetState(NetworkState.Status.Offline);
+		LeaderboardManager.Instance.RefreshLeaderboard();
+		Frames(2);
+		NetworkState.SetState(NetworkState.Status.Online);
+		Frames(4);
+
+		LeaderboardManager.Instance.PostScore(2000, "0,12,2400");
+		Frames(3);
+		Assert.Equal(2000, LeaderboardManager.Instance.PlayersScore);
+	}
+
+	[Fact]
+	public void AScorePostThatFailedLeavesTheLeaderboardOpenToTheNextPost()
+	{
+		StartGame();
+		NetworkState.SetState(NetworkState.Status.Offline);
+		LeaderboardManager.Instance.PostScore(1500, "0,9,2400");
+		Frames(2);
+		NetworkState.SetState(NetworkState.Status.Online);
+		Frames(4);
+
+		LeaderboardManager.Instance.PostScore(2000, "0,12,2400");
+		Frames(3);
+		Assert.Equal(2000, LeaderboardManager.Instance.PlayersScore);
+	}
+
+	[Fact]
+	public void ARefreshBeforeAnyTournamentIsAnnouncedDoesNothing()
+	{
+		NetworkState.SetState(NetworkState.Status.Offline);
+		StartGame();
+		LeaderboardManager.Instance.RefreshLeaderboard();
+		Assert.False(LeaderboardManager.Instance.HasValidLeaderboard);
+	}
+
+	[Fact]
 	public void RemoteConfigManagerAppliesTheSettingsTheServerHolds()
 	{
 		RemoteConfig.FRRemoteConfigSettings defaults = Resources.Load<RemoteConfig.FRRemoteConfigSettings>("RemoteConfig/FRRemoteConfigSettings");
