@@ -224,6 +224,7 @@ public class FRPCubedManager : Singleton<FRPCubedManager>
 	{
 		// clear machine
 		m_currentMachine = null;
+		LoggedIn = false;
 		DoAutoLogin();
 	}
 

@@ -174,6 +174,21 @@ public class OnlineTests : IDisposable
 	}
 
 	[Fact]
+	public void ARequestFailingWithABadSessionLogsThePlayerInAgain()
+	{
+		StartGame();
+		int logins = 0;
+		Action loggedIn = () => logins++;
+		FRPCubedManager.PCubedLoggedInEvent += loggedIn;
+		CoreObjectManager.ServiceManager.GetService<LeaderboardService>().RequestLeaderboard(LeaderboardService.ScoreRequestType.TopScores, "no-such-board", 1, result => { });
+		Frames(4);
+		FRPCubedManager.PCubedLoggedInEvent -= loggedIn;
+
+		Assert.Equal(1, logins);
+		Assert.True(FRPCubedManager.Instance.LoggedIn);
+	}
+
+	[Fact]
 	public void TheInboxTurnsServerMessagesIntoGameMessagesAndAppliesTheirRewardOnce()
 	{
 		StartGame();
