@@ -16,6 +16,7 @@ namespace MelriLor.Store
                 if (s_listener == null)
                 {
                     s_listener = new UnityEngine.GameObject("ApplicationPaused").AddComponent<PauseListener>();
+                    UnityEngine.Object.DontDestroyOnLoad(s_listener.gameObject);
                 }
                 s_applicationPaused += value;
             }
