@@ -184,9 +184,9 @@ public class AdvertisingManager : Singleton<AdvertisingManager>
 
 		// get settings
 		RemoteConfig.FRRemoteConfigSettings settings = Singleton<RemoteConfigManager>.Instance.Settings;
-		if( settings.ReplayKitRunsBeforeFirstUpsell < -1 ) { return false; }
-		if( settings.ReplayKitRunsBeforeSecondUpsell < -1 ) { return false; }
-		if( settings.ReplayKitRunsBeforeThirdUpsell < -1 ) { return false; }
+		if( settings.ReplayKitRunsBeforeFirstUpsell <= -1 ) { return false; }
+		if( settings.ReplayKitRunsBeforeSecondUpsell <= -1 ) { return false; }
+		if( settings.ReplayKitRunsBeforeThirdUpsell <= -1 ) { return false; }
 
 		// get game count
 		int currentGamecount = Profile.PlayerProfile.GameStatistics.GameCount;

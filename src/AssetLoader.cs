@@ -36,9 +36,9 @@ public class AssetLoader : MonoBehaviour {
     /// </summary>
     /// <param name="assetPaths">List of asset paths to load, these are from Resources folder.</param>
     public void LoadAsync(params string[] assetPaths) {
+        m_assetPaths = assetPaths;
         for (int i = 0; i < assetPaths.Length; i++) {
             // store reference to load request for later usage.
-            m_assetPaths = assetPaths;
             var loadRequest = Resources.LoadAsync(m_assetPaths[i]);
             m_loadRequests.Add(loadRequest);
         }
@@ -53,7 +53,7 @@ public class AssetLoader : MonoBehaviour {
     private IEnumerator CheckProgress() {
 
         // are all the assets loaded in?
-        bool isAllLoaded = false;
+        bool isAllLoaded = m_loadRequests.Count == 0;
         while (!isAllLoaded) {
             foreach (var loadRequest in m_loadRequests) {
                 isAllLoaded = loadRequest.isDone;

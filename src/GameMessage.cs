@@ -131,11 +131,11 @@ public class GameMessage : IComparable
 		DownloadedTexture = null;
 		
 		string title = "[TEMP] Title";
-		Helpers.TryGetTypedValue(Data, GameMessageConstants.Title, out title);
+		Helpers.TryGetTypedValue(Data, GameMessageConstants.Title, title, out title);
 		Title = title;
 		
 		string text = "[TEMP] Message";
-		Helpers.TryGetTypedValue(Data, GameMessageConstants.Text, out text);
+		Helpers.TryGetTypedValue(Data, GameMessageConstants.Text, text, out text);
 		Text = text;
 		
 		
@@ -227,6 +227,7 @@ public class GameMessage : IComparable
 		{
 			ErrorTypes.LogError(PCubedErrorType.DownloadingImageFailed);
 		}
+		www.Dispose();
 	}
 	
 	public override string ToString()

@@ -25,6 +25,7 @@ public class UINativeAd : MonoBehaviour {
 	protected Button m_button;
 
 	private string m_deepLink = string.Empty;
+	private Sprite m_sprite;
 	/// <summary>
 	/// Populate the UI with information from a NativeAd.
 	/// </summary>
@@ -49,7 +50,10 @@ public class UINativeAd : MonoBehaviour {
 		Texture2D texture = ad.GetTextureResource(adSize);
 		if(texture != null && m_image != null){
 			gameObject.SetActive(true);
-			m_image.sprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+			if(m_sprite != null){
+				Destroy(m_sprite);
+			}
+			m_image.sprite = m_sprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0.5f, 0.5f));
 			m_image.gameObject.SetActive(true);
 		}else{
 			Reset();

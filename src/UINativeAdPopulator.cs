@@ -48,6 +48,7 @@ public class UINativeAdPopulator : MonoBehaviour {
 			}else{
 				// no valid ads to show
 				m_populated = false;
+				m_isShowingLocalAd = false;
 				// hide the UI
 				SetAdActive(false);
 			}

@@ -11,6 +11,7 @@ namespace UnityEngine
 		public Texture2D texture { get { return null; } }
 		public AssetBundle assetBundle { get { return null; } }
 		public override bool keepWaiting { get { return false; } }
+		public void Dispose() { }
 
 		public static string EscapeURL(string s) { return System.Uri.EscapeDataString(s ?? "").Replace("%20", "+"); }
 	}
