@@ -44,6 +44,11 @@ public class SkinEventManager : Singleton<SkinEventManager>
             return;
         }
 
+        if (IsSkinEventActive && m_specialSkin != skin)
+        {
+            StopEvent();
+        }
+
         m_eventMessage = message;
         m_specialSkin = skin;
         IsSkinEventActive = true;

@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Inbox;
 using MelriLor.Core;
 using MelriLor.PCubed;
@@ -241,5 +243,24 @@ public class OnlineTests : IDisposable
 		Frames(2);
 		Assert.True(SkinEventManager.Instance.IsSkinEventActive);
 		Assert.Same(kit, ShipManager.Instance.CurrentShip.CurrentSkin);
+	}
+
+	[Fact]
+	public void AKitEventReplacedByAnotherTakesItsUnownedKitOffThePlayer()
+	{
+		StartGame();
+		GameMessage neon = InboxManager.Instance.CurrentGameMessages.Single(message => message.GUID == "neon-nights");
+		Skin kit = SkinEventManager.Instance.SpecialSkin;
+		Assert.True(ShipManager.Instance.EquipSkin(kit));
+
+		// The next event, for the Nightfall kit, arrives while the Neon one runs.
+		var data = new Dictionary<string, object> { { "Version", 1L }, { "SkinName", "QO8" } };
+		object[] args = { "nightfall-week", 0, data, null, neon.ExpiryTime * 1000 };
+		Message next = (Message)Activator.CreateInstance(typeof(Message), BindingFlags.Instance | BindingFlags.NonPublic, null, args, null);
+		SkinEventManager.Instance.ReceiveSkinEventMessage(new GameMessage(next, GameMessageType.SkinEvent));
+
+		Assert.Equal(ShipSkinType.QO8, SkinEventManager.Instance.SpecialSkin.Type);
+		Assert.NotSame(kit, ShipManager.Instance.CurrentShip.CurrentSkin);
+		Assert.True(ShipManager.Instance.CurrentShip.CurrentSkin.Unlocked);
 	}
 }
