@@ -125,7 +125,7 @@ public class SlowMotionData : PowerUpData
 				return false;
 			}
 		}
-		return true;
+		return state || Time.timeScale != 1.0f;
 	}
 	#endregion
 
