@@ -111,12 +111,16 @@ public class PowerUpManager : Singleton< PowerUpManager >
 		{
 			if (!m_activePowerUp.Update()) 
 			{
+				if (m_activePowerUp == m_slowMotion)
+				{
+					m_slowMotion = null;
+				}
 				DisableActivePowerUp ();
 			}
 		}
 
 		// if we have an active slow motion - update it 
-		if (m_slowMotion != null) 
+		if (m_slowMotion != null && m_slowMotion != m_activePowerUp) 
 		{
 			if (!m_slowMotion.Update())
 			{

@@ -470,4 +470,17 @@ public class RunTests : IDisposable
 
 		Assert.Equal(2, (int)m_game.RunStatTracker.HardCurrencyAccumulated);
 	}
+
+	[Fact]
+	public void SlowMotionSlowsTimeForItsWholeDuration()
+	{
+		StartRun();
+		PowerUpManager.Instance.AwardPowerUp(PowerUpType.SlowMotion, 1);
+		PowerUpManager.Instance.ApplyPowerup(PowerUpType.SlowMotion);
+
+		PlayerLoop.Run(2.5f);  // level 1 lasts 3s at time speed 0.4
+
+		Assert.True(PowerUpDatabase.Instance.GetPowerUpByEnum(PowerUpType.SlowMotion).TimeRemainingFraction > 0f);
+		Assert.Equal(0.4f, Time.timeScale, 3);
+	}
 }
