@@ -43,9 +43,10 @@ public class SaleManager : Singleton<SaleManager>
 	
 	private void Update ()
 	{
+	    bool wasOnSale = IsOnSale;
 	    UpdateSales();
 
-	    if (IsOnSale && !Timer.IsActive)
+	    if ((wasOnSale || IsOnSale) && !Timer.IsActive)
 	    {
 	        m_activeSale = SaleType.None;
             if (SaleEnded != null)

@@ -207,6 +207,24 @@ public class OnlineTests : IDisposable
 	}
 
 	[Fact]
+	public void TheSaleEndsOnceNoProductIsOnSaleAnyMore()
+	{
+		StartGame();
+		FRStoreProduct crate;
+		Store.Instance.TryGetProduct("shards_medium", out crate);
+		Assert.True(SaleManager.Instance.IsOnSale);
+		typeof(SaleManager).GetField("SaleEnded", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);  // the stores of earlier tests
+		int ended = 0;
+		SaleManager.SaleEnded += () => ended++;
+
+		StoreManager.Instance.DisableSale(crate.Product.Sale);  // as its expiry does
+		Frames(2);
+
+		Assert.False(SaleManager.Instance.IsOnSale);
+		Assert.Equal(1, ended);
+	}
+
+	[Fact]
 	public void TheAliasFieldIgnoresAnEmptyNameAndSendsASanitisedOne()
 	{
 		StartGame();
