@@ -172,7 +172,7 @@ namespace Profile
 			TotalPlayTime      = ( Single )KeyValueStorage.GetValue( "total_playtime", 0.0f);
 			GreatestDistance   = ( Int32 )KeyValueStorage.GetValue( "greatest_distance", 0);
 			PreviousDistance   = ( Int32 )KeyValueStorage.GetValue( "previous_distance", 0);
-			CurrentLeaderboardMessageGUID = (String)KeyValueStorage.GetValue( ProfileKey_CurrentLeaderboardMessageGUID, 0 );
+			CurrentLeaderboardMessageGUID = (String)KeyValueStorage.GetValue( ProfileKey_CurrentLeaderboardMessageGUID, String.Empty );
 			CoinsCollected = ( Int32 )KeyValueStorage.GetValue( ProfileKey_CoinsCollected, 0);
 			PowerupsCollected = ( Int32 )KeyValueStorage.GetValue( ProfileKey_PowerupsCollected, 0);
 			TotalDistance = ( Int32 )KeyValueStorage.GetValue( ProfileKey_TotalDistance, 0);

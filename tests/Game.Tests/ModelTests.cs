@@ -88,6 +88,12 @@ public class ModelTests : IDisposable
 	}
 
 	[Fact]
+	public void AFreshProfileHasSeenNoLeaderboardMessage()
+	{
+		Assert.Equal(string.Empty, PlayerProfile.GameStatistics.CurrentLeaderboardMessageGUID);
+	}
+
+	[Fact]
 	public void ACurrencyIsNotSpentBeyondWhatThePlayerHas()
 	{
 		PlayerProfile.HardCurrency.Increase(10, ProfileCurrency.ChangeType.Awarded);
