@@ -343,15 +343,15 @@ public class DailyMissionRewardsManager : Singleton<DailyMissionRewardsManager>
         List<float> rolls = new List<float>();
 		if (largePack)
 		{
-	        rolls.Add(m_highWeightsLarge[rollCount]);
-	        rolls.Add(m_mediumWeightsLarge[rollCount]);
 	        rolls.Add(m_lowWeightsLarge[rollCount]);
+	        rolls.Add(m_mediumWeightsLarge[rollCount]);
+	        rolls.Add(m_highWeightsLarge[rollCount]);
 		}
 		else
 		{
-	        rolls.Add(m_highWeights[rollCount]);
-	        rolls.Add(m_mediumWeights[rollCount]);
 	        rolls.Add(m_lowWeights[rollCount]);
+	        rolls.Add(m_mediumWeights[rollCount]);
+	        rolls.Add(m_highWeights[rollCount]);
 		}
 
         float total = 0;

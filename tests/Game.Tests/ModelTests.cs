@@ -236,4 +236,14 @@ public class ModelTests : IDisposable
 		Assert.True(missions.MissionSet.Missions[0].IsCollected);
 		Assert.False(missions.MissionSet.Missions[1].IsCollected);
 	}
+
+	[Fact]
+	public void APerkPacksHighValuePerksAreDrawnWithTheHighWeights()
+	{
+		// The third draw's high weight is 0 (there are two high-value perks); a high-value perk comes one at a time.
+		for (int i = 0; i < 50; i++)
+		{
+			Assert.NotEqual(1, DailyMissionRewardsManager.Instance.CreatePerkPack(3)[2].DataInt);
+		}
+	}
 }
