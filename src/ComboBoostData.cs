@@ -128,11 +128,11 @@ public class ComboBoostData : PowerUpData
     }
 
     if (nextUpgrade.Duration > currentUpgrade.Duration) {
-      return UILocalise.GetLocalizedString(StatDescriptionA + "_UPGRADE", nextUpgrade.Duration);
+      return UILocalise.GetLocalizedString(StatDescriptionB + "_UPGRADE", nextUpgrade.Duration);
     }
 
     if (nextUpgrade.BoostMultipler > currentUpgrade.BoostMultipler) {
-      return UILocalise.GetLocalizedString(StatDescriptionB + "_UPGRADE", nextUpgrade.BoostMultipler);
+      return UILocalise.GetLocalizedString(StatDescriptionA + "_UPGRADE", nextUpgrade.BoostMultipler);
     }
 
     return string.Empty;

@@ -177,6 +177,15 @@ public class ModelTests : IDisposable
 	}
 
 	[Fact]
+	public void TheComboBoostsUpgradeTextShowsTheNextDurationWithItsOwnText()
+	{
+		PowerUpManager.Instance.AwardPowerUp(PowerUpType.ComboBoost, 1);
+		PowerUpData combo = PowerUpDatabase.Instance.GetPowerUpByEnum(PowerUpType.ComboBoost);
+
+		Assert.Equal("Next level lasts 5.5s", combo.GetUpgradeDescription());
+	}
+
+	[Fact]
 	public void ASkinIsBoughtWithShardsAndEquipped()
 	{
 		ShipModel ship = ShipManager.Instance.CurrentShip;
