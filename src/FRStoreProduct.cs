@@ -121,7 +121,7 @@ public class FRStoreProduct
 	{
 		get 
         {
-			return this.m_product.Sale != null;
+			return this.m_product != null && this.m_product.Sale != null;
 		}
 	}
 	
@@ -129,7 +129,7 @@ public class FRStoreProduct
 	{
         get
         {
-            if (m_product.PurchaseInformation == null || m_product.DefaultPurchaseInformation == null)
+            if (m_product == null || m_product.PurchaseInformation == null || m_product.DefaultPurchaseInformation == null)
             {
                 return false;
             }
@@ -145,7 +145,7 @@ public class FRStoreProduct
     {
         get
         {
-            if (m_product.PurchaseInformation == null || m_product.DefaultPurchaseInformation == null)
+            if (m_product == null || m_product.PurchaseInformation == null || m_product.DefaultPurchaseInformation == null)
             {
                 return false;
             }
