@@ -159,7 +159,8 @@ public class FRStoreProduct
 	
 	public int CalculateDiscount()
 	{
-        if ( !IsOnSale )
+        if ( !IsOnSale || m_product.PurchaseInformation == null || m_product.DefaultPurchaseInformation == null
+            || m_product.PurchaseInformation.Pricing == null || m_product.DefaultPurchaseInformation.Pricing == null )
         {
             return 0;
         }
