@@ -318,8 +318,8 @@ public class DailyMissionRewardsManager : Singleton<DailyMissionRewardsManager>
         // Clamp quantity
         if (quantity > MaxPerksPerPack)
         {
-            quantity = MaxPerksPerPack;
 			Log.Warning( "Too many perks are awarded in this pack: " + quantity );
+            quantity = MaxPerksPerPack;
         }
         
         for (int i = 0; i < quantity; i++)
