@@ -35,6 +35,10 @@ namespace Profile
 			{
 				KeyValueStorage.SetValue( SelectedPowerUpKey, SelectedPowerUp.ShortName );
 			}
+			else
+			{
+				KeyValueStorage.SetValue( SelectedPowerUpKey, String.Empty );
+			}
 			
 			// Recently unlocked
 			if( RecentlyUnlocked != null )
