@@ -204,6 +204,7 @@ public class RunStatTracker : MonoBehaviour
 
         AchievementsCompleted = 0;
         DailyMissionsCompleted = 0;
+        PowerUpsUsed = 0;
         FirstPursuerEvade = 0;
         LastPursuerEvade = 0;
 
@@ -278,7 +279,7 @@ public class RunStatTracker : MonoBehaviour
 
         // Track leaderboards
 
-        string tagText = string.Format("{0},{1},{2}", m_defaultSection, tileCount, GetMaxPossibleDistance());
+        string tagText = string.Format("{0},{1},{2}", ZoneReached, tileCount, GetMaxPossibleDistance());
         LeaderboardManager.Instance.PostScore(DistanceTravelled, tagText, true);
 
         // increment game stats
@@ -387,7 +388,7 @@ public class RunStatTracker : MonoBehaviour
         ZoneReached++;
         UpdateZoneReachedEvent( ZoneReached );
 
-        m_timeAtStartOfSection = RunDuration;
+        m_timeAtStartOfSection = AccumRunDuration;
         m_boostChargeAtStartOfSection = Game.Instance.Ship.Booster.Energy;
     }
 
