@@ -214,7 +214,6 @@ public class PowerUpManager : Singleton< PowerUpManager >
 	#region Powerup Utility
 	public bool ApplyPowerUp( int powerUpIndex )
 	{
-		DisableActivePowerUp();
 		PowerUpData powerUp = null;
 		PowerUpDatabase database = PowerUpDatabase.Instance;
 		if( powerUpIndex >= 0 && 
@@ -228,6 +227,7 @@ public class PowerUpManager : Singleton< PowerUpManager >
 			return false;
 		}
 
+		DisableActivePowerUp();
 		powerUp.Apply();
 		m_activePowerUp = powerUp;
 		
