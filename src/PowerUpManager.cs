@@ -111,12 +111,16 @@ public class PowerUpManager : Singleton< PowerUpManager >
 		{
 			if (!m_activePowerUp.Update()) 
 			{
+				if (m_activePowerUp == m_slowMotion)
+				{
+					m_slowMotion = null;
+				}
 				DisableActivePowerUp ();
 			}
 		}
 
 		// if we have an active slow motion - update it 
-		if (m_slowMotion != null) 
+		if (m_slowMotion != null && m_slowMotion != m_activePowerUp) 
 		{
 			if (!m_slowMotion.Update())
 			{
@@ -210,7 +214,6 @@ public class PowerUpManager : Singleton< PowerUpManager >
 	#region Powerup Utility
 	public bool ApplyPowerUp( int powerUpIndex )
 	{
-		DisableActivePowerUp();
 		PowerUpData powerUp = null;
 		PowerUpDatabase database = PowerUpDatabase.Instance;
 		if( powerUpIndex >= 0 && 
@@ -224,6 +227,7 @@ public class PowerUpManager : Singleton< PowerUpManager >
 			return false;
 		}
 
+		DisableActivePowerUp();
 		powerUp.Apply();
 		m_activePowerUp = powerUp;
 		

@@ -88,6 +88,12 @@ public class ModelTests : IDisposable
 	}
 
 	[Fact]
+	public void AFreshProfileHasSeenNoLeaderboardMessage()
+	{
+		Assert.Equal(string.Empty, PlayerProfile.GameStatistics.CurrentLeaderboardMessageGUID);
+	}
+
+	[Fact]
 	public void ACurrencyIsNotSpentBeyondWhatThePlayerHas()
 	{
 		PlayerProfile.HardCurrency.Increase(10, ProfileCurrency.ChangeType.Awarded);
@@ -171,6 +177,15 @@ public class ModelTests : IDisposable
 	}
 
 	[Fact]
+	public void TheComboBoostsUpgradeTextShowsTheNextDurationWithItsOwnText()
+	{
+		PowerUpManager.Instance.AwardPowerUp(PowerUpType.ComboBoost, 1);
+		PowerUpData combo = PowerUpDatabase.Instance.GetPowerUpByEnum(PowerUpType.ComboBoost);
+
+		Assert.Equal("Next level lasts 5.5s", combo.GetUpgradeDescription());
+	}
+
+	[Fact]
 	public void ASkinIsBoughtWithShardsAndEquipped()
 	{
 		ShipModel ship = ShipManager.Instance.CurrentShip;
@@ -229,5 +244,15 @@ public class ModelTests : IDisposable
 		PlayerProfile.Load();
 		Assert.True(missions.MissionSet.Missions[0].IsCollected);
 		Assert.False(missions.MissionSet.Missions[1].IsCollected);
+	}
+
+	[Fact]
+	public void APerkPacksHighValuePerksAreDrawnWithTheHighWeights()
+	{
+		// The third draw's high weight is 0 (there are two high-value perks); a high-value perk comes one at a time.
+		for (int i = 0; i < 50; i++)
+		{
+			Assert.NotEqual(1, DailyMissionRewardsManager.Instance.CreatePerkPack(3)[2].DataInt);
+		}
 	}
 }
