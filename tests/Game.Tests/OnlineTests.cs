@@ -108,7 +108,7 @@ public class OnlineTests : IDisposable
 	}
 
 	[Fact]
-	public void AScoreRequestThatFailedLeavesTheLeaderboardOpenToTheNextPost()
+	public void AScoreRequestOrPostThatFailedLeavesTheLeaderboardOpenToTheNextPost()
 	{
 		StartGame();
 		NetworkState.SetState(NetworkState.Status.Offline);
@@ -116,25 +116,18 @@ public class OnlineTests : IDisposable
 		Frames(2);
 		NetworkState.SetState(NetworkState.Status.Online);
 		Frames(4);
-
 		LeaderboardManager.Instance.PostScore(2000, "0,12,2400");
 		Frames(3);
 		Assert.Equal(2000, LeaderboardManager.Instance.PlayersScore);
-	}
 
-	[Fact]
-	public void AScorePostThatFailedLeavesTheLeaderboardOpenToTheNextPost()
-	{
-		StartGame();
 		NetworkState.SetState(NetworkState.Status.Offline);
-		LeaderboardManager.Instance.PostScore(1500, "0,9,2400");
+		LeaderboardManager.Instance.PostScore(2200, "0,13,2400");
 		Frames(2);
 		NetworkState.SetState(NetworkState.Status.Online);
 		Frames(4);
-
-		LeaderboardManager.Instance.PostScore(2000, "0,12,2400");
+		LeaderboardManager.Instance.PostScore(2500, "0,14,2600");
 		Frames(3);
-		Assert.Equal(2000, LeaderboardManager.Instance.PlayersScore);
+		Assert.Equal(2500, LeaderboardManager.Instance.PlayersScore);
 	}
 
 	[Fact]
