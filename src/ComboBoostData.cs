@@ -73,7 +73,7 @@ public class ComboBoostData : PowerUpData
     Ship.Instance.Movement.ComboBoostMultipler = 1.0f;
     if (AtMaxLevel)
     {
-      Ship.Instance.Booster.AdditionalEnergyChargePerSecond = m_defaultChargePerSecond;
+      Ship.Instance.Booster.AdditionalEnergyChargePerSecond = 0.0f;
     }
   }
 

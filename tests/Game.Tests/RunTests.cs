@@ -528,6 +528,22 @@ public class RunTests : IDisposable
 		Assert.Equal(0.4f, Time.timeScale, 3);
 	}
 
+	[Fact]
+	public void AMaxLevelComboBoostsExtraChargeEndsWithIt()
+	{
+		StartRun();
+		m_game.Pursuer.DisableFollowing();
+		PowerUpManager.Instance.AwardPowerUp(PowerUpType.ComboBoost, PowerUpData.MaxPowerUpUpgrades);
+		PowerUpManager.Instance.ApplyPowerup(PowerUpType.ComboBoost);
+		PlayerLoop.Run(1f);
+		Assert.True(m_game.Ship.Booster.AdditionalEnergyChargePerSecond > 0f);
+
+		PlayerLoop.Run(8f);  // it lasts 8.5s
+
+		Assert.Equal(1f, m_game.Ship.Movement.ComboBoostMultipler);
+		Assert.Equal(0f, m_game.Ship.Booster.AdditionalEnergyChargePerSecond);
+	}
+
 	// ---- the run's cameras, lighting and effects ----
 
 	[Fact]
