@@ -50,20 +50,7 @@ public class ShipTransmission : MonoBehaviour
 
             //handle gearswitch
             CurrentGear.Disable();
-            if (value > m_currentGear)
-            {
-                if (NextGear != null)
-                {
-                    m_gears[value].Enable();
-                }
-            }
-            else
-            {
-                if (PreviousGear != null)
-                {
-                    m_gears[value].Enable();
-                }
-            }
+            m_gears[value].Enable();
 
 
             m_currentGear = value;

@@ -59,13 +59,12 @@ public class SpikeTrap : MonoBehaviour
             {
                 float normalisedDist = 1.0f - (distance - 1000.0f) / 2000.0f;//2000 = 3000-1000.  
                 ev.Volume = normalisedDist * 0.65f;
-                LastFrameSoundPlayed = Time.frameCount;
             }
             else
             {
                 ev.Volume = 0.0f; // Sound from 3000 away on is silent.
-                LastFrameSoundPlayed = Time.frameCount;
             }
+            LastFrameSoundPlayed = Time.frameCount;
         }
 	}
 }
