@@ -57,10 +57,10 @@ namespace Audio
 			public void Play(AudioPlayingEvent audio)
 			{
 				audio.SetPlayingSample( this );
-				var script = Singleton<AudioManager>.Instance;
+				var audioManager = Singleton<AudioManager>.Instance;
 				foreach( var clip in Sample.Clips )
 				{
-					var source = script.FindFreeChannel( audio.IsMusic, clip.ChannelSelection );
+					var source = audioManager.FindFreeChannel( audio.IsMusic, clip.ChannelSelection );
 					if (source != null)
 					{
 						source.Event = audio;
