@@ -15,7 +15,7 @@ public class MusicSwitcher : MonoBehaviour
 
     private int m_beatCount;
     private int m_nextSubTrack = -1;
-    private int m_currentSong = -1;
+    private int m_currentSubTrack = -1;
     private string m_musicPath = string.Empty;
     private bool m_isFirstTrack = true;
     private float m_startDelay = 0.5f;
@@ -36,7 +36,7 @@ public class MusicSwitcher : MonoBehaviour
             if (m_nextSubTrack != -1 && m_beatCount >= 4)
             {
                 AudioManager.Instance.PlayManagedMusicWithParameter(m_musicPath, m_nextSubTrack, true, false);
-                m_currentSong = m_nextSubTrack;
+                m_currentSubTrack = m_nextSubTrack;
                 m_nextSubTrack = -1;
                 m_beatCount = 0;
 
@@ -53,7 +53,7 @@ public class MusicSwitcher : MonoBehaviour
     public void QueueTrackChange(MusicTrackSelector.MusicTrack track)
     {
         m_musicPath = track.Path;
-        m_currentSong = -1;
+        m_currentSubTrack = -1;
         BeatSynchronizer synchroniser = GetComponentInChildren<BeatSynchronizer>();
         if (synchroniser != null)
         {
@@ -67,7 +67,7 @@ public class MusicSwitcher : MonoBehaviour
         if (m_isFirstTrack)
         {
             m_isFirstTrack = false;
-            m_currentSong = param;
+            m_currentSubTrack = param;
             AudioManager.Instance.PlayManagedMusicWithParameter(m_musicPath, param, true, false);
         }
         else
