@@ -37,7 +37,7 @@ public class DailyMissionPushManager : Singleton<DailyMissionPushManager>
 		if (!m_hasScheduledDaily && 
         	Singleton<DailyResetTimer>.Instance.Initialised &&
  			DailyMissionManager.Instance.HasCompletedDailyMissions && 			
- 			(nextRewardIndex<7))
+ 			(nextRewardIndex<DailyMissionRewardsManager.MaxRewardCount))
 		{
 			ScheduleNewDailyMission(nextRewardIndex+1);
 			m_hasScheduledDaily = true;
