@@ -139,7 +139,7 @@ public class GameMessage : IComparable
 		Text = text;
 		
 		
-		int version = -1;
+		int version = InboxManager.InvalidMsgVersion;
 		if (!Helpers.TryGetNumericValue(m_pCubedMsg.Data, GameMessageConstants.Version, version, out version))
 		{
 			MelriLor.Core.Log.Warning("Message has no version! GUID:" + GUID);	
