@@ -144,8 +144,8 @@ public class LeaderboardUIHelper
         }
 
         //Find and set the correct template to display what we need (playerUI or default UI)
-        bool playerIsOnTop = (score.UserID == currentUser.PCubedID);
-        GameObject uiTemplate = playerIsOnTop ? playerEntryUITemplate : defaultEntryUITemplate;
+        bool isPlayersScore = (score.UserID == currentUser.PCubedID);
+        GameObject uiTemplate = isPlayersScore ? playerEntryUITemplate : defaultEntryUITemplate;
 
         //Instantiate the given template to display in the list
         GameObject newEntry = Object.Instantiate(uiTemplate, Vector3.zero, Quaternion.identity) as GameObject;
@@ -155,7 +155,7 @@ public class LeaderboardUIHelper
             newEntry.transform.name = string.Format("entry_{0}", score.Rank);
 
             leaderboardEntryScript = newEntry.GetComponent<UILeaderBoardEntry>();
-            if (playerIsOnTop)
+            if (isPlayersScore)
             {
                 // Because the top score information comes from the user service, but the alias can be changed in the town hall, we want to 
                 // display the alias from the town hall in this case.
@@ -250,8 +250,8 @@ public class LeaderboardUIHelper
                 }
                 else
                 {
-                    int rankDifference = (Utils.ToInt32(leaderboardManager.TopLeaderboardScores[0].Score) - playersScore);
-                    string soCloseToFirstPlace = string.Format(localiseNextTierScript.GetSoCloseString(), Utilities.FormatDistance(rankDifference));
+                    int distanceBehindFirst = (Utils.ToInt32(leaderboardManager.TopLeaderboardScores[0].Score) - playersScore);
+                    string soCloseToFirstPlace = string.Format(localiseNextTierScript.GetSoCloseString(), Utilities.FormatDistance(distanceBehindFirst));
                     localiseNextTierScript.SetText( soCloseToFirstPlace );
                 }
             }
