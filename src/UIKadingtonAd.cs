@@ -45,7 +45,7 @@ public class UIKadingtonAd : MonoBehaviour
 
         if( m_button != null )
         {
-            m_button.onClick.AddListener( HookupButton );
+            m_button.onClick.AddListener( OpenKadingtonLink );
         }
     }
 
@@ -53,13 +53,13 @@ public class UIKadingtonAd : MonoBehaviour
     {
         if (m_button != null)
         {
-            m_button.onClick.RemoveListener(HookupButton);
+            m_button.onClick.RemoveListener(OpenKadingtonLink);
         }
     }
     #endregion
 
     #region Private Methods
-    private void HookupButton()
+    private void OpenKadingtonLink()
     {
         Application.OpenURL("http://links.example/fr/kadington");
     }
