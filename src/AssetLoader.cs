@@ -24,8 +24,7 @@ public class AssetLoader : MonoBehaviour {
         var assets = new Dictionary<string, UnityEngine.Object>(assetPaths.Length);
         for (int i = 0; i < assetPaths.Length; i++)
         {
-            var asset = Resources.Load(assetPaths[i]);
-            assets[assetPaths[i]] = asset;
+            assets[assetPaths[i]] = Resources.Load(assetPaths[i]);
         }
 
         return assets;

@@ -343,8 +343,7 @@ public class FRPCubedManager : Singleton<FRPCubedManager>
 		SecurityScore.Instance.UpdateSecurityScore();
 
 		// refresh the time on login
-		TimeService ts = CoreObjectManager.ServiceManager.GetService<TimeService>();
-		ts.Synchronise(false);
+		CoreObjectManager.ServiceManager.GetService<TimeService>().Synchronise(false);
 
 		// try to save the profile straight away
 		Profile.PlayerProfile.Save();
@@ -365,8 +364,7 @@ public class FRPCubedManager : Singleton<FRPCubedManager>
 		}
 
 		// refresh the time on login
-		TimeService ts = CoreObjectManager.ServiceManager.GetService<TimeService>();
-		ts.Synchronise(false);
+		CoreObjectManager.ServiceManager.GetService<TimeService>().Synchronise(false);
 
 		if (PCubedLoginFailedEvent != null)
 		{

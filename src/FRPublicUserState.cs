@@ -19,8 +19,7 @@ public class FRPublicUserState {
 
 	public override string ToString() {
 
-		string userState = IntegerToString (Version);
-		return userState;
+		return IntegerToString (Version);
 	}
 
 	public void Decode(string userStateString) {

@@ -37,8 +37,7 @@ public class GameMessage : IComparable
 			if (CanExpire == false)
 				return false;
 
-			var timeRemaining = GetTimeRemaining();
-			return timeRemaining <= 0;
+			return GetTimeRemaining() <= 0;
 		}
 	}
 	public bool PersistentUntilExpiry { get; protected set; }
