@@ -37,8 +37,7 @@ public class GameMessage : IComparable
 			if (CanExpire == false)
 				return false;
 
-			var timeRemaining = GetTimeRemaining();
-			return timeRemaining <= 0;
+			return GetTimeRemaining() <= 0;
 		}
 	}
 	public bool PersistentUntilExpiry { get; protected set; }
@@ -139,7 +138,7 @@ public class GameMessage : IComparable
 		Text = text;
 		
 		
-		int version = -1;
+		int version = InboxManager.InvalidMsgVersion;
 		if (!Helpers.TryGetNumericValue(m_pCubedMsg.Data, GameMessageConstants.Version, version, out version))
 		{
 			MelriLor.Core.Log.Warning("Message has no version! GUID:" + GUID);	
