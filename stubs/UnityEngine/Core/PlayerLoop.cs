@@ -200,12 +200,12 @@ namespace UnityEngine
 
 		internal static void CancelInvoke(MonoBehaviour target, string method)
 		{
-			s_invokes.RemoveAll(i => i.Target == (Object)target && (method == null || i.Method == method));
+			s_invokes.RemoveAll(i => i.Target == target && (method == null || i.Method == method));
 		}
 
 		internal static bool IsInvoking(MonoBehaviour target, string method)
 		{
-			return s_invokes.Exists(i => i.Target == (Object)target && (method == null || i.Method == method));
+			return s_invokes.Exists(i => i.Target == target && (method == null || i.Method == method));
 		}
 
 		static void RunInvokes()
