@@ -305,10 +305,10 @@ public class GarageScreen : UIScreen
 
 	public void _TransitionToNext()
 	{
-		TransititionToMissions();
+		TransitionToMissions();
 	}
 
-	void TransititionToMissions()
+	void TransitionToMissions()
 	{
 		UIController.Instance.SetPreviousSelection(null);
         HangarController.Instance.EnterPowerUps();

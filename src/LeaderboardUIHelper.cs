@@ -259,7 +259,7 @@ public class LeaderboardUIHelper
             {
                 if (nextTier != null)
                 {
-                    localiseNextTierScript.SetText( string.Format( localiseNextTierScript.GetNextPizeTierString(), Utilities.FormatDistance(nextTier.MaxRank ) ) );
+                    localiseNextTierScript.SetText( string.Format( localiseNextTierScript.GetNextPrizeTierString(), Utilities.FormatDistance(nextTier.MaxRank ) ) );
                 }
                 else
                 {

@@ -98,7 +98,7 @@ public class SkinsScreen : UIScreen
     {
         if (gameObject.activeInHierarchy)
         {
-            SkinsTab.OnSkinEventExipired();
+            SkinsTab.OnSkinEventExpired();
         }
     }
 }

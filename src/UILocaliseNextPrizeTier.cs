@@ -27,7 +27,7 @@ public class UILocaliseNextPrizeTier : MonoBehaviour
         return UILocalise.GetLocalizedString(SoCloseKey);
     }
 
-    public string GetNextPizeTierString()
+    public string GetNextPrizeTierString()
     {
         return UILocalise.GetLocalizedString(NextPrizeTierKey);
     }

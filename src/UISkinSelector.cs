@@ -57,7 +57,7 @@ public class UISkinSelector : MonoBehaviour
         Singleton<ShipManager>.Instance.RestoreEquippedSkin();
     }
 
-    public void OnSkinEventExipired()
+    public void OnSkinEventExpired()
     {
         if (Singleton<SkinEventManager>.Instance.SpecialSkin != null)
         {
