@@ -51,11 +51,11 @@ public class DailyMissionReselector : ButtonGroupReselector
 		
     }
 
-    private int CalculateNextIndex(int lastSelctedIndex)
+    private int CalculateNextIndex(int lastSelectedIndex)
     {
-        for (int j = lastSelctedIndex; j < Missions.Count; ++j)
+        for (int j = lastSelectedIndex; j < Missions.Count; ++j)
         {
-            if (j == lastSelctedIndex)
+            if (j == lastSelectedIndex)
                 continue;
             if (Missions[j].MissionState == UIDailyMission.State.Complete)
             {
@@ -63,9 +63,9 @@ public class DailyMissionReselector : ButtonGroupReselector
             }
         }
 
-        for (int j = lastSelctedIndex; j >= 0; --j)
+        for (int j = lastSelectedIndex; j >= 0; --j)
         {
-            if (j == lastSelctedIndex)
+            if (j == lastSelectedIndex)
                 continue;
             if (Missions[j].MissionState == UIDailyMission.State.Complete)
             {
@@ -73,6 +73,6 @@ public class DailyMissionReselector : ButtonGroupReselector
             }
         }
 
-        return lastSelctedIndex;
+        return lastSelectedIndex;
     }
 }

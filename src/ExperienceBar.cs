@@ -79,8 +79,8 @@ public class ExperienceBar : MonoBehaviour
         }
         else
         {
-            var curLevel = Singleton<LevelUpManager>.Instance.GetExperienceRequiredForLevel(Profile.PlayerProfile.Experience.CurrentLevel + 1);
-            SliderValue = Profile.PlayerProfile.Experience.Experience / (float)curLevel;
+            var experienceRequired = Singleton<LevelUpManager>.Instance.GetExperienceRequiredForLevel(Profile.PlayerProfile.Experience.CurrentLevel + 1);
+            SliderValue = Profile.PlayerProfile.Experience.Experience / (float)experienceRequired;
             WhiteValue = SliderValue;
         }
         LevelValue = Profile.PlayerProfile.Experience.CurrentLevel;

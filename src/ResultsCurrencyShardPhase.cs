@@ -64,13 +64,13 @@ public class ResultsCurrencyShardPhase : MonoBehaviour
 		
 		ShardValue = m_shards.ToString();
 		
-		int coinsAsInt = 0;		
-		int.TryParse(ShardHUDValue, out coinsAsInt);
+		int shardsAsInt = 0;		
+		int.TryParse(ShardHUDValue, out shardsAsInt);
 		
-		m_totalShards = coinsAsInt + m_shards;
-        m_startShards = coinsAsInt;
+		m_totalShards = shardsAsInt + m_shards;
+        m_startShards = shardsAsInt;
 
-        ShardHUDValue = Utilities.FormatCurrency(coinsAsInt);
+        ShardHUDValue = Utilities.FormatCurrency(shardsAsInt);
 	}
 	
 	public void Play(bool playAudio = true)

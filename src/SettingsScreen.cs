@@ -266,18 +266,18 @@ public class SettingsScreen : UIScreen
 		StartCoroutine(OpenResolutionsScreen());
 	}
 
-	public bool SetResolutionTo(UIResolutionItem r)
+	public bool SetResolutionTo(UIResolutionItem item)
 	{
 		UnityEngine.Resolution current = Screen.currentResolution;
-		int width = r.GetWidth();
-		int height = r.GetHeight();
+		int width = item.GetWidth();
+		int height = item.GetHeight();
 		if (width == current.width && height == current.height) { return false; } // resolution already selected!
 
 		Screen.SetResolution(width, height, Screen.fullScreen);
 		ResolutionItemInstanceOnSettings.Setup(this,width, height, true);
 		if (m_currentResolutionItemOn != null) { m_currentResolutionItemOn.SetColorTo(false); }
-		m_currentResolutionItemOn = r;
-		r.SetColorTo(true);
+		m_currentResolutionItemOn = item;
+		item.SetColorTo(true);
 		return true;
 	}
 
@@ -351,13 +351,13 @@ public class SettingsScreen : UIScreen
 		ResolutionItemInstanceOnSettings.Setup(this, Screen.currentResolution.width, Screen.currentResolution.height, true);
 
 		UnityEngine.Resolution[] resolutions = Screen.resolutions;
-		int pop = 0;
+		int populated = 0;
 		UnityEngine.Resolution latest = resolutions[0];
-		for (int i = 0; i < resolutions.Length && pop < NUM_RESO_OPTIONS; i++)
+		for (int i = 0; i < resolutions.Length && populated < NUM_RESO_OPTIONS; i++)
 		{
 			if (i == 0 || latest.width != resolutions[i].width || latest.height != resolutions[i].height)
 			{
-				UIResolutionItem item = resoOpts.transform.GetChild(pop).GetComponent<UIResolutionItem>();
+				UIResolutionItem item = resoOpts.transform.GetChild(populated).GetComponent<UIResolutionItem>();
 				if (item != null)
 				{
 					bool currentlyOn = Screen.currentResolution.width == resolutions[i].width && Screen.currentResolution.height == resolutions[i].height;
@@ -369,11 +369,11 @@ public class SettingsScreen : UIScreen
 					}
 				}
 				latest = resolutions[i];
-				pop++;
+				populated++;
 			}
 		}
 
-		for (int i = pop; i < NUM_RESO_OPTIONS; ++i)
+		for (int i = populated; i < NUM_RESO_OPTIONS; ++i)
 		{
 			resoOpts.transform.GetChild(i).gameObject.SetActive(false);
 		}
@@ -381,7 +381,6 @@ public class SettingsScreen : UIScreen
 
 	void UpdateQualitySettingsUIText()
 	{
-		int qItem = QualitySettings.GetQualityLevel();
-		qualitySettingsUiText.text = QualitySettings.names[qItem];
+		qualitySettingsUiText.text = QualitySettings.names[QualitySettings.GetQualityLevel()];
 	}
 }

@@ -89,12 +89,12 @@ public class UIDailyMissionPopulator : MonoBehaviour
             missionSelectables.Add(m_missionEntries[i].CollectButton);
         }
 
-        PopulatedSelectableAnimationTriggerToggler triggerProc = GetComponent<PopulatedSelectableAnimationTriggerToggler>();
+        PopulatedSelectableAnimationTriggerToggler triggerToggler = GetComponent<PopulatedSelectableAnimationTriggerToggler>();
 
-        if (triggerProc != null)
+        if (triggerToggler != null)
         {
-            triggerProc.SetPopulatedSelectables(missionSelectables);
-            triggerProc.Refresh();
+            triggerToggler.SetPopulatedSelectables(missionSelectables);
+            triggerToggler.Refresh();
         }
 
         DailyMissionReselector missionSelector = GetComponent<DailyMissionReselector>();

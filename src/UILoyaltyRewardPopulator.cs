@@ -16,7 +16,7 @@ public class UILoyaltyRewardPopulator : MonoBehaviour
 
     #region Private Members
     private bool m_initialised = false;
-    private bool m_qeuedHardRefresh = false;
+    private bool m_queuedHardRefresh = false;
 
     public string CompleteMissionsKey = "ID_DM_COMPLETE_MISSIONS_CONSECUTIVE";
     public string CompleteSteamMissionsKey = "ID_STEAM_DM_COMPLETE_MISSIONS";
@@ -44,10 +44,10 @@ public class UILoyaltyRewardPopulator : MonoBehaviour
     {
         if (m_initialised)
         {
-            if (m_qeuedHardRefresh)
+            if (m_queuedHardRefresh)
             {
                 RefreshUI(true);
-                m_qeuedHardRefresh = false;
+                m_queuedHardRefresh = false;
             }
             else
             {
@@ -90,7 +90,7 @@ public class UILoyaltyRewardPopulator : MonoBehaviour
             }
             else
             {
-                m_qeuedHardRefresh = true;
+                m_queuedHardRefresh = true;
             }
         }
     }

@@ -24,8 +24,8 @@ public class UIResultsRewardGroup : MonoBehaviour
 
 		if (nextRewards != null)
 		{
-			GameReward reward1 = nextRewards[nextRewards.Count - 1];
-			if (reward1.Type != RewardType.HardCurrency)
+			GameReward lastReward = nextRewards[nextRewards.Count - 1];
+			if (lastReward.Type != RewardType.HardCurrency)
 			{
 				IsCurrencyOnly = false;
 			}

@@ -24,7 +24,7 @@ public class UISkinPopulator : MonoBehaviour
     private const string SkinsMissionKey = "ID_SKINS_MISSION_KITS";
     private SkinData m_nextToSelect;
 
-    private bool m_isFreshBoost = true;
+    private bool m_previewEventSkin = true;
 
     public void SetNextToSelect(SkinData data)
     {
@@ -202,12 +202,12 @@ public class UISkinPopulator : MonoBehaviour
                 }
             }
         }
-        else if (SkinEventManager.Instance.IsSkinEventActive && m_isFreshBoost && eventSkinIndex >= 0 && specialSkins != null && specialSkins.Count > 0 && selectedSkin != UISkinItems[eventSkinIndex])
+        else if (SkinEventManager.Instance.IsSkinEventActive && m_previewEventSkin && eventSkinIndex >= 0 && specialSkins != null && specialSkins.Count > 0 && selectedSkin != UISkinItems[eventSkinIndex])
         {
             SetScrollBarPosition(eventSkinIndex);
             skinSelector.PreviewSkin(UISkinItems[eventSkinIndex]);
             UIController.Instance.SkinsScreen.QueueNextDefaultObject(UISkinItems[eventSkinIndex].SelectButton.gameObject);
-            m_isFreshBoost = false;
+            m_previewEventSkin = false;
         }
     }
 

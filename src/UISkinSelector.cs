@@ -297,10 +297,10 @@ public class UISkinSelector : MonoBehaviour
         Skin specialSkin = Singleton<SkinEventManager>.Instance.SpecialSkin;
 
         bool special = skinItem.Skin.Pool == SkinPool.Special;
-        bool isSpecail = specialSkin != null && skinItem.Skin.Data == specialSkin.Data;
+        bool isSpecial = specialSkin != null && skinItem.Skin.Data == specialSkin.Data;
 
         // Reset the new item notification (but not if the player ugrade purchase this skin).
-        if (!isSpecail || skinItem.IsUnlocked)
+        if (!isSpecial || skinItem.IsUnlocked)
         {
             Singleton<ShipManager>.Instance.SetNewlyUnlocked(skinItem.Skin, false);
         }
@@ -315,7 +315,7 @@ public class UISkinSelector : MonoBehaviour
         {
             ActiveButton.SetActive(true);
         }
-        else if (isSpecail)
+        else if (isSpecial)
         {
             ActiveLimitedButton.SetActive(true);
         }

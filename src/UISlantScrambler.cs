@@ -67,8 +67,8 @@ public class UISlantScrambler : MonoBehaviour
         }
         else
         {
-            Image rendy = GetComponent<Image>();
-            rendy.material.SetMatrix("_ShearWS", matShearWS);
+            Image image = GetComponent<Image>();
+            image.material.SetMatrix("_ShearWS", matShearWS);
         }
     }
 }
