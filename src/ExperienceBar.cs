@@ -95,7 +95,7 @@ public class ExperienceBar : MonoBehaviour
         float totalExperience = (float)totalExperienceEarned;
 
         int curLevel = startLevel;
-        SliderValue = (float)startExperience / (float)GetExperienceRequiredForLevel(startLevel);
+        SliderValue = (float)startExperience / GetExperienceRequiredForLevel(startLevel);
         WhiteValue = SliderValue;
         LevelValue = startLevel;
 
@@ -108,11 +108,11 @@ public class ExperienceBar : MonoBehaviour
                 {
                     m_experienceEarned.Add(new ExperienceEarnedSegment()
                     {
-                        Start = (float)startExperience / (float)totalForBar,
+                        Start = (float)startExperience / totalForBar,
                         End = 1.0f,
                         Level = curLevel
                     });
-                    totalExperience -= ((float)GetExperienceRequiredForLevel(curLevel) - (float)startExperience);
+                    totalExperience -= (GetExperienceRequiredForLevel(curLevel) - (float)startExperience);
                     startExperience = 0;
                     SetDurationBasedOnLength(m_experienceEarned[m_experienceEarned.Count - 1]);
                     ++curLevel;
@@ -135,8 +135,8 @@ public class ExperienceBar : MonoBehaviour
             float totalForBar = Mathf.Max(GetExperienceRequiredForLevel(curLevel), 1);
             m_experienceEarned.Add(new ExperienceEarnedSegment()
             {
-                Start = (float)startExperience / (float)totalForBar,
-                End = (float)(startExperience + totalExperience) / totalForBar,
+                Start = (float)startExperience / totalForBar,
+                End = (startExperience + totalExperience) / totalForBar,
                 Level = curLevel
             });
             SetDurationBasedOnLength(m_experienceEarned[m_experienceEarned.Count - 1]);

@@ -6,8 +6,7 @@ public class GarageHudStateBehaviour : StateMachineBehaviour
     {
 		if (stateInfo.IsTag("ShowToolbar"))
 		{
-            UIController uicontroller = animator.GetComponent<UIController>();
-            uicontroller.ShowGarageHud();
+            animator.GetComponent<UIController>().ShowGarageHud();
         }
     }
 }

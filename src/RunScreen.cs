@@ -171,7 +171,7 @@ public class RunScreen : UIScreen
 
         if (Input.GetKeyDown(KeyCode.F1))
         {
-            RewardDebugPopup popup = PopupManager.Instance.OpenPopup<RewardDebugPopup>();
+            PopupManager.Instance.OpenPopup<RewardDebugPopup>();
         }
 #endif
     }

@@ -75,9 +75,9 @@ public class UIDailyMissionPopulator : MonoBehaviour
     {
         List<UnityEngine.UI.Selectable> missionSelectables = new List<UnityEngine.UI.Selectable>();
 
-        m_missionEntries = new List<UIDailyMission>(3);
+        m_missionEntries = new List<UIDailyMission>(DailyMissionManager.MaxMissions);
 
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < DailyMissionManager.MaxMissions; i++)
         {
             GameObject entryObj = Instantiate(DailyMissionPrefab.gameObject);
             entryObj.gameObject.SetActive(true);

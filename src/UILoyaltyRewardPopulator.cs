@@ -24,7 +24,7 @@ public class UILoyaltyRewardPopulator : MonoBehaviour
     public string LadderKey = "ID_STEAM_DM_REWARD_LADDER";
     public string LoyaltyRewardKey = "ID_DM_LOYALTY_REWARD";
 
-    private UILoyaltyReward[] m_rewards = new UILoyaltyReward[7];
+    private UILoyaltyReward[] m_rewards = new UILoyaltyReward[DailyMissionRewardsManager.MaxRewardCount];
     #endregion
 
     #region Public Methods
@@ -102,7 +102,7 @@ public class UILoyaltyRewardPopulator : MonoBehaviour
         m_rewards[0] = LoyaltyRewardTemplate;
         for (int i = 1; i < 6; i++)
         {
-            UILoyaltyReward rewardObject = Instantiate(LoyaltyRewardTemplate) as UILoyaltyReward;
+            UILoyaltyReward rewardObject = Instantiate(LoyaltyRewardTemplate);
             rewardObject.transform.SetParent(LoyaltyRewardTemplate.transform.parent, false);
             m_rewards[i] = rewardObject;
         }
@@ -121,7 +121,7 @@ public class UILoyaltyRewardPopulator : MonoBehaviour
             return;
         }
 
-        for (int i = 0; i < 7; i++)
+        for (int i = 0; i < DailyMissionRewardsManager.MaxRewardCount; i++)
         {
             m_rewards[i].transform.SetAsLastSibling();
 
@@ -149,9 +149,9 @@ public class UILoyaltyRewardPopulator : MonoBehaviour
         m_rewards[index].SetState(state);
         m_rewards[index].SetAsCurrentDay(true);
 
-        if ((index + 1) < 7)
+        if ((index + 1) < DailyMissionRewardsManager.MaxRewardCount)
         {
-            for (int i = index + 1; i < 7; i++)
+            for (int i = index + 1; i < DailyMissionRewardsManager.MaxRewardCount; i++)
             {
                 m_rewards[i].SetState(UILoyaltyReward.State.Incomplete);
                 m_rewards[i].SetAsCurrentDay(false);

@@ -73,7 +73,6 @@ public class UIPerkItemPopulator : MonoBehaviour
     {
         var upgradedPerks = MelriLor.Core.Singleton<ShipManager>.Instance.ModManager.GetPerkModifiers();
 
-        var freePerkList = PerkDatabase.Instance.Perks;
         for (int i = 0; i < m_perksItems.Count; ++i)
         {
             bool isUpgradedPerk = false;

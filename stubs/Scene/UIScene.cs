@@ -318,7 +318,7 @@ public static class UIScene
         }
 
         UIDailyMissionRewardPopUp reward = popups.GetComponentInChildren<UIDailyMissionRewardPopUp>(true);
-        reward.Icons = new UIRewardIcon[3];
+        reward.Icons = new UIRewardIcon[DailyMissionRewardsManager.MaxPerksPerPack];
         for (int i = 0; i < reward.Icons.Length; ++i)
         {
             reward.Icons[i] = Child(reward.gameObject, "Icon" + i).AddComponent<UIRewardIcon>();
