@@ -42,11 +42,11 @@ public class ButtonGroupReselector : MonoBehaviour
 
             for (int i = 0; i < maxChildren; i++)
             {
-                Transform T = parent.GetChild(i);
-                if (T.gameObject.activeSelf)
+                Transform child = parent.GetChild(i);
+                if (child.gameObject.activeSelf)
                 {
-                    if (!toggleTransforms.Contains(T))
-                        toggleTransforms.Add(T);
+                    if (!toggleTransforms.Contains(child))
+                        toggleTransforms.Add(child);
                 }
             }
 
@@ -93,11 +93,11 @@ public class ButtonGroupReselector : MonoBehaviour
 
         for (int i = 0; i < maxChildren; i++)
         {
-            Transform T = parent.GetChild(i);
-            if (T.gameObject.activeSelf)
+            Transform child = parent.GetChild(i);
+            if (child.gameObject.activeSelf)
             {
-                if (!toggleTransforms.Contains(T))
-                    toggleTransforms.Add(T);
+                if (!toggleTransforms.Contains(child))
+                    toggleTransforms.Add(child);
             }
         }
 

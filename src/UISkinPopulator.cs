@@ -42,15 +42,15 @@ public class UISkinPopulator : MonoBehaviour
         UpdateText(m_missionDivider, SkinsMissionKey);
     }
 
-    public void UpdateText(GameObject gameObject, string text)
+    public void UpdateText(GameObject divider, string key)
     {
-        if (gameObject != null)
+        if (divider != null)
         {
-            Text dividerText = gameObject.GetComponentInChildren<Text>();
+            Text dividerText = divider.GetComponentInChildren<Text>();
 
             if (dividerText != null)
             {
-                dividerText.SetText(UILocalise.GetLocalizedString(text));
+                dividerText.SetText(UILocalise.GetLocalizedString(key));
 
             }
         }
