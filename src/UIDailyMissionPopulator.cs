@@ -75,9 +75,9 @@ public class UIDailyMissionPopulator : MonoBehaviour
     {
         List<UnityEngine.UI.Selectable> missionSelectables = new List<UnityEngine.UI.Selectable>();
 
-        m_missionEntries = new List<UIDailyMission>(3);
+        m_missionEntries = new List<UIDailyMission>(DailyMissionManager.MaxMissions);
 
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < DailyMissionManager.MaxMissions; i++)
         {
             GameObject entryObj = Instantiate(DailyMissionPrefab.gameObject);
             entryObj.gameObject.SetActive(true);
@@ -89,12 +89,12 @@ public class UIDailyMissionPopulator : MonoBehaviour
             missionSelectables.Add(m_missionEntries[i].CollectButton);
         }
 
-        PopulatedSelectableAnimationTriggerToggler triggerProc = GetComponent<PopulatedSelectableAnimationTriggerToggler>();
+        PopulatedSelectableAnimationTriggerToggler triggerToggler = GetComponent<PopulatedSelectableAnimationTriggerToggler>();
 
-        if (triggerProc != null)
+        if (triggerToggler != null)
         {
-            triggerProc.SetPopulatedSelectables(missionSelectables);
-            triggerProc.Refresh();
+            triggerToggler.SetPopulatedSelectables(missionSelectables);
+            triggerToggler.Refresh();
         }
 
         DailyMissionReselector missionSelector = GetComponent<DailyMissionReselector>();

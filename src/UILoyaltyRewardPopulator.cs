@@ -16,7 +16,7 @@ public class UILoyaltyRewardPopulator : MonoBehaviour
 
     #region Private Members
     private bool m_initialised = false;
-    private bool m_qeuedHardRefresh = false;
+    private bool m_queuedHardRefresh = false;
 
     public string CompleteMissionsKey = "ID_DM_COMPLETE_MISSIONS_CONSECUTIVE";
     public string CompleteSteamMissionsKey = "ID_STEAM_DM_COMPLETE_MISSIONS";
@@ -24,7 +24,7 @@ public class UILoyaltyRewardPopulator : MonoBehaviour
     public string LadderKey = "ID_STEAM_DM_REWARD_LADDER";
     public string LoyaltyRewardKey = "ID_DM_LOYALTY_REWARD";
 
-    private UILoyaltyReward[] m_rewards = new UILoyaltyReward[7];
+    private UILoyaltyReward[] m_rewards = new UILoyaltyReward[DailyMissionRewardsManager.MaxRewardCount];
     #endregion
 
     #region Public Methods
@@ -44,10 +44,10 @@ public class UILoyaltyRewardPopulator : MonoBehaviour
     {
         if (m_initialised)
         {
-            if (m_qeuedHardRefresh)
+            if (m_queuedHardRefresh)
             {
                 RefreshUI(true);
-                m_qeuedHardRefresh = false;
+                m_queuedHardRefresh = false;
             }
             else
             {
@@ -90,7 +90,7 @@ public class UILoyaltyRewardPopulator : MonoBehaviour
             }
             else
             {
-                m_qeuedHardRefresh = true;
+                m_queuedHardRefresh = true;
             }
         }
     }
@@ -102,7 +102,7 @@ public class UILoyaltyRewardPopulator : MonoBehaviour
         m_rewards[0] = LoyaltyRewardTemplate;
         for (int i = 1; i < 6; i++)
         {
-            UILoyaltyReward rewardObject = Instantiate(LoyaltyRewardTemplate) as UILoyaltyReward;
+            UILoyaltyReward rewardObject = Instantiate(LoyaltyRewardTemplate);
             rewardObject.transform.SetParent(LoyaltyRewardTemplate.transform.parent, false);
             m_rewards[i] = rewardObject;
         }
@@ -121,7 +121,7 @@ public class UILoyaltyRewardPopulator : MonoBehaviour
             return;
         }
 
-        for (int i = 0; i < 7; i++)
+        for (int i = 0; i < DailyMissionRewardsManager.MaxRewardCount; i++)
         {
             m_rewards[i].transform.SetAsLastSibling();
 
@@ -149,9 +149,9 @@ public class UILoyaltyRewardPopulator : MonoBehaviour
         m_rewards[index].SetState(state);
         m_rewards[index].SetAsCurrentDay(true);
 
-        if ((index + 1) < 7)
+        if ((index + 1) < DailyMissionRewardsManager.MaxRewardCount)
         {
-            for (int i = index + 1; i < 7; i++)
+            for (int i = index + 1; i < DailyMissionRewardsManager.MaxRewardCount; i++)
             {
                 m_rewards[i].SetState(UILoyaltyReward.State.Incomplete);
                 m_rewards[i].SetAsCurrentDay(false);

@@ -24,7 +24,7 @@ public class UISkinPopulator : MonoBehaviour
     private const string SkinsMissionKey = "ID_SKINS_MISSION_KITS";
     private SkinData m_nextToSelect;
 
-    private bool m_isFreshBoost = true;
+    private bool m_previewEventSkin = true;
 
     public void SetNextToSelect(SkinData data)
     {
@@ -42,15 +42,15 @@ public class UISkinPopulator : MonoBehaviour
         UpdateText(m_missionDivider, SkinsMissionKey);
     }
 
-    public void UpdateText(GameObject gameObject, string text)
+    public void UpdateText(GameObject divider, string key)
     {
-        if (gameObject != null)
+        if (divider != null)
         {
-            Text dividerText = gameObject.GetComponentInChildren<Text>();
+            Text dividerText = divider.GetComponentInChildren<Text>();
 
             if (dividerText != null)
             {
-                dividerText.SetText(UILocalise.GetLocalizedString(text));
+                dividerText.SetText(UILocalise.GetLocalizedString(key));
 
             }
         }
@@ -202,12 +202,12 @@ public class UISkinPopulator : MonoBehaviour
                 }
             }
         }
-        else if (SkinEventManager.Instance.IsSkinEventActive && m_isFreshBoost && eventSkinIndex >= 0 && specialSkins != null && specialSkins.Count > 0 && selectedSkin != UISkinItems[eventSkinIndex])
+        else if (SkinEventManager.Instance.IsSkinEventActive && m_previewEventSkin && eventSkinIndex >= 0 && specialSkins != null && specialSkins.Count > 0 && selectedSkin != UISkinItems[eventSkinIndex])
         {
             SetScrollBarPosition(eventSkinIndex);
             skinSelector.PreviewSkin(UISkinItems[eventSkinIndex]);
             UIController.Instance.SkinsScreen.QueueNextDefaultObject(UISkinItems[eventSkinIndex].SelectButton.gameObject);
-            m_isFreshBoost = false;
+            m_previewEventSkin = false;
         }
     }
 
