@@ -30,10 +30,10 @@ public class PerkManager : MelriLor.Core.Singleton<PerkManager>
 
     public void LoadFromStoredPerkSlots (ListValue storedPerkSlots)
     {
-        LoadIntoStoredPerksIntoSlots(storedPerkSlots);
+        LoadStoredPerksIntoSlots(storedPerkSlots);
     }
 
-    void LoadIntoStoredPerksIntoEmptySlots (ListValue storedPerkSlots)
+    void LoadStoredPerksIntoEmptySlots (ListValue storedPerkSlots)
     {
         foreach (MelriLor.Core.Storage.Value value in storedPerkSlots)
         {
@@ -52,7 +52,7 @@ public class PerkManager : MelriLor.Core.Singleton<PerkManager>
         }
     }
 
-    void LoadIntoStoredPerksIntoSlots (ListValue storedPerkSlots)
+    void LoadStoredPerksIntoSlots (ListValue storedPerkSlots)
     {
         for (int i = 0; i < storedPerkSlots.Count; ++i)
         {
