@@ -417,14 +417,14 @@ public class DailyMissionManager : Singleton<DailyMissionManager>
 		List<DailyMission> missions = MissionSet.Missions;
 		
 		// Load all 3 Daily Missions and assign to a dictionary them later
-		Dictionary<string, object> daileyMissions = new Dictionary<string, object>();
-		if (readSystem.TryGetTypedValue(MissionsListKey, out daileyMissions))
+		Dictionary<string, object> dailyMissions = new Dictionary<string, object>();
+		if (readSystem.TryGetTypedValue(MissionsListKey, out dailyMissions))
 		{ 
 			for (int a = 0; a < MaxMissions; a++)
 			{
 				Dictionary<string, object> missionInfo = new Dictionary<string, object>();
 				// Assign each daily mission with it's saved values and if none are found just assign the default values
-				if (daileyMissions.TryGetTypedValue(MissionKey + a, out missionInfo))
+				if (dailyMissions.TryGetTypedValue(MissionKey + a, out missionInfo))
 				{	
 					missionInfo.TryGetTypedValue(MissionProgressKey, missions[a].Progress, out missions[a].Progress);
 					missionInfo.TryGetTypedValue(MissionCollectedKey, missions[a].IsCollected, out missions[a].IsCollected);

@@ -28,7 +28,7 @@ namespace MelriLor.Store
         private static readonly string EnabledKey = "e";
         private static readonly string PurchasedKey = "p";
         private static readonly string NewKey = "n";
-        private static readonly string DiscountinuedKey = "d";
+        private static readonly string DiscontinuedKey = "d";
         private static readonly string DefinitionKey = "df";
 
         public string Identifier { 
@@ -145,12 +145,12 @@ namespace MelriLor.Store
         {
             get
             {
-                return m_state.Get(DiscountinuedKey, false);
+                return m_state.Get(DiscontinuedKey, false);
             }
 
             private set
             {
-                m_state[DiscountinuedKey] = value;
+                m_state[DiscontinuedKey] = value;
             }
         }
 
