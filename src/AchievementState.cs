@@ -197,15 +197,15 @@ public class AchievementState
 	private bool UpdatePowerupsUnlocked()
 	{
 		IList<WeightedPowerUpData> power_ups = PowerUpDatabase.Instance.PowerUps;
-		int powers_maxed = 0;
+		int powers_unlocked = 0;
 		
 		foreach(WeightedPowerUpData power_up in power_ups)
 		{
 			if(power_up.PowerUpData.Unlocked)
-			   powers_maxed++;
+			   powers_unlocked++;
 		}
 		
-		completion_int =  powers_maxed;
+		completion_int =  powers_unlocked;
 		completion_fraction = (float)completion_int / (float)power_ups.Count;
 		
 		if(completion_int >= power_ups.Count)

@@ -303,7 +303,7 @@ public class DailyMissionRewardsManager : Singleton<DailyMissionRewardsManager>
             return new List<GameReward>();
         }
 
-        List<GameReward> posBonusList = new List<GameReward>( quantity );
+        List<GameReward> perkRewards = new List<GameReward>( quantity );
 
         // Get a lot of splits of each
         List<PerkValuePair> lowPerks = m_perkValues.FindAll((x) => { return x.Value == ValueGroup.Low; });
@@ -332,10 +332,10 @@ public class DailyMissionRewardsManager : Singleton<DailyMissionRewardsManager>
             var perkData = pickedPerk.Perk;
             var quantityToAward = GetValueGroupPerkQuantity(value, largePack);
 
-            posBonusList.Add( new GameReward( RewardType.Perk, perkData.ShortName, quantityToAward ) );
+            perkRewards.Add( new GameReward( RewardType.Perk, perkData.ShortName, quantityToAward ) );
         }
 
-        return posBonusList;
+        return perkRewards;
     }
 
     private int GetWeightedRandomRoll(int rollCount, bool largePack = false)

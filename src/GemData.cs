@@ -97,12 +97,12 @@ public class GemData : PowerUpData
   {
     if (!AtMaxLevel) {
       int nextLevel = Unlocked ? NextLevel : 1;
-      int cost = 0;
+      int quantity = 0;
       if (IsValidUpgradeLevel(nextLevel)) {
-        cost = GetUpgrade(nextLevel).GemQuantity;
+        quantity = GetUpgrade(nextLevel).GemQuantity;
       }
 
-      return UILocalise.GetLocalizedString(StatDescriptionA + "_UPGRADE", Utilities.FormatCurrency(cost));
+      return UILocalise.GetLocalizedString(StatDescriptionA + "_UPGRADE", Utilities.FormatCurrency(quantity));
     }
     return string.Empty;
   }
