@@ -106,10 +106,10 @@ public class RewardHandler : Singleton<RewardHandler>
 
     public void ShowLTERewardReceivedPopup()
     {
-        UILeaderboardRewardPopup UILeaderboardRewardPopup = PopupManager.Instance.GetPopup<UILeaderboardRewardPopup>();
-        if (UILeaderboardRewardPopup != null)
+        UILeaderboardRewardPopup rewardPopup = PopupManager.Instance.GetPopup<UILeaderboardRewardPopup>();
+        if (rewardPopup != null)
         {
-            UILeaderboardRewardPopup.UpdateInfo(m_lastRank, m_lastScore, m_lastTier, m_lastGameRewards, m_lastPerkPackRewards);
+            rewardPopup.UpdateInfo(m_lastRank, m_lastScore, m_lastTier, m_lastGameRewards, m_lastPerkPackRewards);
         }
 
         PopupManager.Instance.OpenPopup<UILeaderboardRewardPopup>();

@@ -706,27 +706,27 @@ public class ShipManager : Singleton<ShipManager>
 
         ShipModel ship = null;
         Skin skin = null;
-        foreach (ShipModel se in Ships)
+        foreach (ShipModel shipModel in Ships)
         {
-            if(se == null)
+            if(shipModel == null)
             {
                 continue;
             }
 
-            foreach(Skin sse in se.Skins)
+            foreach(Skin shipSkin in shipModel.Skins)
             {
-                if(sse == null)
+                if(shipSkin == null)
                 {
                     continue;
                 }
-                if(sse.Data == null)
+                if(shipSkin.Data == null)
                 {
                     continue;
                 }
-                if (sse.Data == skinData)
+                if (shipSkin.Data == skinData)
                 {
-                    ship = se;
-                    skin = sse;
+                    ship = shipModel;
+                    skin = shipSkin;
                     break;
                 }
             }
