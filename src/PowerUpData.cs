@@ -199,8 +199,7 @@ public abstract class PowerUpData : ScriptableObject
 	/// </summary>
 	void Unlock()
 	{
-		PowerUpManager es = MelriLor.Core.Singleton<PowerUpManager>.Instance;
-		es.SetPriorityPowerUp( this );
+		MelriLor.Core.Singleton<PowerUpManager>.Instance.SetPriorityPowerUp( this );
 		//reset these or you'll always get the first powerup
 		PowerUpDatabase.Instance.InitialiseShuffleBag();
 		Profile.PlayerProfile.PowerUpProgress.AddRecentlyUnlocked( this );

@@ -748,8 +748,7 @@ public class ShipManager : Singleton<ShipManager>
         shipSkinDictionary.Add(skinData.Type.ToString(), skinDictionary);
         shipDictionary.Add(SkinsListKey, shipSkinDictionary);
         values.Add(ship.Type.ToString(), shipDictionary);
-        string output = JSON.Serialise(values);
-        return output;
+        return JSON.Serialise(values);
     }
 
     private class ConvertedShipData

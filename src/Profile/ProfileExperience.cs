@@ -207,8 +207,7 @@ namespace Profile
                 dict.Add(line.Key, lbLine);
             }
           
-            string test = JSON.Serialise(dict);
-            KeyValueStorage.SetValue(PastResultsKey, test); 
+            KeyValueStorage.SetValue(PastResultsKey, JSON.Serialise(dict)); 
         }
 
         void ClampData()

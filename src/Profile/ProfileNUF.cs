@@ -43,11 +43,9 @@ namespace Profile
 		public void Load() 
 		{
 			// Load the particular player stage data
-			Int32 data = ( Int32 )KeyValueStorage.GetValue( "Player_NUFStage", ( Int32 )NUFManager.NUFState.Intro );
-			State      = ( NUFManager.NUFState )data;
+			State = ( NUFManager.NUFState )( Int32 )KeyValueStorage.GetValue( "Player_NUFStage", ( Int32 )NUFManager.NUFState.Intro );
 			
-			Single boostTime = ( Single )KeyValueStorage.GetValue( "Player_NUFLongestBoostDuration", 0.0f );
-			LongestBoostDuration = boostTime;
+			LongestBoostDuration = ( Single )KeyValueStorage.GetValue( "Player_NUFLongestBoostDuration", 0.0f );
 		}
 	}
 }
