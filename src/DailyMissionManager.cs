@@ -294,7 +294,7 @@ public class DailyMissionManager : Singleton<DailyMissionManager>
 			RewardIndex++;
 
 			// Return back to 1st day of rewards
-			if (RewardIndex >= 7)
+			if (RewardIndex >= DailyMissionRewardsManager.MaxRewardCount)
 			{
 				RewardIndex = 0;
 			}

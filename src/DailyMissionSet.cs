@@ -11,7 +11,7 @@ public class DailyMissionSet
     public DailyMissionSet()
     {
         Name = "[New mission set]";
-        Missions = new List<DailyMission>(3)
+        Missions = new List<DailyMission>(DailyMissionManager.MaxMissions)
         {
             new DailyMission(),
             new DailyMission(),
@@ -29,7 +29,7 @@ public class DailyMissionSet
 
     public void InitialiseDifficulties()
     {
-        for (int i = 0; i < 3; ++i)
+        for (int i = 0; i < DailyMissionManager.MaxMissions; ++i)
         {
             Missions[i].Difficulty = (DailyMissionDifficulty)i;
         }
