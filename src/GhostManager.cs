@@ -82,7 +82,7 @@ public class GhostManager : MonoBehaviour
 
         if (m_best != null && m_ghostPrefab != null)
         {
-            GameObject ghost = (GameObject)Instantiate(m_ghostPrefab, transform);
+            GameObject ghost = Instantiate(m_ghostPrefab, transform);
             m_ghost = ghost.GetComponent<Ghost>();
             if (m_ghost == null)
             {

@@ -28,7 +28,7 @@ public class GhostReplay
 
     public void Start(float sample_period)
     {
-        m_timeStamp = Convert.ToInt64(DateTime.UtcNow.Ticks);
+        m_timeStamp = DateTime.UtcNow.Ticks;
 
         m_samplePeriod = sample_period;
         m_mapSeed = Singleton<MapSeedManager>.Instance.Seed;

@@ -318,7 +318,7 @@ public class LevelGenerator : MonoBehaviour
     private GameObject CreateTile(SceneMetaData data, Transform parent, float z, SetMetaData set)
     {
         GameObject prefab = Resources.Load<GameObject>(data.ScenePath);
-        GameObject tile = prefab != null ? (GameObject)Instantiate(prefab, parent) : new GameObject(data.name);
+        GameObject tile = prefab != null ? Instantiate(prefab, parent) : new GameObject(data.name);
         tile.name = data.name;
         tile.transform.SetParent(parent, false);
         tile.transform.localPosition = new Vector3(0f, 0f, z);
@@ -332,7 +332,7 @@ public class LevelGenerator : MonoBehaviour
         GameObject ground = groundResource != null ? groundResource.LoadAs<GameObject>() : null;
         for (int row = 0; ground != null && row < rows; ++row)
         {
-            GameObject groundTile = (GameObject)Instantiate(ground, tile.transform);
+            GameObject groundTile = Instantiate(ground, tile.transform);
             groundTile.transform.localPosition = new Vector3(0f, 0f, row * m_tileLength);
         }
 
@@ -353,7 +353,7 @@ public class LevelGenerator : MonoBehaviour
         {
             for (int i = 0; doodad != null && doodad.DoodadPrefab != null && i < doodad.Number * rows; ++i)
             {
-                GameObject instance = (GameObject)Instantiate(doodad.DoodadPrefab, tile);
+                GameObject instance = Instantiate(doodad.DoodadPrefab, tile);
                 instance.transform.localPosition = new Vector3(
                     random.Range(doodad.MinX, doodad.MaxX),
                     random.Range(doodad.MinY, doodad.MaxY),

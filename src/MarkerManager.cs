@@ -122,7 +122,7 @@ public class MarkerManager : MonoBehaviour
         Vector3 position = Vector3.zero;
         position.z = m_currentSectionEnd - m_currentSectionStart + m_sectionEndMarkerOffsetZ;
 
-        m_sectionEndMarker = Object.Instantiate(m_sectionEndMarkerPrefab, position, Quaternion.identity) as GameObject;
+        m_sectionEndMarker = Object.Instantiate(m_sectionEndMarkerPrefab, position, Quaternion.identity);
         m_sectionEndMarker.transform.parent = transform;
     }
 
@@ -139,7 +139,7 @@ public class MarkerManager : MonoBehaviour
         Vector3 position = Vector3.zero;
         position.z = m_greatestDistancePosition - m_currentSectionStart;
         
-        m_greatestDistanceMarker = Object.Instantiate(m_greatestDistanceTraveledMarkerPrefab, position, Quaternion.identity) as GameObject;
+        m_greatestDistanceMarker = Object.Instantiate(m_greatestDistanceTraveledMarkerPrefab, position, Quaternion.identity);
         m_greatestDistanceMarker.transform.parent = transform;
 
         BestDistanceMarker bestDistanceMarker = m_greatestDistanceMarker.GetComponent<BestDistanceMarker>();
@@ -166,7 +166,7 @@ public class MarkerManager : MonoBehaviour
         Vector3 position = Vector3.zero;
         position.z = m_previousDistancePosition - m_currentSectionStart;
 
-        m_previousDistanceMarker = Object.Instantiate(m_previousDistanceTraveledMarkerPrefab, position, Quaternion.identity) as GameObject;
+        m_previousDistanceMarker = Object.Instantiate(m_previousDistanceTraveledMarkerPrefab, position, Quaternion.identity);
         m_previousDistanceMarker.transform.parent = transform;
 
 
@@ -251,7 +251,7 @@ public class MarkerManager : MonoBehaviour
         Vector3 position = Vector3.zero;
         position.z = score_score - m_currentSectionStart;
 
-        m_otherPlayerDistanceMarker = Object.Instantiate(m_otherPlayerDistanceTraveledMarkerPrefab, position, Quaternion.identity) as GameObject;
+        m_otherPlayerDistanceMarker = Object.Instantiate(m_otherPlayerDistanceTraveledMarkerPrefab, position, Quaternion.identity);
         m_otherPlayerDistanceMarker.transform.parent = transform;
 
         OtherPlayerMarker otherPlayerMarker = m_otherPlayerDistanceMarker.GetComponent<OtherPlayerMarker>();

@@ -492,7 +492,7 @@ public class Ship : MonoBehaviour
         {
             Destroy(m_debris);
         }
-        m_debris = (GameObject)GameObject.Instantiate(m_debrisPrefab, BodyTransform.position, ModelTransform.rotation);
+        m_debris = GameObject.Instantiate(m_debrisPrefab, BodyTransform.position, ModelTransform.rotation);
 
         Vector3 deathSequencePosition = Vector3.zero;
         if (ShouldShowDeathSequence(out deathSequencePosition))
@@ -525,7 +525,7 @@ public class Ship : MonoBehaviour
     {
         yield return new WaitForSeconds(m_deathSequenceTransitionDelay);
 
-        m_deathSequence = (GameObject)GameObject.Instantiate(m_deathSequencePrefab, position, Quaternion.identity);
+        m_deathSequence = GameObject.Instantiate(m_deathSequencePrefab, position, Quaternion.identity);
         m_deathSequence.GetComponent<ShipDeathSequence>().ChooseCamera();
         Game.Instance.RunCamera.gameObject.SetActive(false);
     }

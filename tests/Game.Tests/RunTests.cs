@@ -259,8 +259,8 @@ public class RunTests : IDisposable
 		BuildScene();
 		Profile.PlayerProfile.GameStatistics.GreatestDistance = 3000;
 		string events = "";
-		GameEventManager.Instance.ApproachingBestDistanceMarker += (marker, distance) => events += "approaching " + distance + " at " + (int)m_game.RunStatTracker.DistanceTravelled + "; ";
-		GameEventManager.Instance.PassedBestDistanceMarker += () => events += "passed at " + (int)m_game.RunStatTracker.DistanceTravelled + "; ";
+		GameEventManager.Instance.ApproachingBestDistanceMarker += (marker, distance) => events += "approaching " + distance + " at " + m_game.RunStatTracker.DistanceTravelled + "; ";
+		GameEventManager.Instance.PassedBestDistanceMarker += () => events += "passed at " + m_game.RunStatTracker.DistanceTravelled + "; ";
 		BeginRun();
 		PlayerLoop.Run(8f);
 
