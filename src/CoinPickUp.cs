@@ -77,8 +77,7 @@ public class CoinPickUp : PowerUp
       float expansion_ratio = m_coinCacheExpansionMovementRatio.Evaluate(time_ratio);
       Vector3 offset = new Vector3(0, offset_ratio_y * m_coinCacheOffsetY, offset_ratio_z * m_coinCacheOffsetZ);
       Vector3 expansion = new Vector3(0, 0, expansion_ratio * coin_cache_max_expansion_distance);
-      Vector3 ship_position_on_z = ship_object.transform.position;
-      transform.position = ship_position_on_z + coin_cache_ship_collision_offset + offset + ((coin_cache_expansion_rotation) * expansion);
+      transform.position = ship_object.transform.position + coin_cache_ship_collision_offset + offset + ((coin_cache_expansion_rotation) * expansion);
       transform.rotation = coin_cache_expansion_rotation;
       transform.localScale = Vector3.one * (m_coinCacheMinScale + offset_ratio_z * (m_coinCacheMaxScale - m_coinCacheMinScale));
     }

@@ -359,14 +359,12 @@ public class GhostReplay
 
     public GhostReplay Clone()
     {
-        var clone = new GhostReplay
+        return new GhostReplay
         {
             m_timeStamp = this.m_timeStamp,
             m_mapSeed = this.m_mapSeed,
             m_samplePeriod = this.m_samplePeriod,
             m_replayEntries = new List<ReplayEntry>(this.m_replayEntries)
         };
-
-        return clone;
     }
 }

@@ -19,8 +19,7 @@ public class IonCannon : MonoBehaviour
     public void StartShooting(float duration)
     {
         gameObject.SetActive(true);
-        float ADJUST = Animation.clip.length / duration;
-        Animation["ion_cannon_anim"].speed = ADJUST;
+        Animation["ion_cannon_anim"].speed = Animation.clip.length / duration;
         Animation.Play("ion_cannon_anim");
     }
 

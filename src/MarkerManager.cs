@@ -181,8 +181,7 @@ public class MarkerManager : MonoBehaviour
         
         LeaderboardManager leaderboardManager = Singleton<LeaderboardManager>.Instance;
 
-        bool hasLeaderboard = leaderboardManager.HasValidLeaderboard;
-        if(!hasLeaderboard)
+        if(!leaderboardManager.HasValidLeaderboard)
         {
             return;
         }
@@ -246,10 +245,8 @@ public class MarkerManager : MonoBehaviour
             target = cullList[Random.Range(0, cullList.Count)];
         }
 
-        float score_score = target.Score;
-
         Vector3 position = Vector3.zero;
-        position.z = score_score - m_currentSectionStart;
+        position.z = target.Score - m_currentSectionStart;
 
         m_otherPlayerDistanceMarker = Object.Instantiate(m_otherPlayerDistanceTraveledMarkerPrefab, position, Quaternion.identity);
         m_otherPlayerDistanceMarker.transform.parent = transform;

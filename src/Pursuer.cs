@@ -314,8 +314,7 @@ public class Pursuer : MonoBehaviour
         {
             tick *= m_speedModifier;
 
-            float value = EvaluateTimeCurve(DifficultyCurve.PursuerSpeed);
-            tick *= value;
+            tick *= EvaluateTimeCurve(DifficultyCurve.PursuerSpeed);
         }
 
         if (m_boostTimeRequired > 0.0f)

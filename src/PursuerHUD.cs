@@ -340,8 +340,7 @@ public class PursuerHUD : MonoBehaviour
 
 		float timeMulti = m_pursuer.TimeMultiplier;
 		if (timeMulti < 0f) {
-			Color green = Color.Lerp (WhiteColor, GreenColor, Mathf.Abs (timeMulti / m_pursuer.MinTimeMutlipler) * 2f);
-			HUDColor = green;
+			HUDColor = Color.Lerp (WhiteColor, GreenColor, Mathf.Abs (timeMulti / m_pursuer.MinTimeMutlipler) * 2f);
 			GradientColor = HUDColor;
 		} 
 		else if (timeMulti >= 0f)
