@@ -19,9 +19,9 @@ public class Cog : MonoBehaviour
         m_moveDirection.Normalize();
         m_rotationAxis.Normalize();
 
-        float delta = transform.localScale.x * 0.5f;
+        float radius = transform.localScale.x * 0.5f;
 
         m_rotator.RotationPerSecond = m_rotationAxis * m_rotateSpeed;
-        m_translastor.TranslationPerSecond = m_moveDirection * m_rotateSpeed * (delta * 0.05f);
+        m_translastor.TranslationPerSecond = m_moveDirection * m_rotateSpeed * (radius * 0.05f);
     }
 }

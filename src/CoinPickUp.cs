@@ -111,32 +111,32 @@ public class CoinPickUp : PowerUp
     {
       movement_period = min_detach_timer;
     }
-    Vector3 goal_position_percive = Vector3.zero;
+    Vector3 goal_velocity = Vector3.zero;
     float goal_scale = initial_scale;
 
-    goal_position_percive.x = target_position_delta.x / movement_period;
-    goal_position_percive.y = target_position_delta.y / movement_period;
-    goal_position_percive.z = 0.0f; // we never want the Z position to move.
+    goal_velocity.x = target_position_delta.x / movement_period;
+    goal_velocity.y = target_position_delta.y / movement_period;
+    goal_velocity.z = 0.0f; // we never want the Z position to move.
 
     if (movement_period < presentation_length)
     {
-      goal_position_percive.z = speed.z * presentation_z_follow_factor;
+      goal_velocity.z = speed.z * presentation_z_follow_factor;
       goal_scale = initial_scale * min_presentation_scale + (movement_period / presentation_length * (initial_scale * 0.75f));
     }
 
     if (detach_timer > 0.0f)
     {
       detach_timer -= Time.fixedDeltaTime;
-      velocity.x = Mathf.Lerp(velocity.x, goal_position_percive.x, x_lerp_speed * Time.fixedDeltaTime);
-      velocity.y = Mathf.Lerp(velocity.y, goal_position_percive.y, y_lerp_speed * Time.fixedDeltaTime);
+      velocity.x = Mathf.Lerp(velocity.x, goal_velocity.x, x_lerp_speed * Time.fixedDeltaTime);
+      velocity.y = Mathf.Lerp(velocity.y, goal_velocity.y, y_lerp_speed * Time.fixedDeltaTime);
     }
     else
     {
-      velocity.x = Mathf.Lerp(velocity.x, goal_position_percive.x, x_lerp_speed_fast * Time.fixedDeltaTime);
-      velocity.y = Mathf.Lerp(velocity.y, goal_position_percive.y, y_lerp_speed_fast * Time.fixedDeltaTime);
+      velocity.x = Mathf.Lerp(velocity.x, goal_velocity.x, x_lerp_speed_fast * Time.fixedDeltaTime);
+      velocity.y = Mathf.Lerp(velocity.y, goal_velocity.y, y_lerp_speed_fast * Time.fixedDeltaTime);
 
     }
-    velocity.z = Mathf.Lerp(velocity.z, goal_position_percive.z, z_lerp_speed * Time.fixedDeltaTime);
+    velocity.z = Mathf.Lerp(velocity.z, goal_velocity.z, z_lerp_speed * Time.fixedDeltaTime);
 
 
     Vector3 goal_position = transform.position + velocity * Time.fixedDeltaTime;
@@ -168,13 +168,13 @@ public class CoinPickUp : PowerUp
   {
     if (!IsGemEffectOn)
     {
-      int featureManagerCoinMultiplier = CoinMultipler;
+      int coinMultiplier = CoinMultipler;
       if (premium_manager != null && feature_manager != null && !premium_manager.CoinDoublerActive)
       {
-        featureManagerCoinMultiplier = feature_manager.CoinMultiplier;
+        coinMultiplier = feature_manager.CoinMultiplier;
       }
 
-      int coinageAmount = m_currencyValue * featureManagerCoinMultiplier;
+      int coinageAmount = m_currencyValue * coinMultiplier;
 
       if (IsUsingFastMoneyPerk())
       {

@@ -88,21 +88,21 @@ public class GhostReplay
 
     public void ResizeToFit(int max_size)
     {
-        int original_size = GetSize();
+        int current_size = GetSize();
         long resize_start = DateTime.UtcNow.Ticks;
 
-        Debug.Log(string.Format("GhostReplay: Resizing to fit {0} (current {1})", max_size, original_size));
+        Debug.Log(string.Format("GhostReplay: Resizing to fit {0} (current {1})", max_size, current_size));
 
         // Check if this replay fits in the max size
-        if (original_size < max_size)
+        if (current_size < max_size)
         {
             Debug.Log("GhostReplay: No resize required");
             return;
         }
 
-        while (original_size > max_size)
+        while (current_size > max_size)
         {
-            Debug.Log(string.Format("GhostReplay: Current {0} max {1}", original_size, max_size));
+            Debug.Log(string.Format("GhostReplay: Current {0} max {1}", current_size, max_size));
 
             // Condense the replay by removing redundant entries
             Condense();
@@ -110,18 +110,18 @@ public class GhostReplay
             int new_size = GetSize();
             Debug.Log(string.Format("GhostReplay: Condensed to {0}", new_size));
 
-            original_size = new_size;
+            current_size = new_size;
 
             // Do we still need to expand?
-            if (original_size > max_size)
+            if (current_size > max_size)
             {
                 // Work out how much to expand by
-                float expand_amount = (float)original_size / (float)max_size;
+                float expand_amount = (float)current_size / (float)max_size;
                 float new_period = m_samplePeriod * (expand_amount * 1.1f);
 
                 Resample(new_period);
 
-                original_size = GetSize();
+                current_size = GetSize();
 
                 Debug.Log(string.Format("GhostReplay: Resized to {0}", GetSize()));
             }

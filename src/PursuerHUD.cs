@@ -359,9 +359,9 @@ public class PursuerHUD : MonoBehaviour
 		}
 
 		Color gradientColour = m_gradient.color;
-		Vector3 c1r3 = new Vector3(gradientColour.r, gradientColour.g, gradientColour.b);
-		Vector3 c2r3 = new Vector3(0f, 0f, 0f);
-		Vector3 result = Vector3.MoveTowards(c1r3, c2r3, Time.deltaTime * 0.5f);
+		Vector3 rgb = new Vector3(gradientColour.r, gradientColour.g, gradientColour.b);
+		Vector3 black = new Vector3(0f, 0f, 0f);
+		Vector3 result = Vector3.MoveTowards(rgb, black, Time.deltaTime * 0.5f);
 		m_gradient.color = new Color (result.x, result.y, result.z, gradientColour.a);
 	}
 
@@ -369,16 +369,16 @@ public class PursuerHUD : MonoBehaviour
 
 	void UpdateProximityTrigger()
 	{
-		float value = OnScreenPointHUD;
+		float onScreenPoint = OnScreenPointHUD;
 		if (m_wasInProximity == false)
 		{
-			if (m_pursuer.TimeRatio > value)
+			if (m_pursuer.TimeRatio > onScreenPoint)
 			{
 				TriggerProximitySignal ();
 				m_wasInProximity = true;
 			}
 		} 
-		else if (m_wasInProximity && m_pursuer.TimeRatio <= value)
+		else if (m_wasInProximity && m_pursuer.TimeRatio <= onScreenPoint)
 		{
 			m_wasInProximity = false;
 		}

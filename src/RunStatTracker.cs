@@ -209,8 +209,8 @@ public class RunStatTracker : MonoBehaviour
         LastPursuerEvade = 0;
 
         int leaderboardScore = LeaderboardManager.Instance.PlayersScore == -1 ? 0 : LeaderboardManager.Instance.PlayersScore;
-        int personalDb = PlayerProfile.GameStatistics.GreatestDistance;
-        GreatestDistance = leaderboardScore != 0 ? leaderboardScore : personalDb;
+        int personalBest = PlayerProfile.GameStatistics.GreatestDistance;
+        GreatestDistance = leaderboardScore != 0 ? leaderboardScore : personalBest;
         m_bestDistanceThisPlayThrough = 0;
         
         m_totalPlayTime = 0.0f;
