@@ -67,7 +67,7 @@ public class PowerUp : MonoBehaviour
   {
     MelriLor.Core.Singleton<PowerUpManager>.Instance.ApplyPowerup(m_type);
 
-    Game.Instance.RunStatTracker.PowerUpsCollectedCount(1);
+    Game.Instance.RunStatTracker.UpdatePowerUpsCollectedCount(1);
 
     // We should just have a big array of the full particle name,
     // but this is also fine.

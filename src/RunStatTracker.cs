@@ -517,7 +517,7 @@ public class RunStatTracker : MonoBehaviour
         }
     }
 
-    public void PowerUpsCollectedCount(int count)
+    public void UpdatePowerUpsCollectedCount(int count)
     {
         PowerUpsPickedUpCount += count;
 
