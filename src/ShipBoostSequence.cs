@@ -87,7 +87,7 @@ public class ShipBoostSequence : MonoBehaviour {
     }
 
     void LateUpdate() {
-        if ( blueStreamEffectDisabled && (bool)blueStreamRenderer ) {
+        if ( blueStreamEffectDisabled && blueStreamRenderer ) {
             blueStreamRenderer.enabled = false;
         }
     }
