@@ -68,7 +68,7 @@ public class FRScattering : MonoBehaviour {
         if (m_TOD_Sky != null)
         {
             CalculateScatteringConstants();
-            CalculateSunAttenuation(0.01745329251994444f * m_TOD_Sky.SunZenith, m_Turbidity);
+            CalculateSunAttenuation(Mathf.Deg2Rad * m_TOD_Sky.SunZenith, m_Turbidity);
             angle = m_TOD_Sky.SunZenith;
             SetConstants();
         }
@@ -174,7 +174,7 @@ public class FRScattering : MonoBehaviour {
         m_vBetaDashMie = new Vector4((float)(betaDashMieCoefficient * invLambdaSqd[0]), (float)(betaDashMieCoefficient * invLambdaSqd[1]), (float)(betaDashMieCoefficient * invLambdaSqd[2]), 1.0f);
 
         // total Mie scattering
-        double[] dashMie = new double[] { 0.6850000023841858, 0.6790000200271606, 0.6700000166893005 };
+        double[] dashMie = new double[] { 0.685f, 0.679f, 0.670f };
         double betaMieFactor = 0.434 * concentration * pi * (2.0 * pi) * (2.0 * pi);
 
         Vector4 mieK = new Vector4((float)(dashMie[0] * invLambdaSqd[0]), (float)(dashMie[1] * invLambdaSqd[1]), (float)(dashMie[2] * invLambdaSqd[2]), 1.0f);
