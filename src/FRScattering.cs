@@ -1,4 +1,4 @@
-/** Implementatie van Frosxbite Scattering Paper in Unity **/
+/** Implementatie van Frostbite Scattering Paper in Unity **/
 
 using UnityEngine;
 
