@@ -308,7 +308,7 @@ public class GraphicsManager : MonoBehaviour
 			ToggleBlending(ground);
 			ToggleBlending(relative);
 		}
-		if(m_qualityManager.DeviceQuality.CurrentQualitySetting.UnityQualitySetting == "Good")
+		if(m_qualityManager.DeviceQuality.CurrentQualitySetting.UnityQualitySetting == DeviceQuality.LowResQuality)
 		{
 			//remove surface dust
 			GameObject surfaceDust = GameObject.Find("SurfaceDust(Clone)");
@@ -374,7 +374,7 @@ public class GraphicsManager : MonoBehaviour
 
 	void OnScreenTransitionComplete()
 	{
-		if(m_qualityManager.DeviceQuality.CurrentQualitySetting.UnityQualitySetting == "Good")
+		if(m_qualityManager.DeviceQuality.CurrentQualitySetting.UnityQualitySetting == DeviceQuality.LowResQuality)
 		{
 			GameObject uiParticles = GameObject.Find("UIParticles");
 			if(uiParticles != null)
