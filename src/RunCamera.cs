@@ -111,8 +111,6 @@ public class RunCameraModeController : MonoBehaviour
             return;
         }
 
-        VRManager vrManger = Game.Instance.VRManager;
-
         CameraModeType startingCamType = Game.Instance.VRManager.IsVREnabled ? CameraModeType.VR_1ST_PERSON : CameraModeType.Desktop;
         LoadAndInitializeCamera(startingCamType);
 

@@ -9,8 +9,6 @@ public class ShipDebrisEffect : MonoBehaviour
 
 	private void Awake()
 	{
-		Vector3 tempPos = transform.localPosition;
-
 		//Check for the ground to prevent going the air
 		RaycastHit groundTest;
 		Vector3 groundTestPos = transform.position;
